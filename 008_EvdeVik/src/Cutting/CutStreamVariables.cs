@@ -546,7 +546,7 @@ namespace Cutting
                 uint nDecimalPlaces = controlLookup.DecimalPlaces;
                 double dMultiplier = controlLookup.Multiplier;
                 RoundingTypes eRoundingType = controlLookup.RoundingType;
-                OutputTypes eOutputType = controlLookup.IsBinary ? OutputTypes.Binary : OutputTypes.ASCII;
+                OutputTypes eOutputType = controlLookup.IsBinary ? OutputTypes.Binary : OutputTypes.String;
                 BinaryTypes eBinaryType = controlLookup.IsMotorola ? BinaryTypes.Motorola : BinaryTypes.Intel;
                 uint nByteSize = controlLookup.BinarySize;
 
@@ -646,7 +646,7 @@ namespace Cutting
                 uint nDecimalPlaces = controlLookup.DecimalPlaces;
                 double dMultiplier = controlLookup.Multiplier;
                 RoundingTypes eRoundingType = controlLookup.RoundingType;
-                OutputTypes eOutputType = controlLookup.IsBinary ? OutputTypes.Binary : OutputTypes.ASCII;
+                OutputTypes eOutputType = controlLookup.IsBinary ? OutputTypes.Binary : OutputTypes.String;
                 BinaryTypes eBinaryType = controlLookup.IsMotorola ? BinaryTypes.Motorola : BinaryTypes.Intel;
                 uint nByteSize = controlLookup.BinarySize;
 

@@ -330,3 +330,32 @@ namespace EvdeVik.Utilities.Serialization {
         public bool SerializeBaseCollection { get; set; }
     }
 }
+
+namespace EvdeVik.Utilities.Serialization {
+    /// <summary>
+    /// The serialization attributes found on one type, field or property.
+    /// </summary>
+    public class AttributeHelper {
+        public AttributeHelper(MemberInfo member) {
+            Member = (SerializeMember)Attribute.GetCustomAttribute(member, typeof(SerializeMember), false);
+            BaseClass = (SerializeBaseClass)Attribute.GetCustomAttribute(member, typeof(SerializeBaseClass), false);
+            BaseCollection = (SerializeBaseCollection)Attribute.GetCustomAttribute(member, typeof(SerializeBaseCollection), false);
+            Members = (SerializeMembers)Attribute.GetCustomAttribute(member, typeof(SerializeMembers), false);
+        }
+
+        public SerializeMember Member { get; }
+        public SerializeBaseClass BaseClass { get; }
+        public SerializeBaseCollection BaseCollection { get; }
+        public SerializeMembers Members { get; }
+    }
+
+    public class Serializer<T> {
+        public string Serialize(T o) {
+            throw new NotImplementedException();
+        }
+
+        public T Deserialize(string xml) {
+            throw new NotImplementedException();
+        }
+    }
+}
