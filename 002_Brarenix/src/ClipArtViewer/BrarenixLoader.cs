@@ -41,7 +41,7 @@ namespace ClipArtViewer
                         // otherwise it goes to the running window.
                         if( viewerThread==null || !viewerThread.IsAlive )
                         {
-                            if (data.Count >= 2)
+                            if (data.Count >= 4)
                             {
                                 // Show Brarenix ClipArtViewer Window
                                 viewerThread = new Thread(new ThreadStart(() =>
@@ -82,7 +82,7 @@ namespace ClipArtViewer
                                 {
                                     if(viewerWindow != null)
                                     {
-                                        Dispatcher.CurrentDispatcher.Invoke(new Action(() =>
+                                        viewerWindow.Dispatcher.Invoke(new Action(() =>
                                         {
                                             viewerWindow.CloseWindow();
                                         }));
@@ -91,7 +91,7 @@ namespace ClipArtViewer
                                 }
                                 return false;
                             }
-                            Dispatcher.CurrentDispatcher.Invoke(new Action(() =>
+                            viewerWindow.Dispatcher.Invoke(new Action(() =>
                                 {
                                     viewerWindow.ActivateWindow();
                                 }));
