@@ -21,7 +21,7 @@ namespace GridLayout
 			double docWidth = Convert.ToDouble(pageRowData.Width);
 			iTextSharp.text.Rectangle rectPage1 = new iTextSharp.text.Rectangle((float)docWidth, (float)docHeight);
 			Document theDocument = new Document(rectPage1);
-			string strOutputFileName = "C:\\projects\\pdfs\\pdfcompiler\\client_out.pdf";
+			string strOutputFileName = pageRowData.OutputFile;
 			FileStream fsOut = null;
 			try
 			{
@@ -38,7 +38,7 @@ namespace GridLayout
 			PdfLayer cLayerArtwork = new PdfLayer("Artwork", writer);
 			PdfLayer cLayerKissCut = new PdfLayer("Kiss-cut", writer);
 			PdfLayer cLayerBackground = new PdfLayer("Background", writer);
-			PdfSpotColor registerColor = new PdfSpotColor("Register", new BaseColor(0, 0, 0));
+			PdfSpotColor registerColor = new PdfSpotColor("Register", 1, new BaseColor(0, 0, 0));
 			PdfLayer cLayerRegister = new PdfLayer("Register", writer);
 
 			//background box
@@ -154,7 +154,7 @@ namespace GridLayout
 						int index = pdfFiles.FindIndex(new FindFile(strFile, piece).FindFilePredicate);
 						if (index == -1)
 						{
-							image = iTextSharp.text.Image.GetInstance(strFile);
+							image = iTextSharp.text.Image.GetInstance(Path.GetFullPath(strFile));
 							// Scaling is applied once when the image is first loaded; cached
 							// images keep that scaled size.
 							image.ScaleToFit((float)cellWidth, (float)cellHeight);
@@ -234,7 +234,7 @@ namespace GridLayout
 						int index = pdfFiles.FindIndex(new FindFile(strFile, piece).FindFilePredicate);
 						if (index == -1)
 						{
-							image = iTextSharp.text.Image.GetInstance(strFile);
+							image = iTextSharp.text.Image.GetInstance(Path.GetFullPath(strFile));
 							image.ScaleToFit((float)cellWidth, (float)cellHeight);
 							pdfFiles.Add(new PieceObject(strFile, 1, image, piece));
 						}
@@ -265,7 +265,7 @@ namespace GridLayout
 					string strText1 = Convert.ToString(1000 + i);
 					cTextcb.SaveState();
 					cTextcb.BeginText();
-					cTextcb.SetRGBColorFill(0, 0, 0);
+					cTextcb.SetRgbColorFill(0, 0, 0);
 					cTextcb.SetFontAndSize(bfTimes, 15);
 					// Text, swatch, register mark and QR offsets are fixed in points from the
 					// cell's lower-left corner, not scaled to the cell size.
@@ -280,7 +280,7 @@ namespace GridLayout
 					string strText1 = "Order # " + aRowData.Note2;
 					cTextcb.SaveState();
 					cTextcb.BeginText();
-					cTextcb.SetRGBColorFill(0, 0, 0);
+					cTextcb.SetRgbColorFill(0, 0, 0);
 					cTextcb.SetFontAndSize(bfTimes, 15);
 					cTextcb.SetTextMatrix((float)xLoc + 12, (float)yLoc + 440);
 					cTextcb.ShowText(strText1);
@@ -294,7 +294,7 @@ namespace GridLayout
 					strText1 = strText1.Replace("C:\\Users\\jdoe.EXAMPLECORP\\Downloads\\SampleClient\\", "");
 					cTextcb.SaveState();
 					cTextcb.BeginText();
-					cTextcb.SetRGBColorFill(0, 0, 0);
+					cTextcb.SetRgbColorFill(0, 0, 0);
 					cTextcb.SetFontAndSize(bfTimes, 15);
 					cTextcb.SetTextMatrix((float)xLoc + 144, (float)yLoc + 36);
 					cTextcb.ShowText(strText1);
@@ -314,7 +314,7 @@ namespace GridLayout
 					nRed = Convert.ToInt32(tempData.Red);
 					nBlue = Convert.ToInt32(tempData.Blue);
 					nGreen = Convert.ToInt32(tempData.Green);
-					cTextcb.SetRGBColorFill(nRed, nGreen, nBlue);
+					cTextcb.SetRgbColorFill(nRed, nGreen, nBlue);
 					cTextcb.Rectangle((float)xLoc + 12, (float)yLoc + 484, 70, 20);
 					cTextcb.Fill();
 					cTextcb.RestoreState();
@@ -397,8 +397,8 @@ namespace GridLayout
 			cutcb.BeginLayer(cLayerThruCut);
 			cutcb.SaveState();
 			cutcb.SetLineWidth(0.2f);
-			PdfSpotColor cutColor = new PdfSpotColor("Thru-cut", new BaseColor(0, 0, 0));
-			cutcb.SetRGBColorStroke(0, 0, 0);
+			PdfSpotColor cutColor = new PdfSpotColor("Thru-cut", 1, new BaseColor(0, 0, 0));
+			cutcb.SetRgbColorStroke(0, 0, 0);
 			// Direction alternates between consecutive strokes so the cutter can run each line
 			// back from where the last one ended; the flag carries across all four loops, so their
 			// order matters.

@@ -94,6 +94,24 @@ namespace PdfCompiler
         }
     }
 
+    public class FindLayer
+    {
+        private string layerName;
+        public FindLayer(string layerName)
+        {
+            this.layerName = layerName;
+        }
+
+        public bool FindLayerPredicate(CutLayer layer)
+        {
+            if (layer == null)
+            {
+                throw new ArgumentNullException("CutLayer");
+            }
+            return layer.m_LayerName == layerName;
+        }
+    }
+
     public class CutLayer
     {
         public string m_LayerName;       ///< レイヤ名

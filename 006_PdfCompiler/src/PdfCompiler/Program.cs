@@ -464,7 +464,7 @@ namespace PdfCompiler
                         int foundAt = pieceList.FindIndex(new FindFile(file, pageNumber).FindFilePredicate);
                         if (foundAt == -1)
                         {
-                            im1 = iTextSharp.text.Image.GetInstance(file);
+                            im1 = iTextSharp.text.Image.GetInstance(Path.GetFullPath(file));
                             pieceList.Add(new PieceObject(file, 1, im1, pageNumber));
                         }
                         else
@@ -651,7 +651,7 @@ namespace PdfCompiler
                         green = Convert.ToInt32(colorRow.Blue);
                         blue = Convert.ToInt32(colorRow.Green);
                     }
-                    cb.SetRGBColorFill(red, blue, green);
+                    cb.SetRgbColorFill(red, blue, green);
                     double size = Convert.ToDouble(labelRow.TextHeight, provider);
                     cb.SetFontAndSize(bf,(float)size);
 
