@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using EvdeVik.Rendering;
 using EvdeVik.Utilities;
 
 namespace EvdeVik.Controls

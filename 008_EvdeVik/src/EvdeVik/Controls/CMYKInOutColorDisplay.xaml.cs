@@ -6,7 +6,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
-using EvdeVik.Rendering;
 using EvdeVik.Utilities;
 
 namespace EvdeVik.Controls

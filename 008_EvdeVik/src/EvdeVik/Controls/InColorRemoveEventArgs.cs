@@ -1,5 +1,4 @@
 using System;
-using EvdeVik.UICore;
 
 namespace EvdeVik.Controls
 {

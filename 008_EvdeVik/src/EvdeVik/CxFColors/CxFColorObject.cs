@@ -28,6 +28,11 @@ namespace EvdeVik.CxFColors
 
         private const string namespaceURI = "http://colorexchangeformat.com/CxF3-core";
 
+        /// <summary>
+        /// The colour spaces a caller picks, numbered as the codes of GetColorValuesString.
+        /// </summary>
+        public enum ColorSpace { LAB = 0, CMYK = 2, RGB = 3 }
+
         public CxFColorObject()
         {
             ColorName = "";

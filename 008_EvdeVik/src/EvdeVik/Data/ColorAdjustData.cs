@@ -1,13 +1,9 @@
-using NixLibrary.ImageFunctionality.ColorManagement;
-using NixLibrary.Network;
-using NixLibrary.shared;
 using System;
 using System.Drawing.Imaging;
 using System.Windows;
 using System.Windows.Controls;
 using System.Xml;
 using System.ServiceModel;
-using NixLibrary.Printing;
 using System.Windows.Threading;
 
 namespace EvdeVik.Data

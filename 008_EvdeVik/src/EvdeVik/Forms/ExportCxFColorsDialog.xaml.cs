@@ -12,7 +12,7 @@ namespace EvdeVik.Forms
         /// These defaults are what the caller reads if the user cancels or never clicks a colour
         /// space.
         /// </summary>
-        public int m_nColorSpace { get; private set; } = (int)Nix.Color.Space.LAB;
+        public int m_nColorSpace { get; private set; } = (int)CxFColors.CxFColorObject.ColorSpace.LAB;
         public int m_nRowsSelection { get; private set; } = (int)Export_Selection_Type.Export_All;
         private int m_nCMYK_all, m_nCMYK_sel;
         private int m_nRGB_all, m_nRGB_sel;
@@ -65,9 +65,9 @@ namespace EvdeVik.Forms
             RadioButton rb = sender as RadioButton;
 
             // Switching colour space resets the row choice to that space's counts.
-            if (rb == CMYK_rd) { m_nColorSpace = (int)Nix.Color.Space.CMYK; EnableRowSeletor(m_nCMYK_sel, m_nCMYK_all); }
-            else if (rb == RGB_rd) { m_nColorSpace = (int)Nix.Color.Space.RGB; EnableRowSeletor(m_nRGB_sel, m_nRGB_all); }
-            else if (rb == LAB_rd) { m_nColorSpace = (int)Nix.Color.Space.LAB; EnableRowSeletor(m_nLAB_sel, m_nLAB_all); }
+            if (rb == CMYK_rd) { m_nColorSpace = (int)CxFColors.CxFColorObject.ColorSpace.CMYK; EnableRowSeletor(m_nCMYK_sel, m_nCMYK_all); }
+            else if (rb == RGB_rd) { m_nColorSpace = (int)CxFColors.CxFColorObject.ColorSpace.RGB; EnableRowSeletor(m_nRGB_sel, m_nRGB_all); }
+            else if (rb == LAB_rd) { m_nColorSpace = (int)CxFColors.CxFColorObject.ColorSpace.LAB; EnableRowSeletor(m_nLAB_sel, m_nLAB_all); }
 
             CheckSelection();
         }
@@ -100,4 +100,6 @@ namespace EvdeVik.Forms
             Close();
         }
     }
+
+    public enum Export_Selection_Type { Export_All, Export_Selection }
 }

@@ -102,7 +102,7 @@ namespace EvdeVik.XAML
 
 			// Merge mode always opens with merge strength forced to 0 and locked, whatever value
 			// was loaded; Icc hides the chroma controls; Vivid keeps the loaded value.
-			if (colorAdjustData.CorrectionType.Equals(ColorAdjustData.COLOR_CORRECTION_TYPE.Merge))
+			if (colorAdjustData.CorrectionType == (int)CORRECTION_TYPE.CORR_GRAPHIC)
 			{
 				this.mergeControls.IsEnabled = false;
 				this.colorAdjustData.MergeSlider = 0;
@@ -111,7 +111,7 @@ namespace EvdeVik.XAML
 				this.chromaControls.IsEnabled = true;
 				this.iccLabels.Visibility = Visibility.Hidden;
 			}
-			else if (colorAdjustData.CorrectionType.Equals(ColorAdjustData.COLOR_CORRECTION_TYPE.Icc))
+			else if (colorAdjustData.CorrectionType == (int)CORRECTION_TYPE.CORR_ICC)
 			{
 				this.mergeControls.Visibility = Visibility.Hidden;
 				this.chromaControls.Visibility = Visibility.Hidden;
@@ -278,7 +278,7 @@ namespace EvdeVik.XAML
 		
 		public bool ValueAsICCSetting
 		{
-			get { return colorAdjustData.CorrectionType.Equals(ColorAdjustData.COLOR_CORRECTION_TYPE.Icc); }
+			get { return colorAdjustData.CorrectionType == (int)CORRECTION_TYPE.CORR_ICC; }
 			set 
 			{
 				// Checking one radio button makes WPF uncheck the others, whose bindings then call
@@ -286,7 +286,7 @@ namespace EvdeVik.XAML
 				// those calls from changing the mode.
 				if (this.rbIccSetting.IsMouseOver)
 				{
-					colorAdjustData.CorrectionType = ColorAdjustData.COLOR_CORRECTION_TYPE.Icc;
+					colorAdjustData.CorrectionType = (int)CORRECTION_TYPE.CORR_ICC;
 					this.iccLabels.Visibility = Visibility.Hidden;
 					this.mergeControls.Visibility = Visibility.Hidden;
 					this.chromaControls.Visibility = Visibility.Hidden;
@@ -296,12 +296,12 @@ namespace EvdeVik.XAML
 
 		public bool ValueAsPhoto
 		{
-			get { return colorAdjustData.CorrectionType.Equals(ColorAdjustData.COLOR_CORRECTION_TYPE.Vivid); }
+			get { return colorAdjustData.CorrectionType == (int)CORRECTION_TYPE.CORR_PHOTO; }
 			set 
 			{
 				if (this.rbPhoto.IsMouseOver)
 				{
-					colorAdjustData.CorrectionType = ColorAdjustData.COLOR_CORRECTION_TYPE.Vivid;
+					colorAdjustData.CorrectionType = (int)CORRECTION_TYPE.CORR_PHOTO;
 					this.iccLabels.Visibility = Visibility.Visible;					
 					this.mergeControls.Visibility = Visibility.Visible;
 					this.chromaControls.Visibility = Visibility.Visible;
@@ -316,12 +316,12 @@ namespace EvdeVik.XAML
 
 		public bool ValueAsGraphics
 		{
-			get { return colorAdjustData.CorrectionType.Equals(ColorAdjustData.COLOR_CORRECTION_TYPE.Merge); }
+			get { return colorAdjustData.CorrectionType == (int)CORRECTION_TYPE.CORR_GRAPHIC; }
 			set 
 			{
 				if (this.rbGraphics.IsMouseOver)
 				{
-					colorAdjustData.CorrectionType = ColorAdjustData.COLOR_CORRECTION_TYPE.Merge;
+					colorAdjustData.CorrectionType = (int)CORRECTION_TYPE.CORR_GRAPHIC;
 					this.iccLabels.Visibility = Visibility.Hidden;
 					this.mergeControls.Visibility = Visibility.Visible;
 					this.chromaControls.Visibility = Visibility.Visible;

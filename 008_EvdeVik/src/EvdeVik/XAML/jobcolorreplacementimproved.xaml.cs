@@ -14,7 +14,6 @@ using System.Xml;
 using System.Runtime.InteropServices;
 using System.Windows.Interop;
 using EvdeVik.Controls;
-using EvdeVik.Settings;
 using System.Windows.Threading;
 using System.Collections.ObjectModel;
 using System.Threading;
