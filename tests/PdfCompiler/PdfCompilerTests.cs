@@ -1,0 +1,88 @@
+using System;
+using System.IO;
+using System.Linq;
+using iTextSharp.text.pdf;
+using Xunit;
+
+namespace Tests.PdfCompiler
+{
+    public class PdfCompilerTests
+    {
+        // Runs the program's own entry point as `PdfCompiler.exe args` and returns what it wrote to stderr.
+        private static string Run(params string[] args)
+        {
+            var error = new StringWriter();
+            var previous = Console.Error;
+            Console.SetError(error);
+            try { typeof(global::PdfCompiler.NewDataSet).Assembly.EntryPoint.Invoke(null, new object[] { args }); }
+            finally { Console.SetError(previous); }
+            return error.ToString();
+        }
+
+        private static string[] Layers(PdfReader reader)
+        {
+            var ocgs = reader.Catalog.GetAsDict(PdfName.Ocproperties).GetAsArray(PdfName.Ocgs);
+            return Enumerable.Range(0, ocgs.Size).Select(i => ocgs.GetAsDict(i).GetAsString(PdfName.Name).ToString()).OrderBy(n => n).ToArray();
+        }
+
+        [Fact]
+        public void LayoutJobPlacesPdfImageLabelsBarcodesAndMarkWithNamedLayers()
+        {
+            using (var folder = new WorkFolder("006"))
+            {
+                Assert.Contains("PROGRESS:100/%", Run("layout.xml"));
+                var reader = new PdfReader(folder.File("layout.pdf"));
+                Assert.Equal(1, reader.NumberOfPages);
+                Assert.Equal(612f, reader.GetPageSize(1).Width);
+                Assert.Equal(792f, reader.GetPageSize(1).Height);
+                Assert.Equal(new[] { "Artwork", "Photo", "Rotated" }, Layers(reader));
+            }
+        }
+
+        [Fact]
+        public void SingleFileZeroWithMultiPageWritesOneFilePerSheet()
+        {
+            using (var folder = new WorkFolder("006"))
+            {
+                Directory.CreateDirectory(folder.File("sheets"));
+                File.WriteAllText(folder.File("sheets.xml"),
+                    "<Page><Height>300</Height><Width>400</Width><OutputFile>sheets/out.pdf</OutputFile>" +
+                    "<Layout><SingleFile>0</SingleFile><MultiPage>1</MultiPage><TotalPages>2</TotalPages>" +
+                    "<Object><File>art.pdf</File><Height>150</Height><Width>200</Width><OffsetX>10</OffsetX><OffsetY>10</OffsetY></Object>" +
+                    "</Layout></Page>");
+                Run("sheets.xml");
+                foreach (var sheet in new[] { "out1.pdf", "out2.pdf" })
+                {
+                    var reader = new PdfReader(folder.File(Path.Combine("sheets", sheet)));
+                    Assert.Equal(1, reader.NumberOfPages);
+                    Assert.Equal(400f, reader.GetPageSize(1).Width);
+                }
+                Assert.False(File.Exists(folder.File("sheets/out3.pdf")));
+            }
+        }
+
+        [Fact]
+        public void GridJobWritesItsFiveLayersToTheNamedOutputFile()
+        {
+            using (var folder = new WorkFolder("006"))
+            {
+                Run("grid.xml");
+                var reader = new PdfReader(folder.File("grid.pdf"));
+                Assert.Equal(1, reader.NumberOfPages);
+                Assert.Equal(700f, reader.GetPageSize(1).Width);
+                Assert.Equal(new[] { "Artwork", "Background", "Kiss-cut", "Register", "Thru-cut" }, Layers(reader));
+            }
+        }
+
+        [Fact]
+        public void BadArgumentsAndMissingJobFileAreReportedOnStderr()
+        {
+            using (new WorkFolder())
+            {
+                Assert.Equal("ERROR:Bad Arguments. a.xml b.xml", Run("a.xml", "b.xml").Trim());
+                Assert.Equal("ERROR:Bad Arguments.", Run().Trim());
+                Assert.Equal("ERROR:Bad input file.", Run("missing.xml").Trim());
+            }
+        }
+    }
+}
