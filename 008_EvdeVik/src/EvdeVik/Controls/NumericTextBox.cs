@@ -9,9 +9,6 @@ using System.Windows.Threading;
 using EvdeVik.Utilities;
 using EvdeVik.Properties;
 
-// The template of NumericTextBox is in Themes/Generic.xaml of this assembly.
-[assembly: ThemeInfo(ResourceDictionaryLocation.None, ResourceDictionaryLocation.SourceAssembly)]
-
 namespace EvdeVik.Controls
 {
   /// <summary>
