@@ -3,7 +3,9 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Xml;
 using System.Xml.Linq;
+using System.Globalization;
 
 namespace EvdeVik.Utilities.Serialization {
     public enum SerialDirection {
@@ -349,13 +351,200 @@ namespace EvdeVik.Utilities.Serialization {
         public SerializeMembers Members { get; }
     }
 
+    /// <summary>
+    /// Writes an object graph as XML and reads it back, following the attributes of Attributes.cs:
+    /// fields by default (FieldCaller.IsSerializable), [SerializeMember] to add or drop a member,
+    /// [SerializeMembers] for the member kinds of a class, [SerializeBaseClass] to go on into the
+    /// base class, [SerializeBaseCollection] for the items of a collection class. An object whose
+    /// type is not the declared one keeps its type in a "type" attribute.
+    /// </summary>
     public class Serializer<T> {
+        public Serializer() : this(new SerializerSettings()) {
+        }
+
+        public Serializer(SerializerSettings settings) {
+            Settings = settings;
+        }
+
+        public SerializerSettings Settings { get; set; }
+
         public string Serialize(T o) {
-            throw new NotImplementedException();
+            SerializingElement root = new SerializingElement(typeof(T).Name);
+            Write(root, o, typeof(T));
+            return root.ToString();
         }
 
         public T Deserialize(string xml) {
-            throw new NotImplementedException();
+            return (T)Read(new SerializingElement(XElement.Parse(xml)), typeof(T));
+        }
+
+        static bool IsText(Type t) {
+            return t.IsPrimitive || t.IsEnum || t == typeof(string) || t == typeof(decimal) || t == typeof(DateTime) || t == typeof(Guid);
+        }
+
+        static Type Generic(Type t, Type definition) {
+            return t.GetInterfaces().Concat(new[] { t }).FirstOrDefault(i => i.IsGenericType && i.GetGenericTypeDefinition() == definition);
+        }
+
+        static AttributeHelper Helper<K>(Dictionary<K, AttributeHelper> cache, K member) where K : MemberInfo {
+            AttributeHelper helper;
+            if (!cache.TryGetValue(member, out helper)) {
+                helper = new AttributeHelper(member);
+                cache[member] = helper;
+            }
+            return helper;
+        }
+
+        /// <summary>
+        /// The members to write for type t, from t down its base classes as far as
+        /// [SerializeBaseClass] allows; framework classes are never entered.
+        /// </summary>
+        IEnumerable<MemberInfo> Members(Type t) {
+            bool collection = Generic(t, typeof(ICollection<>)) != null;
+            for (Type c = t; c != null && !c.FullName.StartsWith("System."); c = c.BaseType) {
+                AttributeHelper type = Helper(SerializerCache.TypeAttributeCache, c);
+                MemberTypes level = type.Members != null ? type.Members.SerializeMemberLevel
+                    : collection ? Settings.CollectionMemberFlags : Settings.MemberFlags;
+                foreach (FieldInfo f in c.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
+                    SerializeMember mark = Helper(SerializerCache.FieldAttributeCache, f).Member;
+                    if (mark != null ? mark.Serialize : (level & MemberTypes.Fields) != 0 && FieldCaller.IsSerializable(f) && !typeof(Delegate).IsAssignableFrom(f.FieldType))
+                        yield return f;
+                }
+                IEnumerable<PropertyInfo> properties;
+                if (!SerializerCache.PropertiesCache.TryGetValue(c, out properties)) {
+                    properties = c.GetProperties(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+                        .Where(p => p.CanRead && p.CanWrite && p.GetIndexParameters().Length == 0).ToList();
+                    SerializerCache.PropertiesCache[c] = properties;
+                }
+                foreach (PropertyInfo p in properties) {
+                    SerializeMember mark = Helper(SerializerCache.PropertyAttributeCache, p).Member;
+                    if (mark != null ? mark.Serialize : (level & MemberTypes.Properties) != 0 && p.GetGetMethod() != null)
+                        yield return p;
+                }
+                if (!(type.BaseClass != null ? type.BaseClass.Serialize : Settings.SerializeBaseClass))
+                    break;
+            }
+        }
+
+        bool ItemsSerialized(Type t) {
+            AttributeHelper type = Helper(SerializerCache.TypeAttributeCache, t);
+            return type.BaseCollection != null ? type.BaseCollection.Serialize : Settings.SerializeBaseCollection;
+        }
+
+        void Write(SerializingElement element, object o, Type declared) {
+            if (o == null) {
+                element.Add(new SerializingAttribute("null", "true"));
+                return;
+            }
+            Type t = o.GetType();
+            if (t != declared)
+                element.Add(new SerializingAttribute("type", t.FullName));
+            if (IsText(t)) {
+                element.Value = o is double ? ((double)o).ToString("R", CultureInfo.InvariantCulture)
+                    : o is float ? ((float)o).ToString("R", CultureInfo.InvariantCulture)
+                    : Convert.ToString(o, CultureInfo.InvariantCulture);
+                return;
+            }
+            foreach (MemberInfo m in Members(t)) {
+                FieldInfo f = m as FieldInfo;
+                PropertyInfo p = m as PropertyInfo;
+                SerializingElement child = new SerializingElement(XmlConvert.EncodeLocalName(m.Name));
+                Write(child, f != null ? f.GetValue(o) : p.GetValue(o, null), f != null ? f.FieldType : p.PropertyType);
+                element.Add(child);
+            }
+            Type dictionary = Generic(t, typeof(IDictionary<,>));
+            Type collection = Generic(t, typeof(ICollection<>));
+            if (collection != null && ItemsSerialized(t)) {
+                foreach (object item in (System.Collections.IEnumerable)o) {
+                    SerializingElement child = new SerializingElement("Item");
+                    if (dictionary != null) {
+                        Type[] kv = dictionary.GetGenericArguments();
+                        SerializingElement key = new SerializingElement("Key"), value = new SerializingElement("Value");
+                        Write(key, item.GetType().GetProperty("Key").GetValue(item, null), kv[0]);
+                        Write(value, item.GetType().GetProperty("Value").GetValue(item, null), kv[1]);
+                        child.Add(key);
+                        child.Add(value);
+                    } else {
+                        Write(child, item, collection.GetGenericArguments()[0]);
+                    }
+                    element.Add(child);
+                }
+            }
+        }
+
+        static Type FindType(string name, Type declared) {
+            return declared.Assembly.GetType(name) ?? Type.GetType(name)
+                ?? AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(name)).FirstOrDefault(x => x != null)
+                ?? throw new TypeLoadException(name);
+        }
+
+        static readonly Dictionary<Type, List<object>> SharedCache = new Dictionary<Type, List<object>>();
+
+        /// <summary>
+        /// The program keeps shared instances in static classes (MeasurementTypes.Length ...) and
+        /// compares them by reference, so an object equal to one of them is read back as it.
+        /// </summary>
+        static object Shared(object o) {
+            Type t = o.GetType();
+            List<object> shared;
+            if (!SharedCache.TryGetValue(t, out shared)) {
+                Type[] types;
+                try { types = t.Assembly.GetTypes(); } catch (ReflectionTypeLoadException e) { types = e.Types; }
+                shared = types.Where(s => s != null && s.IsAbstract && s.IsSealed && s.Namespace == t.Namespace)
+                    .SelectMany(s => s.GetFields(BindingFlags.Public | BindingFlags.Static))
+                    .Where(f => f.IsInitOnly && f.FieldType == t).Select(f => f.GetValue(null)).ToList();
+                SharedCache[t] = shared;
+            }
+            return shared.FirstOrDefault(o.Equals) ?? o;
+        }
+
+        object Read(SerializingElement element, Type declared) {
+            SerializingAttribute attribute = element.Attribute("null");
+            if (attribute != null && attribute.Value == "true")
+                return null;
+            attribute = element.Attribute("type");
+            Type t = attribute != null ? FindType(attribute.Value, declared) : declared;
+            if (t.IsEnum)
+                return Enum.Parse(t, element.Value);
+            if (IsText(t))
+                return t == typeof(Guid) ? new Guid(element.Value) : Convert.ChangeType(element.Value, t, CultureInfo.InvariantCulture);
+            object o = Activator.CreateInstance(t, true);
+            // Members are matched by name, in order, so a base class field with the same name as
+            // one of a derived class takes the next element of that name.
+            Dictionary<string, Queue<SerializingElement>> children = new Dictionary<string, Queue<SerializingElement>>();
+            foreach (SerializingElement child in element.Elements()) {
+                if (!children.ContainsKey(child.Name))
+                    children[child.Name] = new Queue<SerializingElement>();
+                children[child.Name].Enqueue(child);
+            }
+            foreach (MemberInfo m in Members(t)) {
+                Queue<SerializingElement> queue;
+                if (!children.TryGetValue(XmlConvert.EncodeLocalName(m.Name), out queue) || queue.Count == 0)
+                    continue;
+                FieldInfo f = m as FieldInfo;
+                PropertyInfo p = m as PropertyInfo;
+                object value = Read(queue.Dequeue(), f != null ? f.FieldType : p.PropertyType);
+                if (f != null)
+                    f.SetValue(o, value);
+                else
+                    p.SetValue(o, value, null);
+            }
+            Type dictionary = Generic(t, typeof(IDictionary<,>));
+            Type collection = Generic(t, typeof(ICollection<>));
+            if (collection != null && ItemsSerialized(t)) {
+                Type[] types = (dictionary ?? collection).GetGenericArguments();
+                // The class's own Add is called, so a collection that hides Add keeps its rules.
+                MethodInfo add = t.GetMethod("Add", types) ?? collection.GetMethod("Add");
+                Queue<SerializingElement> items;
+                if (children.TryGetValue("Item", out items)) {
+                    foreach (SerializingElement item in items) {
+                        add.Invoke(o, dictionary != null
+                            ? new[] { Read(item.Element("Key"), types[0]), Read(item.Element("Value"), types[1]) }
+                            : new[] { Read(item, types[0]) });
+                    }
+                }
+            }
+            return Shared(o);
         }
     }
 }
