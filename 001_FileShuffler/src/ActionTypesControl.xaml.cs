@@ -6,12 +6,10 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Documents;
 using System.Windows.Shapes;
-using FileShuffler.DataModels;
 using Brarenix.Localize;
 using System.Reflection;
 using System.IO;
 using Point = System.Drawing.Point;
-using FileShuffler.HelpFunctions;
 using System.Text;
 using System.Xml.Linq;
 

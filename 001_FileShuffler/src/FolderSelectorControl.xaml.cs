@@ -50,9 +50,9 @@ namespace FileShuffler
                 first = false;
             }
 
-            // The outer grid's row 6 holds this panel; its height is set to rowHeight per row,
+            // The outer grid's row 4 holds this panel; its height is set to rowHeight per row,
             // e.g. 3 rows give 150.
-            ruleWin.TheGrid.RowDefinitions[6].Height = new System.Windows.GridLength(rowHeight * textboxes.Count);
+            ruleWin.TheGrid.RowDefinitions[4].Height = new System.Windows.GridLength(rowHeight * textboxes.Count);
         }
 
         void Browse_Folder(object sender, RoutedEventArgs e)
@@ -196,8 +196,8 @@ namespace FileShuffler
 
             // ActualHeight is used rather than Height, so the outer row grows by rowHeight from
             // its rendered size.
-            double h = ruleWin.TheGrid.RowDefinitions[6].ActualHeight;
-            ruleWin.TheGrid.RowDefinitions[6].Height = new System.Windows.GridLength(h + rowHeight);
+            double h = ruleWin.TheGrid.RowDefinitions[4].ActualHeight;
+            ruleWin.TheGrid.RowDefinitions[4].Height = new System.Windows.GridLength(h + rowHeight);
         }
 
         void Remove_Folder(object sender, RoutedEventArgs e)
@@ -266,7 +266,7 @@ namespace FileShuffler
             }
 
             // This overwrites the growth that each Add_FolderRow call added during the rebuild.
-            ruleWin.TheGrid.RowDefinitions[6].Height = new System.Windows.GridLength(rowHeight * textboxes.Count);
+            ruleWin.TheGrid.RowDefinitions[4].Height = new System.Windows.GridLength(rowHeight * textboxes.Count);
         }
 
         private void OpenUserPasswordWindow(object sender, RoutedEventArgs e)

@@ -163,9 +163,8 @@ namespace FileShuffler
                             wh = true;
                         }
                     }
-                    // Rule ids are used only when there is a nonzero first transaction id too; ids
-                    // are integers joined into the SQL, e.g. "in ( 3,7) ".
-                    if (transaction_ids.Count > 0 && transaction_ids[0] != 0 && rule_ids.Count > 0)
+                    // Rule ids are integers joined into the SQL, e.g. "in ( 3,7) ".
+                    if (rule_ids.Count > 0)
                     {
                         StringBuilder rids = new StringBuilder();
                         foreach (int id in rule_ids)

@@ -1,6 +1,5 @@
 using Brarenix.Localize;
 using FileShuffler.Properties;
-using FileShuffler.Rules_Components;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -16,7 +15,6 @@ using System.Windows.Interop;
 using System.Windows.Threading;
 using System.Windows.Media;
 using NotifyIcon = System.Windows.Forms.NotifyIcon;
-using FileShuffler.Classes;
 
 namespace FileShuffler {
     /// <summary>
@@ -338,7 +336,6 @@ namespace FileShuffler {
                     log.Note = "RunProcess is Locked";
                     Log.Add(log);
                     processRunning = false;
-                    mutex_automaticProcess.ReleaseMutex();
                     e.Cancel = true;
                     return;
                 }
@@ -499,14 +496,13 @@ namespace FileShuffler {
             {
                 if (e.Key == Key.Return || e.Key == Key.Tab || e.Key == Key.Return)
                 {
-                    // The barcode is read under mutex_KeyBarcode. The scanner box text, not this
-                    // buffer, is what gets passed on below.
+                    // The barcode is read under mutex_KeyBarcode and passed on below.
                     mutex_KeyBarcode.WaitOne();
                     var barcode = _barcode.ToString();
                     mutex_KeyBarcode.ReleaseMutex();
                     // Wait till curent process is done
                     while (processRunning);
-                    OpenScanBarcodeWindow(logsControl.Scanner.Text.Normalize());
+                    OpenScanBarcodeWindow(barcode.Normalize());
                     _barcode.Clear();
                     return;
                 }

@@ -317,7 +317,7 @@ namespace FileShuffler
             }
 
             // get the list of rules that have a manual process type
-            List<Rule> rules = Rule.GetAllForProcessing("manual");
+            List<Rule> rules = Rule.GetAllForProcessing("manual", 0);
 
             // There is a 1 second cool down for each rule since it was last processed before
             // another file will be processed by that rule again.
@@ -1810,7 +1810,7 @@ namespace FileShuffler
                                         {
                                             try
                                             {
-                                                string tmp_result_file = mainWin.localPathTempPath + "tmpPDF-" + ProcessedFile.RandomString(10) + ".xml";
+                                                string tmp_result_file = mainWin.localPathTempPath + "tmpPDF-" + ProcessedFile.RandomString(10, false) + ".xml";
                                                 Process cmd = new Process();
                                                 ProcessStartInfo cmd_start = new ProcessStartInfo();
                                                 cmd_start.WindowStyle = ProcessWindowStyle.Hidden;
@@ -2318,7 +2318,7 @@ namespace FileShuffler
             {
                 // Each archive goes into its own random folder under the temp path, so entries
                 // with the same name in different archives do not collide.
-                string unzipDir = mainWin.localPathTempPath + "ajs-" + ProcessedFile.RandomString(10) + "\\";
+                string unzipDir = mainWin.localPathTempPath + "ajs-" + ProcessedFile.RandomString(10, false) + "\\";
                 if (!Directory.Exists(unzipDir))
                 {
                     Directory.CreateDirectory(unzipDir);

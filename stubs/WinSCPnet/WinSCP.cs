@@ -1,0 +1,156 @@
+// Stand-in for the WinSCP .NET assembly (WinSCPnet, which drives the Windows-only WinSCP.exe; not served).
+// Written from FileShuffler's calls only (SFTP sessions: open, list, fetch, scan the host key); the SSH work is
+// handed to the served SSH.NET. Host keys are checked against SshHostKeyFingerprint as WinSCP writes it:
+// "<key type> <bits> <SHA-256 base64 or MD5 hex>".
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Renci.SshNet;
+using Renci.SshNet.Common;
+
+namespace WinSCP
+{
+    public enum Protocol { Sftp }
+
+    public enum TransferMode { Automatic }
+
+    public sealed class SessionOptions
+    {
+        public Protocol Protocol { get; set; }
+        public string HostName { get; set; }
+        public int PortNumber { get; set; }
+        public string UserName { get; set; }
+        public string Password { get; set; }
+        public string SshPrivateKeyPath { get; set; }
+        public string SshHostKeyFingerprint { get; set; }
+
+        internal SftpClient CreateClient(Action<HostKeyEventArgs> onHostKey)
+        {
+            var methods = new List<AuthenticationMethod>();
+            if (!string.IsNullOrEmpty(SshPrivateKeyPath))
+                methods.Add(new PrivateKeyAuthenticationMethod(UserName, new PrivateKeyFile(SshPrivateKeyPath)));
+            methods.Add(new PasswordAuthenticationMethod(UserName, Password ?? ""));
+            var client = new SftpClient(new ConnectionInfo(HostName, PortNumber > 0 ? PortNumber : 22, UserName ?? "", methods.ToArray()));
+            client.HostKeyReceived += (s, e) => onHostKey(e);
+            return client;
+        }
+
+        // The WinSCP host name may carry its port ("host:2222"); a Uri's Host never does, so the port is taken
+        // from the SFTP URL's authority where the caller builds it (see Session.Open).
+    }
+
+    public sealed class TransferOptions
+    {
+        public TransferMode TransferMode { get; set; }
+    }
+
+    public sealed class RemoteFileInfo
+    {
+        public string Name { get; internal set; }
+        public bool IsDirectory { get; internal set; }
+        public DateTime LastWriteTime { get; internal set; }
+    }
+
+    public sealed class RemoteDirectoryInfo
+    {
+        public List<RemoteFileInfo> Files { get; } = new List<RemoteFileInfo>();
+    }
+
+    public sealed class TransferEventArgs
+    {
+        public string FileName { get; internal set; }
+        public Exception Error { get; internal set; }
+    }
+
+    public sealed class TransferOperationResult
+    {
+        public List<TransferEventArgs> Transfers { get; } = new List<TransferEventArgs>();
+        public List<Exception> Failures { get; } = new List<Exception>();
+        public bool IsSuccess => Failures.Count == 0;
+
+        /// <summary>Throws the first failure, if any transfer failed.</summary>
+        public void Check()
+        {
+            if (!IsSuccess) throw new SessionRemoteException(Failures[0].Message, Failures[0]);
+        }
+    }
+
+    public class SessionRemoteException : Exception
+    {
+        public SessionRemoteException(string message, Exception inner = null) : base(message, inner) { }
+    }
+
+    public sealed class Session : IDisposable
+    {
+        private SftpClient client;
+
+        public void Open(SessionOptions options)
+        {
+            if (string.IsNullOrEmpty(options.SshHostKeyFingerprint))
+                throw new ArgumentException("SessionOptions.SshHostKeyFingerprint is not set");
+            string expected = Last(options.SshHostKeyFingerprint);
+            client = options.CreateClient(e => e.CanTrust =
+                Last(e.FingerPrintSHA256) == expected || string.Equals(e.FingerPrintMD5, expected, StringComparison.OrdinalIgnoreCase));
+            try { client.Connect(); }
+            catch (Exception ex) { Dispose(); throw new SessionRemoteException(ex.Message, ex); }
+        }
+
+        public RemoteDirectoryInfo ListDirectory(string path)
+        {
+            var info = new RemoteDirectoryInfo();
+            foreach (var f in client.ListDirectory(path))
+                info.Files.Add(new RemoteFileInfo { Name = f.Name, IsDirectory = f.IsDirectory, LastWriteTime = f.LastWriteTime });
+            return info;
+        }
+
+        /// <summary>Downloads a remote file (a trailing "/" is allowed) or the files of a remote directory; a local
+        /// path that is an existing folder or ends with a separator receives the files under their own names.</summary>
+        public TransferOperationResult GetFiles(string remotePath, string localPath, bool remove = false, TransferOptions options = null)
+        {
+            var result = new TransferOperationResult();
+            string remote = remotePath.Length > 1 ? remotePath.TrimEnd('/') : remotePath;
+            bool toFolder = Directory.Exists(localPath) || localPath.EndsWith("/") || localPath.EndsWith("\\");
+            IEnumerable<string> files = client.GetAttributes(remote).IsDirectory
+                ? client.ListDirectory(remote).Where(f => f.IsRegularFile).Select(f => f.FullName).ToList()
+                : new List<string> { remote };
+            foreach (var file in files)
+            {
+                string target = toFolder || files.Count() > 1 ? Path.Combine(localPath, Path.GetFileName(file)) : localPath;
+                try
+                {
+                    using (var stream = File.Create(target)) client.DownloadFile(file, stream);
+                    if (remove) client.DeleteFile(file);
+                    result.Transfers.Add(new TransferEventArgs { FileName = file });
+                }
+                catch (Exception ex) { result.Failures.Add(ex); }
+            }
+            return result;
+        }
+
+        /// <summary>The server's host key fingerprint as "type bits hash", algorithm "SHA-256" or "MD5"; no login.</summary>
+        public string ScanFingerprint(SessionOptions options, string algorithm)
+        {
+            string fingerprint = null;
+            using (var probe = options.CreateClient(e =>
+            {
+                fingerprint = e.HostKeyName + " " + e.KeyLength + " " + (algorithm == "MD5" ? e.FingerPrintMD5 : e.FingerPrintSHA256);
+                e.CanTrust = false;
+            }))
+            {
+                try { probe.Connect(); } catch (Exception ex) { if (fingerprint == null) throw new SessionRemoteException(ex.Message, ex); }
+            }
+            return fingerprint;
+        }
+
+        private static string Last(string fingerprint) => (fingerprint ?? "").Trim().Split(' ').Last().TrimEnd('=');
+
+        public void Dispose()
+        {
+            if (client == null) return;
+            if (client.IsConnected) client.Disconnect();
+            client.Dispose();
+            client = null;
+        }
+    }
+}
