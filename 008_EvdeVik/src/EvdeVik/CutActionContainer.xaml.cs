@@ -17,6 +17,7 @@ namespace EvdeVik
         /// </summary>
         public CutActionContainer(int nDisplayUnit, int nDecimalPlaces)
         {
+            InitializeComponent();
             DataContext = this;
             _cutActionPage = new CutActionPage(nDisplayUnit, nDecimalPlaces);
             _cutActionPage.WindowStyle = WindowStyle.ToolWindow;

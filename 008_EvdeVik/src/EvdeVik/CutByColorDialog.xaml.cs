@@ -23,6 +23,7 @@ namespace EvdeVik
 
         public CutByColorDialog()
         {
+            InitializeComponent();
             // The XAML bindings resolve against the page itself, so Colors must stay a public
             // property.
             DataContext = this;

@@ -1,12 +1,10 @@
 using System;
 using System.Windows;
-using EvdeVik.Rendering;
 using EvdeVik.Properties;
 using System.IO;
 using EvdeVik.Utilities.Serialization;
 using System.Net.Sockets;
 using EvdeVik.Utilities;
-using EvdeVik.Licenses;
 using EvdeVik.Cutting;
 using Cutting;
 
@@ -39,7 +37,7 @@ namespace EvdeVik.Cutting
         private WeedBorderBase m_HorizontalScore = new WeedBorderBase();
         private WeedBorderBase m_TileWeedLine = new WeedBorderBase();
         private ResolutionBase m_Resolution = new ResolutionBase();
-        private ProcessDatabase.ProcessCondition m_Globals = new ProcessDatabase.ProcessCondition();
+        private global::Cutting.ProcessDatabase.ProcessCondition m_Globals = new global::Cutting.ProcessDatabase.ProcessCondition();
         private TemplateCutBase m_Template = new TemplateCutBase();
 
         public ColorActionList ColorActions
@@ -102,7 +100,7 @@ namespace EvdeVik.Cutting
             set { m_Resolution = value; }
         }
 
-        public ProcessDatabase.ProcessCondition Globals
+        public global::Cutting.ProcessDatabase.ProcessCondition Globals
         {
             get { return m_Globals; }
             set { m_Globals = value; }
@@ -150,7 +148,7 @@ namespace EvdeVik.Cutting
             m_TileWeedLine = new WeedBorderBase(from.TileWeedLine);
             m_VerticalScore = new WeedBorderBase(from.VerticalScore);
             m_Resolution = new ResolutionBase(from.Resolution);
-            m_Globals = new ProcessDatabase.ProcessCondition(from.Globals);
+            m_Globals = new global::Cutting.ProcessDatabase.ProcessCondition(from.Globals);
             m_Template = new TemplateCutBase(from.Template);
         }
 

@@ -22,10 +22,10 @@ namespace EvdeVik.Utilities {
                     return actionType == ActionEnum.Types.FOIL_COLOR ?
                         Visibility.Visible : Visibility.Hidden;
                 case "action_unspecified":
-                    return actionType == ActionEnum.Types.UNDEFINED ?
+                    return actionType == ActionEnum.Types.UNSPECIFIED ?
                         Visibility.Visible : Visibility.Hidden;
                 case "action_unspecified_inverted":
-                    return actionType == ActionEnum.Types.UNDEFINED ?
+                    return actionType == ActionEnum.Types.UNSPECIFIED ?
                         Visibility.Hidden : Visibility.Visible;
                 // An unknown parameter yields Collapsed, never Visible, so a mistyped key hides
                 // the element and frees its space.

@@ -61,7 +61,7 @@ namespace EvdeVik.Utilities {
         /// </summary>
         /// <typeparam name="T">Type of the parent to look for</typeparam>
         /// <param name="container">Child control reference to look from</param>
-        public static T FindParentByType<T>(Visual container)
+        public static T FindParentByType<T>(this Visual container)
             where T : class {
             // Starts at the parent, so the container itself never matches even when it is a T. A
             // null container throws inside VisualTreeHelper.
