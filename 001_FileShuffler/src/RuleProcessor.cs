@@ -642,35 +642,35 @@ namespace FileShuffler
                                                     case 1:
                                                         if (filename.ToLower().IndexOf(ruleCondition.Text.ToLower()) > -1)
                                                         {
-                                                            _files_.Add(new ShufflerFile(remotePath + filename, username, password, folder.SshHostKeyFingerprint, private_key_file, filenames_modified_time[i]));
+                                                            _files_.Add(new ShufflerFile(remotePath + filename, username, password, folder.SshHostKeyFingerprint, private_key_file, filenames_modified_time[filenames.IndexOf(filename)]));
                                                             i++;
                                                         }
                                                         break;
                                                     case 2:
                                                         if (file.ToLower() == ruleCondition.Text.ToLower())
                                                         {
-                                                            _files_.Add(new ShufflerFile(remotePath + filename, username, password, folder.SshHostKeyFingerprint, private_key_file, filenames_modified_time[i]));
+                                                            _files_.Add(new ShufflerFile(remotePath + filename, username, password, folder.SshHostKeyFingerprint, private_key_file, filenames_modified_time[filenames.IndexOf(filename)]));
                                                             i++;
                                                         }
                                                         break;
                                                     case 3:
                                                         if (filename.ToLower().StartsWith(ruleCondition.Text.ToLower()))
                                                         {
-                                                            _files_.Add(new ShufflerFile(remotePath + filename, username, password, folder.SshHostKeyFingerprint, private_key_file, filenames_modified_time[i]));
+                                                            _files_.Add(new ShufflerFile(remotePath + filename, username, password, folder.SshHostKeyFingerprint, private_key_file, filenames_modified_time[filenames.IndexOf(filename)]));
                                                             i++;
                                                         }
                                                         break;
                                                     case 4:
                                                         if (file.ToLower().EndsWith(ruleCondition.Text.ToLower()))
                                                         {
-                                                            _files_.Add(new ShufflerFile(remotePath + filename, username, password, folder.SshHostKeyFingerprint, private_key_file, filenames_modified_time[i]));
+                                                            _files_.Add(new ShufflerFile(remotePath + filename, username, password, folder.SshHostKeyFingerprint, private_key_file, filenames_modified_time[filenames.IndexOf(filename)]));
                                                             i++;
                                                         }
                                                         break;
                                                     case 5:
                                                         if (file.ToLower().IndexOf(ruleCondition.Text.ToLower()) == -1)
                                                         {
-                                                            _files_.Add(new ShufflerFile(remotePath + filename, username, password, folder.SshHostKeyFingerprint, private_key_file, filenames_modified_time[i]));
+                                                            _files_.Add(new ShufflerFile(remotePath + filename, username, password, folder.SshHostKeyFingerprint, private_key_file, filenames_modified_time[filenames.IndexOf(filename)]));
                                                             i++;
                                                         }
                                                         break;
@@ -702,7 +702,7 @@ namespace FileShuffler
 
                                                     if (extension.ToLower() == search)
                                                     {
-                                                        _files_.Add(new ShufflerFile(remotePath + filename, username, password, folder.SshHostKeyFingerprint, private_key_file, filenames_modified_time[i]));
+                                                        _files_.Add(new ShufflerFile(remotePath + filename, username, password, folder.SshHostKeyFingerprint, private_key_file, filenames_modified_time[filenames.IndexOf(filename)]));
                                                         i++;
                                                     }
                                                 }
@@ -764,7 +764,7 @@ namespace FileShuffler
                                                     // are kept.
                                                     if (lastModified < from_date && lastModified <= to_date)
                                                     {
-                                                        _files_.Add(new ShufflerFile(remotePath + filename, username, password, folder.SshHostKeyFingerprint, private_key_file, filenames_modified_time[i]));
+                                                        _files_.Add(new ShufflerFile(remotePath + filename, username, password, folder.SshHostKeyFingerprint, private_key_file, filenames_modified_time[filenames.IndexOf(filename)]));
                                                         i++;
                                                     }
                                                 }
@@ -772,7 +772,7 @@ namespace FileShuffler
                                                 {
                                                     if (lastModified > from_date && lastModified <= to_date)
                                                     {
-                                                        _files_.Add(new ShufflerFile(remotePath + filename, username, password, folder.SshHostKeyFingerprint, private_key_file, filenames_modified_time[i]));
+                                                        _files_.Add(new ShufflerFile(remotePath + filename, username, password, folder.SshHostKeyFingerprint, private_key_file, filenames_modified_time[filenames.IndexOf(filename)]));
                                                         i++;
                                                     }
                                                 }
@@ -789,35 +789,35 @@ namespace FileShuffler
                                                     case 1:
                                                         if (filename.ToLower().IndexOf(barcode.ToLower()) > -1)
                                                         {
-                                                            _files_.Add(new ShufflerFile(remotePath + filename, username, password, folder.SshHostKeyFingerprint, private_key_file, filenames_modified_time[i]));
+                                                            _files_.Add(new ShufflerFile(remotePath + filename, username, password, folder.SshHostKeyFingerprint, private_key_file, filenames_modified_time[filenames.IndexOf(filename)]));
                                                             i++;
                                                         }
                                                         break;
                                                     case 2:
                                                         if (file.ToLower() == barcode.ToLower())
                                                         {
-                                                            _files_.Add(new ShufflerFile(remotePath + filename, username, password, folder.SshHostKeyFingerprint, private_key_file, filenames_modified_time[i]));
+                                                            _files_.Add(new ShufflerFile(remotePath + filename, username, password, folder.SshHostKeyFingerprint, private_key_file, filenames_modified_time[filenames.IndexOf(filename)]));
                                                             i++;
                                                         }
                                                         break;
                                                     case 3:
                                                         if (filename.ToLower().StartsWith(barcode.ToLower()))
                                                         {
-                                                            _files_.Add(new ShufflerFile(remotePath + filename, username, password, folder.SshHostKeyFingerprint, private_key_file, filenames_modified_time[i]));
+                                                            _files_.Add(new ShufflerFile(remotePath + filename, username, password, folder.SshHostKeyFingerprint, private_key_file, filenames_modified_time[filenames.IndexOf(filename)]));
                                                             i++;
                                                         }
                                                         break;
                                                     case 4:
                                                         if (file.ToLower().EndsWith(barcode.ToLower()))
                                                         {
-                                                            _files_.Add(new ShufflerFile(remotePath + filename, username, password, folder.SshHostKeyFingerprint, private_key_file, filenames_modified_time[i]));
+                                                            _files_.Add(new ShufflerFile(remotePath + filename, username, password, folder.SshHostKeyFingerprint, private_key_file, filenames_modified_time[filenames.IndexOf(filename)]));
                                                             i++;
                                                         }
                                                         break;
                                                     case 5:
                                                         if (file.ToLower().IndexOf(barcode.ToLower()) == -1)
                                                         {
-                                                            _files_.Add(new ShufflerFile(remotePath + filename, username, password, folder.SshHostKeyFingerprint, private_key_file, filenames_modified_time[i]));
+                                                            _files_.Add(new ShufflerFile(remotePath + filename, username, password, folder.SshHostKeyFingerprint, private_key_file, filenames_modified_time[filenames.IndexOf(filename)]));
                                                             i++;
                                                         }
                                                         break;
@@ -851,7 +851,7 @@ namespace FileShuffler
 
                                                     if (extension.ToLower() == "pdf")
                                                     {
-                                                        ShufflerFile _file_ = new ShufflerFile(remotePath + filename, username, password, folder.SshHostKeyFingerprint, private_key_file, filenames_modified_time[i]);
+                                                        ShufflerFile _file_ = new ShufflerFile(remotePath + filename, username, password, folder.SshHostKeyFingerprint, private_key_file, filenames_modified_time[filenames.IndexOf(filename)]);
                                                         _file_.pdfPageCount = pdf_page_split;
                                                         _file_.IsPDFSplit = true;
                                                         _files_.Add(_file_);
