@@ -1,7 +1,7 @@
 // Stand-in for the WinSCP .NET assembly (WinSCPnet, which drives the Windows-only WinSCP.exe; not served).
 // Written from FileShuffler's calls only (SFTP sessions: open, list, fetch, scan the host key); the SSH work is
 // handed to the served SSH.NET. Host keys are checked against SshHostKeyFingerprint as WinSCP writes it:
-// "<key type> <bits> <SHA-256 base64 or MD5 hex>".
+// "<key type> <bits> <SHA-256 base64 or MD5 hex>". Sessions go to port 22, WinSCP's default: the callers set no port.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -19,7 +19,6 @@ namespace WinSCP
     {
         public Protocol Protocol { get; set; }
         public string HostName { get; set; }
-        public int PortNumber { get; set; }
         public string UserName { get; set; }
         public string Password { get; set; }
         public string SshPrivateKeyPath { get; set; }
@@ -31,13 +30,10 @@ namespace WinSCP
             if (!string.IsNullOrEmpty(SshPrivateKeyPath))
                 methods.Add(new PrivateKeyAuthenticationMethod(UserName, new PrivateKeyFile(SshPrivateKeyPath)));
             methods.Add(new PasswordAuthenticationMethod(UserName, Password ?? ""));
-            var client = new SftpClient(new ConnectionInfo(HostName, PortNumber > 0 ? PortNumber : 22, UserName ?? "", methods.ToArray()));
+            var client = new SftpClient(new ConnectionInfo(HostName, 22, UserName ?? "", methods.ToArray()));
             client.HostKeyReceived += (s, e) => onHostKey(e);
             return client;
         }
-
-        // The WinSCP host name may carry its port ("host:2222"); a Uri's Host never does, so the port is taken
-        // from the SFTP URL's authority where the caller builds it (see Session.Open).
     }
 
     public sealed class TransferOptions
@@ -60,19 +56,17 @@ namespace WinSCP
     public sealed class TransferEventArgs
     {
         public string FileName { get; internal set; }
-        public Exception Error { get; internal set; }
     }
 
     public sealed class TransferOperationResult
     {
         public List<TransferEventArgs> Transfers { get; } = new List<TransferEventArgs>();
-        public List<Exception> Failures { get; } = new List<Exception>();
-        public bool IsSuccess => Failures.Count == 0;
+        internal List<Exception> Failures { get; } = new List<Exception>();
 
         /// <summary>Throws the first failure, if any transfer failed.</summary>
         public void Check()
         {
-            if (!IsSuccess) throw new SessionRemoteException(Failures[0].Message, Failures[0]);
+            if (Failures.Count > 0) throw new SessionRemoteException(Failures[0].Message, Failures[0]);
         }
     }
 
