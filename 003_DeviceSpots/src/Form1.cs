@@ -74,7 +74,7 @@ namespace DeviceSpots
 
             mcurrentshort = myshorty[ComboBox1.SelectedIndex];
             ComboBox2.Items.Clear();
-            var fn = MyRootPath + "PDF\\Resource\\SpotDevice\\" + mcurrentshort + ".xml";
+            var fn = MyRootPath + "PDF/Resource/SpotDevice/" + mcurrentshort + ".xml";
             // Cleared first so tables read for the previous printer are not merged into the new
             // one.
             FileStuff.Tables.Clear();
@@ -229,12 +229,11 @@ namespace DeviceSpots
                     var nod2 = Nod2.SelectNodes("SEPARATION/PLANE");
                     foreach (XmlNode nod3 in nod2)
                     {
-                        // The comparison is case sensitive. Only the four CMYK names are skipped,
-                        // so planes named Red, Green or Blue are added again after the RGB base
-                        // inks.
+                        // The comparison is case sensitive. The four CMYK names and inks already
+                        // in the list (such as the RGB base inks) are skipped.
                         var cname = nod3.Attributes.GetNamedItem("name").Value;
                         // Check if the given value is one of the default ones
-                        if ((Operators.CompareString(cname, "Cyan", false) != 0) && (Operators.CompareString(cname, "Magenta", false) != 0) && (Operators.CompareString(cname, "Yellow", false) != 0) && (Operators.CompareString(cname, "Black", false) != 0))
+                        if ((Array.IndexOf(cnod, cname, 1, iS - 1) < 0) && (Operators.CompareString(cname, "Cyan", false) != 0) && (Operators.CompareString(cname, "Magenta", false) != 0) && (Operators.CompareString(cname, "Yellow", false) != 0) && (Operators.CompareString(cname, "Black", false) != 0))
                         {
                             cnod[iS] = cname;
                             iS = iS + 1;
@@ -288,7 +287,7 @@ namespace DeviceSpots
 
             XmlNode node, node3;
             string fname, tStr;
-            var Dir = MyRootPath + "Printers\\";
+            var Dir = MyRootPath + "Printers/";
             // With FileAttribute.Directory, Dir returns files as well as folders. Each call to
             // Dir() without arguments gives the next entry, and an empty string ends the list.
             tStr = FileSystem.Dir(Dir, FileAttribute.Directory);

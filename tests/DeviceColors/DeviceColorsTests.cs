@@ -1,0 +1,64 @@
+using System.Linq;
+using System.Windows.Forms;
+using System.Xml.Linq;
+using Xunit;
+
+namespace Tests.DeviceColors
+{
+    public class DeviceColorsTests
+    {
+        private static string[] Inks(DeviceSpots.Form1 form) =>
+            form.DataGridView3.Columns.Cast<DataGridViewColumn>()
+                .Where(c => c.Visible && c.Name != "name").Select(c => c.HeaderText).ToArray();
+
+        [Fact]
+        public void ListsThePrinterAndItsInkModelsEachInkOnce()
+        {
+            using (new WorkFolder("003"))
+            using (var form = new DeviceSpots.Form1())
+            {
+                form.Show();
+                Assert.Equal(new object[] { "Demo Printer 9000" }, form.ComboBox1.Items.Cast<object>());
+                Assert.Equal(new object[] { "CMYK + Orange Green", "RGB" }, form.ComboBox2.Items.Cast<object>());
+                Assert.Equal(new[] { "Cyan", "Magenta", "Yellow", "Black", "Orange", "Green" }, Inks(form));
+                Assert.Equal("Brand Orange", form.DataGridView3.Rows[0].Cells["name"].Value);
+
+                form.ComboBox2.SelectedIndex = 1;
+                Assert.Equal(new[] { "Red", "Green", "Blue" }, Inks(form));
+            }
+        }
+
+        [Fact]
+        public void SaveWritesTheEditedRecipeToThePrintersFile()
+        {
+            using (var folder = new WorkFolder("003"))
+            using (var form = new DeviceSpots.Form1())
+            {
+                form.Show();
+                form.DataGridView3.Rows[0].Cells["f5"].Value = "75";
+                form.Button1.PerformClick();
+
+                var spot = XDocument.Load(folder.File("PDF/Resource/SpotDevice/DEMO9K.xml")).Root.Elements("SPOT").Single();
+                Assert.Equal("Brand Orange", (string)spot.Attribute("name"));
+                Assert.Equal("75", (string)spot.Attribute("f5"));
+            }
+        }
+
+        [Fact]
+        public void CreateSwatchOpensTheSwatchDialogWithTheModelsInks()
+        {
+            using (new WorkFolder("003"))
+            using (var form = new DeviceSpots.Form1())
+            {
+                form.Show();
+                form.ComboBox2.SelectedIndex = 1;
+                form.Button5.PerformClick();
+
+                var dialog = DeviceSpots.My.MyProject.Forms.Dialog1;
+                Assert.True(dialog.Visible);
+                Assert.Equal(new object[] { "Red", "Green", "Blue" }, dialog.Spot4ComboBox.Items.Cast<object>());
+                dialog.Close();
+            }
+        }
+    }
+}
