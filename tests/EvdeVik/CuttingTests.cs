@@ -97,6 +97,7 @@ namespace Tests.EvdeVik
                 var values = db["PLOTTER ONE"].Conditions[0].ProcessValues;
                 ((DoubleProcessValue)values[0]).DoubleValue = 55.5;
                 ((BooleanProcessValue)values[1]).BooleanValue = false;
+                db["PLOTTER ONE"].Conditions[0].Help = " two\r\nlines ";   // kept as written
 
                 db.SaveDatabase(work.File("process.xml"));
                 var loaded = CutProcessDatabase.LoadDatabase(work.File("process.xml"));

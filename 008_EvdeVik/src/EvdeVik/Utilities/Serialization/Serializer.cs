@@ -369,13 +369,18 @@ namespace EvdeVik.Utilities.Serialization {
         public SerializerSettings Settings { get; set; }
 
         public string Serialize(T o) {
-            SerializingElement root = new SerializingElement(typeof(T).Name);
-            Write(root, o, typeof(T));
-            return root.ToString();
+            XElement root = new XElement(typeof(T).Name, "");
+            Write(new SerializingElement(root), o, typeof(T));
+            // Line breaks inside values are written as character references, so they read back as
+            // they were.
+            System.Text.StringBuilder xml = new System.Text.StringBuilder();
+            using (XmlWriter writer = XmlWriter.Create(xml, new XmlWriterSettings { OmitXmlDeclaration = true, Indent = true, NewLineHandling = NewLineHandling.Entitize }))
+                root.WriteTo(writer);
+            return xml.ToString();
         }
 
         public T Deserialize(string xml) {
-            return (T)Read(new SerializingElement(XElement.Parse(xml)), typeof(T));
+            return (T)Read(new SerializingElement(XElement.Parse(xml, LoadOptions.PreserveWhitespace)), typeof(T));
         }
 
         static bool IsText(Type t) {
