@@ -359,14 +359,7 @@ namespace EvdeVik.Utilities.Serialization {
     /// type is not the declared one keeps its type in a "type" attribute.
     /// </summary>
     public class Serializer<T> {
-        public Serializer() : this(new SerializerSettings()) {
-        }
-
-        public Serializer(SerializerSettings settings) {
-            Settings = settings;
-        }
-
-        public SerializerSettings Settings { get; set; }
+        readonly SerializerSettings Settings = new SerializerSettings();
 
         public string Serialize(T o) {
             XElement root = new XElement(typeof(T).Name, "");
