@@ -287,7 +287,7 @@ namespace EvdeVik
                     return string.Format("ERROR {0}", Translator.Translate(Properties.Resources.camera_position_error));
             }
 
-            mainForm = new AlignmentCamera(sArgs);
+            mainForm = new AlignmentCamera(sArgs, cbd);
             if (!mainForm.m_bStream && !mainForm.m_bAbort)
             {
                 mainForm.ShowDialog();
@@ -929,7 +929,7 @@ namespace EvdeVik
             }
             else
             {
-                m_bmpAreaImage.Dispose();
+                m_bmpAreaImage?.Dispose();
                 m_bmpAreaImage = dest.ToImage<Bgr, byte>().ToBitmap();
                 dest.Dispose();
                 oldImage.Dispose();
@@ -940,7 +940,7 @@ namespace EvdeVik
                 m_bStreamWait = false;
                 return;
             }
-            m_bmpAreaImage.Dispose();
+            m_bmpAreaImage?.Dispose();
             m_bmpAreaImage = oldImage.ToImage<Bgr, byte>().ToBitmap();
             dest.Dispose();
             oldImage.Dispose();
