@@ -5,6 +5,9 @@
 //   EvdeVikHost DeviceSpot "<printer long name>" "<ink model>" <queue> <hot folder>
 //   EvdeVikHost SystemSpot
 //   EvdeVikHost CreateSwatchDialog "<printer long name>" <queue> <hot folder> <ink> [<ink> ...]
+//   EvdeVikHost CameraSelect "<device path|NONE>;<name>;<brightness>;<contrast>;<saturation>;<sharpness>;<focus>;<autofocus>;<positioning>"
+//   EvdeVikHost AlignmentCamera "<type>;<image>;<device path>;...;<autofocus>" (25 fields, AlignmentCamera.cs)
+// Both print what the window returns; the camera is the stand-in named by STANDIN_CAMERA_IMAGES.
 using System;
 using System.Globalization;
 using System.IO;
@@ -59,8 +62,14 @@ namespace EvdeVikHost
                     swatch.Spot4ComboBox.SelectedIndex = 0;
                     window = swatch;
                     break;
+                case "CameraSelect" when args.Length == 2:
+                    Console.WriteLine(EvdeVik.CameraSelect.Run(args[1]));
+                    return 0;
+                case "AlignmentCamera" when args.Length == 2:
+                    Console.WriteLine(EvdeVik.AlignmentCamera.Run(args[1]));
+                    return 0;
                 default:
-                    Console.Error.WriteLine("usage: EvdeVikHost DeviceSpot <printer> <ink model> <queue> <hot folder> | SystemSpot | CreateSwatchDialog <printer> <queue> <hot folder> <ink>...");
+                    Console.Error.WriteLine("usage: EvdeVikHost DeviceSpot <printer> <ink model> <queue> <hot folder> | SystemSpot | CreateSwatchDialog <printer> <queue> <hot folder> <ink>... | CameraSelect <args> | AlignmentCamera <args>");
                     return 2;
             }
             Application.Run(window);
