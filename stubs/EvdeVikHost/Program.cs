@@ -1,6 +1,7 @@
 // Stands in for the native print-and-cut host that opens the EvdeVik windows, and for its
 // spectrophotometer and colour management: it sets the translation and help callbacks, builds the
 // window the command line names, answers the query verbs that window sends, and shows it.
+// Its cutting side is in Cut.cs.
 // Its install data (Printers\, PDF\Resource\) lies beside the exe, as the windows expect.
 //   EvdeVikHost DeviceSpot "<printer long name>" "<ink model>" <queue> <hot folder>
 //   EvdeVikHost SystemSpot
@@ -8,6 +9,7 @@
 //   EvdeVikHost CameraSelect "<device path|NONE>;<name>;<brightness>;<contrast>;<saturation>;<sharpness>;<focus>;<autofocus>;<positioning>"
 //   EvdeVikHost AlignmentCamera "<type>;<image>;<device path>;...;<autofocus>" (25 fields, AlignmentCamera.cs)
 // Both print what the window returns; the camera is the stand-in named by STANDIN_CAMERA_IMAGES.
+//   EvdeVikHost Cut <process database .xml> <preview .bmp> ["<cut-language line>"]
 using System;
 using System.Globalization;
 using System.IO;
@@ -68,8 +70,10 @@ namespace EvdeVikHost
                 case "AlignmentCamera" when args.Length == 2:
                     Console.WriteLine(EvdeVik.AlignmentCamera.Run(args[1]));
                     return 0;
+                case "Cut" when args.Length == 3 || args.Length == 4:
+                    return Cut.Run(args[1], args[2], args.Length == 4 ? args[3] : null);
                 default:
-                    Console.Error.WriteLine("usage: EvdeVikHost DeviceSpot <printer> <ink model> <queue> <hot folder> | SystemSpot | CreateSwatchDialog <printer> <queue> <hot folder> <ink>... | CameraSelect <args> | AlignmentCamera <args>");
+                    Console.Error.WriteLine("usage: EvdeVikHost DeviceSpot <printer> <ink model> <queue> <hot folder> | SystemSpot | CreateSwatchDialog <printer> <queue> <hot folder> <ink>... | CameraSelect <args> | AlignmentCamera <args> | Cut <process database .xml> <preview .bmp> [<cut-language line>]");
                     return 2;
             }
             Application.Run(window);

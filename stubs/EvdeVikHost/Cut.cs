@@ -2,7 +2,6 @@
 // cutter's driver model (CutterData) as the host does from its driver file, loads the process
 // database, merges it with the driver and saves it, turns a cut-language line into cutter stream
 // text with the stored process values, and renders cut outlines to a BMP preview.
-//   EvdeVikCutHost <process database .xml> <preview .bmp> ["<cut-language line>"]
 using System;
 using System.Drawing;
 using Cutting;
@@ -10,17 +9,12 @@ using Cutting.ProcessDatabase;
 using NativeCuttingNest;
 using WPFUserInterface;
 
-namespace EvdeVikCutHost
+namespace EvdeVikHost
 {
-    static class Program
+    static class Cut
     {
-        static int Main(string[] args)
+        public static int Run(string databaseFile, string previewFile, string line)
         {
-            if (args.Length < 2)
-            {
-                Console.Error.WriteLine("EvdeVikCutHost <process database .xml> <preview .bmp> [\"<cut-language line>\"]");
-                return 1;
-            }
             // The driver: one cutter with a knife process of two settings and one global.
             var process = new Process { Name = "Cut", IsDefault = true, ToolType = Process.ToolTypes.TT_KNIFE };
             process.Controls.Add("Speed", new Control { Name = "Speed", DisplayName = "Speed", ControlType = Control.ControlTypes.CT_DOUBLE,
@@ -30,13 +24,12 @@ namespace EvdeVikCutHost
             var cutter = new CutterData { DisplayName = "Plotter One", CutterName = "PLOTTER1", CoreNotes = "Example driver", Processes = { { process.Name, process } } };
             cutter.Globals.Add("Init", new Global { Name = "Init", Value = "IN;" });
 
-            var database = CutProcessDatabase.LoadDatabase(args[0]);
+            var database = CutProcessDatabase.LoadDatabase(databaseFile);
             database.Validate(new CutterList { cutter });
-            database.SaveDatabase(args[0]);
+            database.SaveDatabase(databaseFile);
             Console.WriteLine("processes of {0}: {1}", cutter.DisplayName, string.Join(", ", database.GetProcesses(cutter.DisplayName)));
 
-            string line = args.Length > 2 ? args[2] : "@Init@@Speed@@Pressure@PU@XAbs,2f,40@,@YAbs,2f,40@;";
-            var tokens = LanguageParser.ParseString(line, out string text);
+            var tokens = LanguageParser.ParseString(line ?? "@Init@@Speed@@Pressure@PU@XAbs,2f,40@,@YAbs,2f,40@;", out string text);
             var stream = new CutStreamVariables { CutterData = cutter, Process = process, Condition = database.HasRecord(cutter.DisplayName).HasCondition(process.Name) };
             stream.SetValue("XAbs", 1.234);
             stream.SetValue("YAbs", 5.678);
@@ -60,8 +53,8 @@ namespace EvdeVikCutHost
             outline.AddRange(new[] { new CutVertex(0.5, 0.5, 0), new CutVertex(2.5, 0.5, 0.3), new CutVertex(3, 1, 0), new CutVertex(3, 2, 0), new CutVertex(0.5, 2, 0) });
             var cut = new CutObject { CutColor = Color.Red };
             cut.Add(new CutPolygon { outline });
-            new CutRenderer().Render(new CutObjects { cut }, args[1], 400, 300, 400, 300, false, 254);
-            Console.WriteLine("preview: " + args[1]);
+            new CutRenderer().Render(new CutObjects { cut }, previewFile, 400, 300, 400, 300, false, 254);
+            Console.WriteLine("preview: " + previewFile);
             return 0;
         }
     }
