@@ -14,11 +14,9 @@
 namespace PdfCompiler {
     
     
-    [System.Serializable()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.Diagnostics.DebuggerStepThrough()]
     [System.ComponentModel.ToolboxItem(true)]
-    [System.Xml.Serialization.XmlSchemaProviderAttribute("GetTypedDataSetSchema")]
     [System.Xml.Serialization.XmlRootAttribute("NewDataSet")]
     public partial class NewDataSet : System.Data.DataSet {
         
@@ -71,79 +69,7 @@ namespace PdfCompiler {
         public NewDataSet() {
             this.BeginInit();
             this.InitClass();
-            System.ComponentModel.CollectionChangeEventHandler schemaChangedHandler = new System.ComponentModel.CollectionChangeEventHandler(this.SchemaChanged);
-            this.Tables.CollectionChanged += schemaChangedHandler;
-            this.Relations.CollectionChanged += schemaChangedHandler;
             this.EndInit();
-        }
-        
-        protected NewDataSet(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : 
-                base(info, context) {
-            if ((this.IsBinarySerialized(info, context) == true)) {
-                this.InitVars(false);
-                System.ComponentModel.CollectionChangeEventHandler schemaChangedHandler1 = new System.ComponentModel.CollectionChangeEventHandler(this.SchemaChanged);
-                this.Tables.CollectionChanged += schemaChangedHandler1;
-                this.Relations.CollectionChanged += schemaChangedHandler1;
-                return;
-            }
-            string strSchema = ((string)(info.GetValue("XmlSchema", typeof(string))));
-            if ((strSchema != null)) {
-                System.Data.DataSet ds = new System.Data.DataSet();
-                ds.ReadXmlSchema(new System.Xml.XmlTextReader(new System.IO.StringReader(strSchema)));
-                if ((ds.Tables["Page"] != null)) {
-                    this.Tables.Add(new PageDataTable(ds.Tables["Page"]));
-                }
-                if ((ds.Tables["SubStrate"] != null)) {
-                    this.Tables.Add(new SubStrateDataTable(ds.Tables["SubStrate"]));
-                }
-                if ((ds.Tables["Layout"] != null)) {
-                    this.Tables.Add(new LayoutDataTable(ds.Tables["Layout"]));
-                }
-                if ((ds.Tables["Object"] != null)) {
-                    this.Tables.Add(new ObjectDataTable(ds.Tables["Object"]));
-                }
-                if ((ds.Tables["Clipping"] != null)) {
-                    this.Tables.Add(new ClippingDataTable(ds.Tables["Clipping"]));
-                }
-                if ((ds.Tables["label"] != null)) {
-                    this.Tables.Add(new labelDataTable(ds.Tables["label"]));
-                }
-                if ((ds.Tables["Color"] != null)) {
-                    this.Tables.Add(new ColorDataTable(ds.Tables["Color"]));
-                }
-                if ((ds.Tables["Mark"] != null)) {
-                    this.Tables.Add(new MarkDataTable(ds.Tables["Mark"]));
-                }
-                if ((ds.Tables["Barcode"] != null)) {
-                    this.Tables.Add(new BarcodeDataTable(ds.Tables["Barcode"]));
-                }
-                if ((ds.Tables["Grid"] != null)) {
-                    this.Tables.Add(new GridDataTable(ds.Tables["Grid"]));
-                }
-                if ((ds.Tables["CellContent"] != null)) {
-                    this.Tables.Add(new CellContentDataTable(ds.Tables["CellContent"]));
-                }
-                if ((ds.Tables["CustomerColor"] != null)) {
-                    this.Tables.Add(new CustomerColorDataTable(ds.Tables["CustomerColor"]));
-                }
-                this.DataSetName = ds.DataSetName;
-                this.Prefix = ds.Prefix;
-                this.Namespace = ds.Namespace;
-                this.Locale = ds.Locale;
-                this.CaseSensitive = ds.CaseSensitive;
-                this.EnforceConstraints = ds.EnforceConstraints;
-                this.Merge(ds, false, System.Data.MissingSchemaAction.Add);
-                this.InitVars();
-            }
-            else {
-                this.BeginInit();
-                this.InitClass();
-                this.EndInit();
-            }
-            this.GetSerializationData(info, context);
-            System.ComponentModel.CollectionChangeEventHandler schemaChangedHandler = new System.ComponentModel.CollectionChangeEventHandler(this.SchemaChanged);
-            this.Tables.CollectionChanged += schemaChangedHandler;
-            this.Relations.CollectionChanged += schemaChangedHandler;
         }
         
         [System.ComponentModel.Browsable(false)]
@@ -240,179 +166,6 @@ namespace PdfCompiler {
             get {
                 return this.tableCustomerColor;
             }
-        }
-        
-        public override System.Data.DataSet Clone() {
-            NewDataSet cln = ((NewDataSet)(base.Clone()));
-            cln.InitVars();
-            return cln;
-        }
-        
-        internal void InitVars() {
-            this.InitVars(true);
-        }
-        
-        protected override bool ShouldSerializeTables() {
-            return false;
-        }
-        
-        protected override bool ShouldSerializeRelations() {
-            return false;
-        }
-        
-        public static System.Xml.Schema.XmlSchemaComplexType GetTypedDataSetSchema(System.Xml.Schema.XmlSchemaSet xs) {
-            NewDataSet ds = new NewDataSet();
-            xs.Add(ds.GetSchemaSerializable());
-            System.Xml.Schema.XmlSchemaComplexType type = new System.Xml.Schema.XmlSchemaComplexType();
-            System.Xml.Schema.XmlSchemaSequence sequence = new System.Xml.Schema.XmlSchemaSequence();
-            System.Xml.Schema.XmlSchemaAny any = new System.Xml.Schema.XmlSchemaAny();
-            any.Namespace = ds.Namespace;
-            sequence.Items.Add(any);
-            type.Particle = sequence;
-            return type;
-        }
-        
-        protected override void ReadXmlSerializable(System.Xml.XmlReader reader) {
-            this.Reset();
-            System.Data.DataSet ds = new System.Data.DataSet();
-            ds.ReadXml(reader);
-            if ((ds.Tables["Page"] != null)) {
-                this.Tables.Add(new PageDataTable(ds.Tables["Page"]));
-            }
-            if ((ds.Tables["SubStrate"] != null)) {
-                this.Tables.Add(new SubStrateDataTable(ds.Tables["SubStrate"]));
-            }
-            if ((ds.Tables["Layout"] != null)) {
-                this.Tables.Add(new LayoutDataTable(ds.Tables["Layout"]));
-            }
-            if ((ds.Tables["Object"] != null)) {
-                this.Tables.Add(new ObjectDataTable(ds.Tables["Object"]));
-            }
-            if ((ds.Tables["Clipping"] != null)) {
-                this.Tables.Add(new ClippingDataTable(ds.Tables["Clipping"]));
-            }
-            if ((ds.Tables["label"] != null)) {
-                this.Tables.Add(new labelDataTable(ds.Tables["label"]));
-            }
-            if ((ds.Tables["Color"] != null)) {
-                this.Tables.Add(new ColorDataTable(ds.Tables["Color"]));
-            }
-            if ((ds.Tables["Mark"] != null)) {
-                this.Tables.Add(new MarkDataTable(ds.Tables["Mark"]));
-            }
-            if ((ds.Tables["Barcode"] != null)) {
-                this.Tables.Add(new BarcodeDataTable(ds.Tables["Barcode"]));
-            }
-            if ((ds.Tables["Grid"] != null)) {
-                this.Tables.Add(new GridDataTable(ds.Tables["Grid"]));
-            }
-            if ((ds.Tables["CellContent"] != null)) {
-                this.Tables.Add(new CellContentDataTable(ds.Tables["CellContent"]));
-            }
-            if ((ds.Tables["CustomerColor"] != null)) {
-                this.Tables.Add(new CustomerColorDataTable(ds.Tables["CustomerColor"]));
-            }
-            this.DataSetName = ds.DataSetName;
-            this.Prefix = ds.Prefix;
-            this.Namespace = ds.Namespace;
-            this.Locale = ds.Locale;
-            this.CaseSensitive = ds.CaseSensitive;
-            this.EnforceConstraints = ds.EnforceConstraints;
-            this.Merge(ds, false, System.Data.MissingSchemaAction.Add);
-            this.InitVars();
-        }
-        
-        protected override System.Xml.Schema.XmlSchema GetSchemaSerializable() {
-            System.IO.MemoryStream stream = new System.IO.MemoryStream();
-            this.WriteXmlSchema(new System.Xml.XmlTextWriter(stream, null));
-            stream.Position = 0;
-            return System.Xml.Schema.XmlSchema.Read(new System.Xml.XmlTextReader(stream), null);
-        }
-        
-        internal void InitVars(bool initTable) {
-            this.tablePage = ((PageDataTable)(this.Tables["Page"]));
-            if ((initTable == true)) {
-                if ((this.tablePage != null)) {
-                    this.tablePage.InitVars();
-                }
-            }
-            this.tableSubStrate = ((SubStrateDataTable)(this.Tables["SubStrate"]));
-            if ((initTable == true)) {
-                if ((this.tableSubStrate != null)) {
-                    this.tableSubStrate.InitVars();
-                }
-            }
-            this.tableLayout = ((LayoutDataTable)(this.Tables["Layout"]));
-            if ((initTable == true)) {
-                if ((this.tableLayout != null)) {
-                    this.tableLayout.InitVars();
-                }
-            }
-            this.tableObject = ((ObjectDataTable)(this.Tables["Object"]));
-            if ((initTable == true)) {
-                if ((this.tableObject != null)) {
-                    this.tableObject.InitVars();
-                }
-            }
-            this.tableClipping = ((ClippingDataTable)(this.Tables["Clipping"]));
-            if ((initTable == true)) {
-                if ((this.tableClipping != null)) {
-                    this.tableClipping.InitVars();
-                }
-            }
-            this.tablelabel = ((labelDataTable)(this.Tables["label"]));
-            if ((initTable == true)) {
-                if ((this.tablelabel != null)) {
-                    this.tablelabel.InitVars();
-                }
-            }
-            this.tableColor = ((ColorDataTable)(this.Tables["Color"]));
-            if ((initTable == true)) {
-                if ((this.tableColor != null)) {
-                    this.tableColor.InitVars();
-                }
-            }
-            this.tableMark = ((MarkDataTable)(this.Tables["Mark"]));
-            if ((initTable == true)) {
-                if ((this.tableMark != null)) {
-                    this.tableMark.InitVars();
-                }
-            }
-            this.tableBarcode = ((BarcodeDataTable)(this.Tables["Barcode"]));
-            if ((initTable == true)) {
-                if ((this.tableBarcode != null)) {
-                    this.tableBarcode.InitVars();
-                }
-            }
-            this.tableGrid = ((GridDataTable)(this.Tables["Grid"]));
-            if ((initTable == true)) {
-                if ((this.tableGrid != null)) {
-                    this.tableGrid.InitVars();
-                }
-            }
-            this.tableCellContent = ((CellContentDataTable)(this.Tables["CellContent"]));
-            if ((initTable == true)) {
-                if ((this.tableCellContent != null)) {
-                    this.tableCellContent.InitVars();
-                }
-            }
-            this.tableCustomerColor = ((CustomerColorDataTable)(this.Tables["CustomerColor"]));
-            if ((initTable == true)) {
-                if ((this.tableCustomerColor != null)) {
-                    this.tableCustomerColor.InitVars();
-                }
-            }
-            this.relationObject_Clipping = this.Relations["Object_Clipping"];
-            this.relationlabel_Color = this.Relations["label_Color"];
-            this.relationLayout_Object = this.Relations["Layout_Object"];
-            this.relationLayout_label = this.Relations["Layout_label"];
-            this.relationLayout_Mark = this.Relations["Layout_Mark"];
-            this.relationLayout_Barcode = this.Relations["Layout_Barcode"];
-            this.relationCellContent_CustomerColor = this.Relations["CellContent_CustomerColor"];
-            this.relationGrid_CellContent = this.Relations["Grid_CellContent"];
-            this.relationPage_SubStrate = this.Relations["Page_SubStrate"];
-            this.relationPage_Layout = this.Relations["Page_Layout"];
-            this.relationPage_Grid = this.Relations["Page_Grid"];
         }
         
         private void InitClass() {
@@ -581,87 +334,8 @@ namespace PdfCompiler {
             this.Relations.Add(this.relationPage_Grid);
         }
         
-        private bool ShouldSerializePage() {
-            return false;
-        }
-        
-        private bool ShouldSerializeSubStrate() {
-            return false;
-        }
-        
-        private bool ShouldSerializeLayout() {
-            return false;
-        }
-        
-        private bool ShouldSerializeObject() {
-            return false;
-        }
-        
-        private bool ShouldSerializeClipping() {
-            return false;
-        }
-        
-        private bool ShouldSerializelabel() {
-            return false;
-        }
-        
-        private bool ShouldSerializeColor() {
-            return false;
-        }
-        
-        private bool ShouldSerializeMark() {
-            return false;
-        }
-        
-        private bool ShouldSerializeBarcode() {
-            return false;
-        }
-        
-        private bool ShouldSerializeGrid() {
-            return false;
-        }
-        
-        private bool ShouldSerializeCellContent() {
-            return false;
-        }
-        
-        private bool ShouldSerializeCustomerColor() {
-            return false;
-        }
-        
-        private void SchemaChanged(object sender, System.ComponentModel.CollectionChangeEventArgs e) {
-            if ((e.Action == System.ComponentModel.CollectionChangeAction.Remove)) {
-                this.InitVars();
-            }
-        }
-        
-        public delegate void PageRowChangeEventHandler(object sender, PageRowChangeEvent e);
-        
-        public delegate void SubStrateRowChangeEventHandler(object sender, SubStrateRowChangeEvent e);
-        
-        public delegate void LayoutRowChangeEventHandler(object sender, LayoutRowChangeEvent e);
-        
-        public delegate void ObjectRowChangeEventHandler(object sender, ObjectRowChangeEvent e);
-        
-        public delegate void ClippingRowChangeEventHandler(object sender, ClippingRowChangeEvent e);
-        
-        public delegate void labelRowChangeEventHandler(object sender, labelRowChangeEvent e);
-        
-        public delegate void ColorRowChangeEventHandler(object sender, ColorRowChangeEvent e);
-        
-        public delegate void MarkRowChangeEventHandler(object sender, MarkRowChangeEvent e);
-        
-        public delegate void BarcodeRowChangeEventHandler(object sender, BarcodeRowChangeEvent e);
-        
-        public delegate void GridRowChangeEventHandler(object sender, GridRowChangeEvent e);
-        
-        public delegate void CellContentRowChangeEventHandler(object sender, CellContentRowChangeEvent e);
-        
-        public delegate void CustomerColorRowChangeEventHandler(object sender, CustomerColorRowChangeEvent e);
-        
-        [System.Serializable()]
         [System.Diagnostics.DebuggerStepThrough()]
-        public class PageDataTable : System.Data.DataTable, System.Collections.IEnumerable {
+        public class PageDataTable : System.Data.DataTable {
             
             private System.Data.DataColumn columnHeight;
             
@@ -676,27 +350,6 @@ namespace PdfCompiler {
             internal PageDataTable() : 
                     base("Page") {
                 this.InitClass();
-            }
-            
-            protected PageDataTable(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : 
-                    base(info, context) {
-                this.InitVars();
-            }
-            
-            internal PageDataTable(System.Data.DataTable table) : 
-                    base(table.TableName) {
-                if ((table.CaseSensitive != table.DataSet.CaseSensitive)) {
-                    this.CaseSensitive = table.CaseSensitive;
-                }
-                if ((table.Locale.ToString() != table.DataSet.Locale.ToString())) {
-                    this.Locale = table.Locale;
-                }
-                if ((table.Namespace != table.DataSet.Namespace)) {
-                    this.Namespace = table.Namespace;
-                }
-                this.Prefix = table.Prefix;
-                this.MinimumCapacity = table.MinimumCapacity;
-                this.DisplayExpression = table.DisplayExpression;
             }
             
             [System.ComponentModel.Browsable(false)]
@@ -742,52 +395,6 @@ namespace PdfCompiler {
                 }
             }
             
-            public event PageRowChangeEventHandler PageRowChanged;
-            
-            public event PageRowChangeEventHandler PageRowChanging;
-            
-            public event PageRowChangeEventHandler PageRowDeleted;
-            
-            public event PageRowChangeEventHandler PageRowDeleting;
-            
-            public void AddPageRow(PageRow row) {
-                this.Rows.Add(row);
-            }
-            
-            public PageRow AddPageRow(string Height, string Width, string OutputFile, string RegMarks) {
-                PageRow rowPageRow = ((PageRow)(this.NewRow()));
-                rowPageRow.ItemArray = new object[] {
-                        Height,
-                        Width,
-                        OutputFile,
-                        RegMarks,
-                        null};
-                this.Rows.Add(rowPageRow);
-                return rowPageRow;
-            }
-            
-            public System.Collections.IEnumerator GetEnumerator() {
-                return this.Rows.GetEnumerator();
-            }
-            
-            public override System.Data.DataTable Clone() {
-                PageDataTable cln = ((PageDataTable)(base.Clone()));
-                cln.InitVars();
-                return cln;
-            }
-            
-            protected override System.Data.DataTable CreateInstance() {
-                return new PageDataTable();
-            }
-            
-            internal void InitVars() {
-                this.columnHeight = this.Columns["Height"];
-                this.columnWidth = this.Columns["Width"];
-                this.columnOutputFile = this.Columns["OutputFile"];
-                this.columnRegMarks = this.Columns["RegMarks"];
-                this.columnPage_Id = this.Columns["Page_Id"];
-            }
-            
             private void InitClass() {
                 this.columnHeight = new System.Data.DataColumn("Height", typeof(string), null, System.Data.MappingType.Element);
                 this.Columns.Add(this.columnHeight);
@@ -806,48 +413,12 @@ namespace PdfCompiler {
                 this.columnPage_Id.Unique = true;
             }
             
-            public PageRow NewPageRow() {
-                return ((PageRow)(this.NewRow()));
-            }
-            
             protected override System.Data.DataRow NewRowFromBuilder(System.Data.DataRowBuilder builder) {
                 return new PageRow(builder);
             }
             
             protected override System.Type GetRowType() {
                 return typeof(PageRow);
-            }
-            
-            protected override void OnRowChanged(System.Data.DataRowChangeEventArgs e) {
-                base.OnRowChanged(e);
-                if ((this.PageRowChanged != null)) {
-                    this.PageRowChanged(this, new PageRowChangeEvent(((PageRow)(e.Row)), e.Action));
-                }
-            }
-            
-            protected override void OnRowChanging(System.Data.DataRowChangeEventArgs e) {
-                base.OnRowChanging(e);
-                if ((this.PageRowChanging != null)) {
-                    this.PageRowChanging(this, new PageRowChangeEvent(((PageRow)(e.Row)), e.Action));
-                }
-            }
-            
-            protected override void OnRowDeleted(System.Data.DataRowChangeEventArgs e) {
-                base.OnRowDeleted(e);
-                if ((this.PageRowDeleted != null)) {
-                    this.PageRowDeleted(this, new PageRowChangeEvent(((PageRow)(e.Row)), e.Action));
-                }
-            }
-            
-            protected override void OnRowDeleting(System.Data.DataRowChangeEventArgs e) {
-                base.OnRowDeleting(e);
-                if ((this.PageRowDeleting != null)) {
-                    this.PageRowDeleting(this, new PageRowChangeEvent(((PageRow)(e.Row)), e.Action));
-                }
-            }
-            
-            public void RemovePageRow(PageRow row) {
-                this.Rows.Remove(row);
             }
         }
         
@@ -863,33 +434,7 @@ namespace PdfCompiler {
         }
         
         [System.Diagnostics.DebuggerStepThrough()]
-        public class PageRowChangeEvent : System.EventArgs {
-            
-            private PageRow eventRow;
-            
-            private System.Data.DataRowAction eventAction;
-            
-            public PageRowChangeEvent(PageRow row, System.Data.DataRowAction action) {
-                this.eventRow = row;
-                this.eventAction = action;
-            }
-            
-            public PageRow Row {
-                get {
-                    return this.eventRow;
-                }
-            }
-            
-            public System.Data.DataRowAction Action {
-                get {
-                    return this.eventAction;
-                }
-            }
-        }
-        
-        [System.Serializable()]
-        [System.Diagnostics.DebuggerStepThrough()]
-        public class SubStrateDataTable : System.Data.DataTable, System.Collections.IEnumerable {
+        public class SubStrateDataTable : System.Data.DataTable {
             
             private System.Data.DataColumn columnRed;
             
@@ -902,27 +447,6 @@ namespace PdfCompiler {
             internal SubStrateDataTable() : 
                     base("SubStrate") {
                 this.InitClass();
-            }
-            
-            protected SubStrateDataTable(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : 
-                    base(info, context) {
-                this.InitVars();
-            }
-            
-            internal SubStrateDataTable(System.Data.DataTable table) : 
-                    base(table.TableName) {
-                if ((table.CaseSensitive != table.DataSet.CaseSensitive)) {
-                    this.CaseSensitive = table.CaseSensitive;
-                }
-                if ((table.Locale.ToString() != table.DataSet.Locale.ToString())) {
-                    this.Locale = table.Locale;
-                }
-                if ((table.Namespace != table.DataSet.Namespace)) {
-                    this.Namespace = table.Namespace;
-                }
-                this.Prefix = table.Prefix;
-                this.MinimumCapacity = table.MinimumCapacity;
-                this.DisplayExpression = table.DisplayExpression;
             }
             
             [System.ComponentModel.Browsable(false)]
@@ -962,50 +486,6 @@ namespace PdfCompiler {
                 }
             }
             
-            public event SubStrateRowChangeEventHandler SubStrateRowChanged;
-            
-            public event SubStrateRowChangeEventHandler SubStrateRowChanging;
-            
-            public event SubStrateRowChangeEventHandler SubStrateRowDeleted;
-            
-            public event SubStrateRowChangeEventHandler SubStrateRowDeleting;
-            
-            public void AddSubStrateRow(SubStrateRow row) {
-                this.Rows.Add(row);
-            }
-            
-            public SubStrateRow AddSubStrateRow(string Red, string Green, string Blue, PageRow parentPageRowByPage_SubStrate) {
-                SubStrateRow rowSubStrateRow = ((SubStrateRow)(this.NewRow()));
-                rowSubStrateRow.ItemArray = new object[] {
-                        Red,
-                        Green,
-                        Blue,
-                        parentPageRowByPage_SubStrate[4]};
-                this.Rows.Add(rowSubStrateRow);
-                return rowSubStrateRow;
-            }
-            
-            public System.Collections.IEnumerator GetEnumerator() {
-                return this.Rows.GetEnumerator();
-            }
-            
-            public override System.Data.DataTable Clone() {
-                SubStrateDataTable cln = ((SubStrateDataTable)(base.Clone()));
-                cln.InitVars();
-                return cln;
-            }
-            
-            protected override System.Data.DataTable CreateInstance() {
-                return new SubStrateDataTable();
-            }
-            
-            internal void InitVars() {
-                this.columnRed = this.Columns["Red"];
-                this.columnGreen = this.Columns["Green"];
-                this.columnBlue = this.Columns["Blue"];
-                this.columnPage_Id = this.Columns["Page_Id"];
-            }
-            
             private void InitClass() {
                 this.columnRed = new System.Data.DataColumn("Red", typeof(string), null, System.Data.MappingType.Element);
                 this.Columns.Add(this.columnRed);
@@ -1017,10 +497,6 @@ namespace PdfCompiler {
                 this.Columns.Add(this.columnPage_Id);
             }
             
-            public SubStrateRow NewSubStrateRow() {
-                return ((SubStrateRow)(this.NewRow()));
-            }
-            
             protected override System.Data.DataRow NewRowFromBuilder(System.Data.DataRowBuilder builder) {
                 return new SubStrateRow(builder);
             }
@@ -1028,68 +504,10 @@ namespace PdfCompiler {
             protected override System.Type GetRowType() {
                 return typeof(SubStrateRow);
             }
-            
-            protected override void OnRowChanged(System.Data.DataRowChangeEventArgs e) {
-                base.OnRowChanged(e);
-                if ((this.SubStrateRowChanged != null)) {
-                    this.SubStrateRowChanged(this, new SubStrateRowChangeEvent(((SubStrateRow)(e.Row)), e.Action));
-                }
-            }
-            
-            protected override void OnRowChanging(System.Data.DataRowChangeEventArgs e) {
-                base.OnRowChanging(e);
-                if ((this.SubStrateRowChanging != null)) {
-                    this.SubStrateRowChanging(this, new SubStrateRowChangeEvent(((SubStrateRow)(e.Row)), e.Action));
-                }
-            }
-            
-            protected override void OnRowDeleted(System.Data.DataRowChangeEventArgs e) {
-                base.OnRowDeleted(e);
-                if ((this.SubStrateRowDeleted != null)) {
-                    this.SubStrateRowDeleted(this, new SubStrateRowChangeEvent(((SubStrateRow)(e.Row)), e.Action));
-                }
-            }
-            
-            protected override void OnRowDeleting(System.Data.DataRowChangeEventArgs e) {
-                base.OnRowDeleting(e);
-                if ((this.SubStrateRowDeleting != null)) {
-                    this.SubStrateRowDeleting(this, new SubStrateRowChangeEvent(((SubStrateRow)(e.Row)), e.Action));
-                }
-            }
-            
-            public void RemoveSubStrateRow(SubStrateRow row) {
-                this.Rows.Remove(row);
-            }
         }
         
         [System.Diagnostics.DebuggerStepThrough()]
-        public class SubStrateRowChangeEvent : System.EventArgs {
-            
-            private SubStrateRow eventRow;
-            
-            private System.Data.DataRowAction eventAction;
-            
-            public SubStrateRowChangeEvent(SubStrateRow row, System.Data.DataRowAction action) {
-                this.eventRow = row;
-                this.eventAction = action;
-            }
-            
-            public SubStrateRow Row {
-                get {
-                    return this.eventRow;
-                }
-            }
-            
-            public System.Data.DataRowAction Action {
-                get {
-                    return this.eventAction;
-                }
-            }
-        }
-        
-        [System.Serializable()]
-        [System.Diagnostics.DebuggerStepThrough()]
-        public class LayoutDataTable : System.Data.DataTable, System.Collections.IEnumerable {
+        public class LayoutDataTable : System.Data.DataTable {
             
             private System.Data.DataColumn columnSingleFile;
             
@@ -1104,27 +522,6 @@ namespace PdfCompiler {
             internal LayoutDataTable() : 
                     base("Layout") {
                 this.InitClass();
-            }
-            
-            protected LayoutDataTable(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : 
-                    base(info, context) {
-                this.InitVars();
-            }
-            
-            internal LayoutDataTable(System.Data.DataTable table) : 
-                    base(table.TableName) {
-                if ((table.CaseSensitive != table.DataSet.CaseSensitive)) {
-                    this.CaseSensitive = table.CaseSensitive;
-                }
-                if ((table.Locale.ToString() != table.DataSet.Locale.ToString())) {
-                    this.Locale = table.Locale;
-                }
-                if ((table.Namespace != table.DataSet.Namespace)) {
-                    this.Namespace = table.Namespace;
-                }
-                this.Prefix = table.Prefix;
-                this.MinimumCapacity = table.MinimumCapacity;
-                this.DisplayExpression = table.DisplayExpression;
             }
             
             [System.ComponentModel.Browsable(false)]
@@ -1170,52 +567,6 @@ namespace PdfCompiler {
                 }
             }
             
-            public event LayoutRowChangeEventHandler LayoutRowChanged;
-            
-            public event LayoutRowChangeEventHandler LayoutRowChanging;
-            
-            public event LayoutRowChangeEventHandler LayoutRowDeleted;
-            
-            public event LayoutRowChangeEventHandler LayoutRowDeleting;
-            
-            public void AddLayoutRow(LayoutRow row) {
-                this.Rows.Add(row);
-            }
-            
-            public LayoutRow AddLayoutRow(string SingleFile, string MultiPage, string TotalPages, PageRow parentPageRowByPage_Layout) {
-                LayoutRow rowLayoutRow = ((LayoutRow)(this.NewRow()));
-                rowLayoutRow.ItemArray = new object[] {
-                        SingleFile,
-                        MultiPage,
-                        TotalPages,
-                        null,
-                        parentPageRowByPage_Layout[4]};
-                this.Rows.Add(rowLayoutRow);
-                return rowLayoutRow;
-            }
-            
-            public System.Collections.IEnumerator GetEnumerator() {
-                return this.Rows.GetEnumerator();
-            }
-            
-            public override System.Data.DataTable Clone() {
-                LayoutDataTable cln = ((LayoutDataTable)(base.Clone()));
-                cln.InitVars();
-                return cln;
-            }
-            
-            protected override System.Data.DataTable CreateInstance() {
-                return new LayoutDataTable();
-            }
-            
-            internal void InitVars() {
-                this.columnSingleFile = this.Columns["SingleFile"];
-                this.columnMultiPage = this.Columns["MultiPage"];
-                this.columnTotalPages = this.Columns["TotalPages"];
-                this.columnLayout_Id = this.Columns["Layout_Id"];
-                this.columnPage_Id = this.Columns["Page_Id"];
-            }
-            
             private void InitClass() {
                 this.columnSingleFile = new System.Data.DataColumn("SingleFile", typeof(string), null, System.Data.MappingType.Element);
                 this.Columns.Add(this.columnSingleFile);
@@ -1234,10 +585,6 @@ namespace PdfCompiler {
                 this.columnLayout_Id.Unique = true;
             }
             
-            public LayoutRow NewLayoutRow() {
-                return ((LayoutRow)(this.NewRow()));
-            }
-            
             protected override System.Data.DataRow NewRowFromBuilder(System.Data.DataRowBuilder builder) {
                 return new LayoutRow(builder);
             }
@@ -1245,68 +592,10 @@ namespace PdfCompiler {
             protected override System.Type GetRowType() {
                 return typeof(LayoutRow);
             }
-            
-            protected override void OnRowChanged(System.Data.DataRowChangeEventArgs e) {
-                base.OnRowChanged(e);
-                if ((this.LayoutRowChanged != null)) {
-                    this.LayoutRowChanged(this, new LayoutRowChangeEvent(((LayoutRow)(e.Row)), e.Action));
-                }
-            }
-            
-            protected override void OnRowChanging(System.Data.DataRowChangeEventArgs e) {
-                base.OnRowChanging(e);
-                if ((this.LayoutRowChanging != null)) {
-                    this.LayoutRowChanging(this, new LayoutRowChangeEvent(((LayoutRow)(e.Row)), e.Action));
-                }
-            }
-            
-            protected override void OnRowDeleted(System.Data.DataRowChangeEventArgs e) {
-                base.OnRowDeleted(e);
-                if ((this.LayoutRowDeleted != null)) {
-                    this.LayoutRowDeleted(this, new LayoutRowChangeEvent(((LayoutRow)(e.Row)), e.Action));
-                }
-            }
-            
-            protected override void OnRowDeleting(System.Data.DataRowChangeEventArgs e) {
-                base.OnRowDeleting(e);
-                if ((this.LayoutRowDeleting != null)) {
-                    this.LayoutRowDeleting(this, new LayoutRowChangeEvent(((LayoutRow)(e.Row)), e.Action));
-                }
-            }
-            
-            public void RemoveLayoutRow(LayoutRow row) {
-                this.Rows.Remove(row);
-            }
         }
         
         [System.Diagnostics.DebuggerStepThrough()]
-        public class LayoutRowChangeEvent : System.EventArgs {
-            
-            private LayoutRow eventRow;
-            
-            private System.Data.DataRowAction eventAction;
-            
-            public LayoutRowChangeEvent(LayoutRow row, System.Data.DataRowAction action) {
-                this.eventRow = row;
-                this.eventAction = action;
-            }
-            
-            public LayoutRow Row {
-                get {
-                    return this.eventRow;
-                }
-            }
-            
-            public System.Data.DataRowAction Action {
-                get {
-                    return this.eventAction;
-                }
-            }
-        }
-        
-        [System.Serializable()]
-        [System.Diagnostics.DebuggerStepThrough()]
-        public class ObjectDataTable : System.Data.DataTable, System.Collections.IEnumerable {
+        public class ObjectDataTable : System.Data.DataTable {
             
             private System.Data.DataColumn columnFile;
             
@@ -1335,27 +624,6 @@ namespace PdfCompiler {
             internal ObjectDataTable() : 
                     base("Object") {
                 this.InitClass();
-            }
-            
-            protected ObjectDataTable(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : 
-                    base(info, context) {
-                this.InitVars();
-            }
-            
-            internal ObjectDataTable(System.Data.DataTable table) : 
-                    base(table.TableName) {
-                if ((table.CaseSensitive != table.DataSet.CaseSensitive)) {
-                    this.CaseSensitive = table.CaseSensitive;
-                }
-                if ((table.Locale.ToString() != table.DataSet.Locale.ToString())) {
-                    this.Locale = table.Locale;
-                }
-                if ((table.Namespace != table.DataSet.Namespace)) {
-                    this.Namespace = table.Namespace;
-                }
-                this.Prefix = table.Prefix;
-                this.MinimumCapacity = table.MinimumCapacity;
-                this.DisplayExpression = table.DisplayExpression;
             }
             
             [System.ComponentModel.Browsable(false)]
@@ -1443,66 +711,6 @@ namespace PdfCompiler {
                 }
             }
             
-            public event ObjectRowChangeEventHandler ObjectRowChanged;
-            
-            public event ObjectRowChangeEventHandler ObjectRowChanging;
-            
-            public event ObjectRowChangeEventHandler ObjectRowDeleted;
-            
-            public event ObjectRowChangeEventHandler ObjectRowDeleting;
-            
-            public void AddObjectRow(ObjectRow row) {
-                this.Rows.Add(row);
-            }
-            
-            public ObjectRow AddObjectRow(string File, string Height, string Width, string Rotate, string OffsetX, string OffsetY, string Invert, string Page, string Layer, string ReverseImage, LayoutRow parentLayoutRowByLayout_Object) {
-                ObjectRow rowObjectRow = ((ObjectRow)(this.NewRow()));
-                rowObjectRow.ItemArray = new object[] {
-                        File,
-                        Height,
-                        Width,
-                        Rotate,
-                        OffsetX,
-                        OffsetY,
-                        Invert,
-                        Page,
-                        Layer,
-                        ReverseImage,
-                        null,
-                        parentLayoutRowByLayout_Object[3]};
-                this.Rows.Add(rowObjectRow);
-                return rowObjectRow;
-            }
-            
-            public System.Collections.IEnumerator GetEnumerator() {
-                return this.Rows.GetEnumerator();
-            }
-            
-            public override System.Data.DataTable Clone() {
-                ObjectDataTable cln = ((ObjectDataTable)(base.Clone()));
-                cln.InitVars();
-                return cln;
-            }
-            
-            protected override System.Data.DataTable CreateInstance() {
-                return new ObjectDataTable();
-            }
-            
-            internal void InitVars() {
-                this.columnFile = this.Columns["File"];
-                this.columnHeight = this.Columns["Height"];
-                this.columnWidth = this.Columns["Width"];
-                this.columnRotate = this.Columns["Rotate"];
-                this.columnOffsetX = this.Columns["OffsetX"];
-                this.columnOffsetY = this.Columns["OffsetY"];
-                this.columnInvert = this.Columns["Invert"];
-                this.columnPage = this.Columns["Page"];
-                this.columnLayer = this.Columns["Layer"];
-                this.columnReverseImage = this.Columns["ReverseImage"];
-                this.columnObject_Id = this.Columns["Object_Id"];
-                this.columnLayout_Id = this.Columns["Layout_Id"];
-            }
-            
             private void InitClass() {
                 this.columnFile = new System.Data.DataColumn("File", typeof(string), null, System.Data.MappingType.Element);
                 this.Columns.Add(this.columnFile);
@@ -1535,10 +743,6 @@ namespace PdfCompiler {
                 this.columnObject_Id.Unique = true;
             }
             
-            public ObjectRow NewObjectRow() {
-                return ((ObjectRow)(this.NewRow()));
-            }
-            
             protected override System.Data.DataRow NewRowFromBuilder(System.Data.DataRowBuilder builder) {
                 return new ObjectRow(builder);
             }
@@ -1546,68 +750,10 @@ namespace PdfCompiler {
             protected override System.Type GetRowType() {
                 return typeof(ObjectRow);
             }
-            
-            protected override void OnRowChanged(System.Data.DataRowChangeEventArgs e) {
-                base.OnRowChanged(e);
-                if ((this.ObjectRowChanged != null)) {
-                    this.ObjectRowChanged(this, new ObjectRowChangeEvent(((ObjectRow)(e.Row)), e.Action));
-                }
-            }
-            
-            protected override void OnRowChanging(System.Data.DataRowChangeEventArgs e) {
-                base.OnRowChanging(e);
-                if ((this.ObjectRowChanging != null)) {
-                    this.ObjectRowChanging(this, new ObjectRowChangeEvent(((ObjectRow)(e.Row)), e.Action));
-                }
-            }
-            
-            protected override void OnRowDeleted(System.Data.DataRowChangeEventArgs e) {
-                base.OnRowDeleted(e);
-                if ((this.ObjectRowDeleted != null)) {
-                    this.ObjectRowDeleted(this, new ObjectRowChangeEvent(((ObjectRow)(e.Row)), e.Action));
-                }
-            }
-            
-            protected override void OnRowDeleting(System.Data.DataRowChangeEventArgs e) {
-                base.OnRowDeleting(e);
-                if ((this.ObjectRowDeleting != null)) {
-                    this.ObjectRowDeleting(this, new ObjectRowChangeEvent(((ObjectRow)(e.Row)), e.Action));
-                }
-            }
-            
-            public void RemoveObjectRow(ObjectRow row) {
-                this.Rows.Remove(row);
-            }
         }
         
         [System.Diagnostics.DebuggerStepThrough()]
-        public class ObjectRowChangeEvent : System.EventArgs {
-            
-            private ObjectRow eventRow;
-            
-            private System.Data.DataRowAction eventAction;
-            
-            public ObjectRowChangeEvent(ObjectRow row, System.Data.DataRowAction action) {
-                this.eventRow = row;
-                this.eventAction = action;
-            }
-            
-            public ObjectRow Row {
-                get {
-                    return this.eventRow;
-                }
-            }
-            
-            public System.Data.DataRowAction Action {
-                get {
-                    return this.eventAction;
-                }
-            }
-        }
-        
-        [System.Serializable()]
-        [System.Diagnostics.DebuggerStepThrough()]
-        public class ClippingDataTable : System.Data.DataTable, System.Collections.IEnumerable {
+        public class ClippingDataTable : System.Data.DataTable {
             
             private System.Data.DataColumn columnOriginX;
             
@@ -1622,27 +768,6 @@ namespace PdfCompiler {
             internal ClippingDataTable() : 
                     base("Clipping") {
                 this.InitClass();
-            }
-            
-            protected ClippingDataTable(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : 
-                    base(info, context) {
-                this.InitVars();
-            }
-            
-            internal ClippingDataTable(System.Data.DataTable table) : 
-                    base(table.TableName) {
-                if ((table.CaseSensitive != table.DataSet.CaseSensitive)) {
-                    this.CaseSensitive = table.CaseSensitive;
-                }
-                if ((table.Locale.ToString() != table.DataSet.Locale.ToString())) {
-                    this.Locale = table.Locale;
-                }
-                if ((table.Namespace != table.DataSet.Namespace)) {
-                    this.Namespace = table.Namespace;
-                }
-                this.Prefix = table.Prefix;
-                this.MinimumCapacity = table.MinimumCapacity;
-                this.DisplayExpression = table.DisplayExpression;
             }
             
             [System.ComponentModel.Browsable(false)]
@@ -1688,52 +813,6 @@ namespace PdfCompiler {
                 }
             }
             
-            public event ClippingRowChangeEventHandler ClippingRowChanged;
-            
-            public event ClippingRowChangeEventHandler ClippingRowChanging;
-            
-            public event ClippingRowChangeEventHandler ClippingRowDeleted;
-            
-            public event ClippingRowChangeEventHandler ClippingRowDeleting;
-            
-            public void AddClippingRow(ClippingRow row) {
-                this.Rows.Add(row);
-            }
-            
-            public ClippingRow AddClippingRow(string OriginX, string OriginY, string Height, string Width, ObjectRow parentObjectRowByObject_Clipping) {
-                ClippingRow rowClippingRow = ((ClippingRow)(this.NewRow()));
-                rowClippingRow.ItemArray = new object[] {
-                        OriginX,
-                        OriginY,
-                        Height,
-                        Width,
-                        parentObjectRowByObject_Clipping[10]};
-                this.Rows.Add(rowClippingRow);
-                return rowClippingRow;
-            }
-            
-            public System.Collections.IEnumerator GetEnumerator() {
-                return this.Rows.GetEnumerator();
-            }
-            
-            public override System.Data.DataTable Clone() {
-                ClippingDataTable cln = ((ClippingDataTable)(base.Clone()));
-                cln.InitVars();
-                return cln;
-            }
-            
-            protected override System.Data.DataTable CreateInstance() {
-                return new ClippingDataTable();
-            }
-            
-            internal void InitVars() {
-                this.columnOriginX = this.Columns["OriginX"];
-                this.columnOriginY = this.Columns["OriginY"];
-                this.columnHeight = this.Columns["Height"];
-                this.columnWidth = this.Columns["Width"];
-                this.columnObject_Id = this.Columns["Object_Id"];
-            }
-            
             private void InitClass() {
                 this.columnOriginX = new System.Data.DataColumn("OriginX", typeof(string), null, System.Data.MappingType.Element);
                 this.Columns.Add(this.columnOriginX);
@@ -1747,10 +826,6 @@ namespace PdfCompiler {
                 this.Columns.Add(this.columnObject_Id);
             }
             
-            public ClippingRow NewClippingRow() {
-                return ((ClippingRow)(this.NewRow()));
-            }
-            
             protected override System.Data.DataRow NewRowFromBuilder(System.Data.DataRowBuilder builder) {
                 return new ClippingRow(builder);
             }
@@ -1758,68 +833,10 @@ namespace PdfCompiler {
             protected override System.Type GetRowType() {
                 return typeof(ClippingRow);
             }
-            
-            protected override void OnRowChanged(System.Data.DataRowChangeEventArgs e) {
-                base.OnRowChanged(e);
-                if ((this.ClippingRowChanged != null)) {
-                    this.ClippingRowChanged(this, new ClippingRowChangeEvent(((ClippingRow)(e.Row)), e.Action));
-                }
-            }
-            
-            protected override void OnRowChanging(System.Data.DataRowChangeEventArgs e) {
-                base.OnRowChanging(e);
-                if ((this.ClippingRowChanging != null)) {
-                    this.ClippingRowChanging(this, new ClippingRowChangeEvent(((ClippingRow)(e.Row)), e.Action));
-                }
-            }
-            
-            protected override void OnRowDeleted(System.Data.DataRowChangeEventArgs e) {
-                base.OnRowDeleted(e);
-                if ((this.ClippingRowDeleted != null)) {
-                    this.ClippingRowDeleted(this, new ClippingRowChangeEvent(((ClippingRow)(e.Row)), e.Action));
-                }
-            }
-            
-            protected override void OnRowDeleting(System.Data.DataRowChangeEventArgs e) {
-                base.OnRowDeleting(e);
-                if ((this.ClippingRowDeleting != null)) {
-                    this.ClippingRowDeleting(this, new ClippingRowChangeEvent(((ClippingRow)(e.Row)), e.Action));
-                }
-            }
-            
-            public void RemoveClippingRow(ClippingRow row) {
-                this.Rows.Remove(row);
-            }
         }
         
         [System.Diagnostics.DebuggerStepThrough()]
-        public class ClippingRowChangeEvent : System.EventArgs {
-            
-            private ClippingRow eventRow;
-            
-            private System.Data.DataRowAction eventAction;
-            
-            public ClippingRowChangeEvent(ClippingRow row, System.Data.DataRowAction action) {
-                this.eventRow = row;
-                this.eventAction = action;
-            }
-            
-            public ClippingRow Row {
-                get {
-                    return this.eventRow;
-                }
-            }
-            
-            public System.Data.DataRowAction Action {
-                get {
-                    return this.eventAction;
-                }
-            }
-        }
-        
-        [System.Serializable()]
-        [System.Diagnostics.DebuggerStepThrough()]
-        public class labelDataTable : System.Data.DataTable, System.Collections.IEnumerable {
+        public class labelDataTable : System.Data.DataTable {
             
             private System.Data.DataColumn columnText;
             
@@ -1838,27 +855,6 @@ namespace PdfCompiler {
             internal labelDataTable() : 
                     base("label") {
                 this.InitClass();
-            }
-            
-            protected labelDataTable(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : 
-                    base(info, context) {
-                this.InitVars();
-            }
-            
-            internal labelDataTable(System.Data.DataTable table) : 
-                    base(table.TableName) {
-                if ((table.CaseSensitive != table.DataSet.CaseSensitive)) {
-                    this.CaseSensitive = table.CaseSensitive;
-                }
-                if ((table.Locale.ToString() != table.DataSet.Locale.ToString())) {
-                    this.Locale = table.Locale;
-                }
-                if ((table.Namespace != table.DataSet.Namespace)) {
-                    this.Namespace = table.Namespace;
-                }
-                this.Prefix = table.Prefix;
-                this.MinimumCapacity = table.MinimumCapacity;
-                this.DisplayExpression = table.DisplayExpression;
             }
             
             [System.ComponentModel.Browsable(false)]
@@ -1916,56 +912,6 @@ namespace PdfCompiler {
                 }
             }
             
-            public event labelRowChangeEventHandler labelRowChanged;
-            
-            public event labelRowChangeEventHandler labelRowChanging;
-            
-            public event labelRowChangeEventHandler labelRowDeleted;
-            
-            public event labelRowChangeEventHandler labelRowDeleting;
-            
-            public void AddlabelRow(labelRow row) {
-                this.Rows.Add(row);
-            }
-            
-            public labelRow AddlabelRow(string Text, string TextHeight, string OffsetX, string OffsetY, string Font, LayoutRow parentLayoutRowByLayout_label) {
-                labelRow rowlabelRow = ((labelRow)(this.NewRow()));
-                rowlabelRow.ItemArray = new object[] {
-                        Text,
-                        TextHeight,
-                        OffsetX,
-                        OffsetY,
-                        Font,
-                        null,
-                        parentLayoutRowByLayout_label[3]};
-                this.Rows.Add(rowlabelRow);
-                return rowlabelRow;
-            }
-            
-            public System.Collections.IEnumerator GetEnumerator() {
-                return this.Rows.GetEnumerator();
-            }
-            
-            public override System.Data.DataTable Clone() {
-                labelDataTable cln = ((labelDataTable)(base.Clone()));
-                cln.InitVars();
-                return cln;
-            }
-            
-            protected override System.Data.DataTable CreateInstance() {
-                return new labelDataTable();
-            }
-            
-            internal void InitVars() {
-                this.columnText = this.Columns["Text"];
-                this.columnTextHeight = this.Columns["TextHeight"];
-                this.columnOffsetX = this.Columns["OffsetX"];
-                this.columnOffsetY = this.Columns["OffsetY"];
-                this.columnFont = this.Columns["Font"];
-                this.columnlabel_Id = this.Columns["label_Id"];
-                this.columnLayout_Id = this.Columns["Layout_Id"];
-            }
-            
             private void InitClass() {
                 this.columnText = new System.Data.DataColumn("Text", typeof(string), null, System.Data.MappingType.Element);
                 this.Columns.Add(this.columnText);
@@ -1988,10 +934,6 @@ namespace PdfCompiler {
                 this.columnlabel_Id.Unique = true;
             }
             
-            public labelRow NewlabelRow() {
-                return ((labelRow)(this.NewRow()));
-            }
-            
             protected override System.Data.DataRow NewRowFromBuilder(System.Data.DataRowBuilder builder) {
                 return new labelRow(builder);
             }
@@ -1999,68 +941,10 @@ namespace PdfCompiler {
             protected override System.Type GetRowType() {
                 return typeof(labelRow);
             }
-            
-            protected override void OnRowChanged(System.Data.DataRowChangeEventArgs e) {
-                base.OnRowChanged(e);
-                if ((this.labelRowChanged != null)) {
-                    this.labelRowChanged(this, new labelRowChangeEvent(((labelRow)(e.Row)), e.Action));
-                }
-            }
-            
-            protected override void OnRowChanging(System.Data.DataRowChangeEventArgs e) {
-                base.OnRowChanging(e);
-                if ((this.labelRowChanging != null)) {
-                    this.labelRowChanging(this, new labelRowChangeEvent(((labelRow)(e.Row)), e.Action));
-                }
-            }
-            
-            protected override void OnRowDeleted(System.Data.DataRowChangeEventArgs e) {
-                base.OnRowDeleted(e);
-                if ((this.labelRowDeleted != null)) {
-                    this.labelRowDeleted(this, new labelRowChangeEvent(((labelRow)(e.Row)), e.Action));
-                }
-            }
-            
-            protected override void OnRowDeleting(System.Data.DataRowChangeEventArgs e) {
-                base.OnRowDeleting(e);
-                if ((this.labelRowDeleting != null)) {
-                    this.labelRowDeleting(this, new labelRowChangeEvent(((labelRow)(e.Row)), e.Action));
-                }
-            }
-            
-            public void RemovelabelRow(labelRow row) {
-                this.Rows.Remove(row);
-            }
         }
         
         [System.Diagnostics.DebuggerStepThrough()]
-        public class labelRowChangeEvent : System.EventArgs {
-            
-            private labelRow eventRow;
-            
-            private System.Data.DataRowAction eventAction;
-            
-            public labelRowChangeEvent(labelRow row, System.Data.DataRowAction action) {
-                this.eventRow = row;
-                this.eventAction = action;
-            }
-            
-            public labelRow Row {
-                get {
-                    return this.eventRow;
-                }
-            }
-            
-            public System.Data.DataRowAction Action {
-                get {
-                    return this.eventAction;
-                }
-            }
-        }
-        
-        [System.Serializable()]
-        [System.Diagnostics.DebuggerStepThrough()]
-        public class ColorDataTable : System.Data.DataTable, System.Collections.IEnumerable {
+        public class ColorDataTable : System.Data.DataTable {
             
             private System.Data.DataColumn columnRed;
             
@@ -2073,27 +957,6 @@ namespace PdfCompiler {
             internal ColorDataTable() : 
                     base("Color") {
                 this.InitClass();
-            }
-            
-            protected ColorDataTable(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : 
-                    base(info, context) {
-                this.InitVars();
-            }
-            
-            internal ColorDataTable(System.Data.DataTable table) : 
-                    base(table.TableName) {
-                if ((table.CaseSensitive != table.DataSet.CaseSensitive)) {
-                    this.CaseSensitive = table.CaseSensitive;
-                }
-                if ((table.Locale.ToString() != table.DataSet.Locale.ToString())) {
-                    this.Locale = table.Locale;
-                }
-                if ((table.Namespace != table.DataSet.Namespace)) {
-                    this.Namespace = table.Namespace;
-                }
-                this.Prefix = table.Prefix;
-                this.MinimumCapacity = table.MinimumCapacity;
-                this.DisplayExpression = table.DisplayExpression;
             }
             
             [System.ComponentModel.Browsable(false)]
@@ -2133,50 +996,6 @@ namespace PdfCompiler {
                 }
             }
             
-            public event ColorRowChangeEventHandler ColorRowChanged;
-            
-            public event ColorRowChangeEventHandler ColorRowChanging;
-            
-            public event ColorRowChangeEventHandler ColorRowDeleted;
-            
-            public event ColorRowChangeEventHandler ColorRowDeleting;
-            
-            public void AddColorRow(ColorRow row) {
-                this.Rows.Add(row);
-            }
-            
-            public ColorRow AddColorRow(string Red, string Blue, string Green, labelRow parentlabelRowBylabel_Color) {
-                ColorRow rowColorRow = ((ColorRow)(this.NewRow()));
-                rowColorRow.ItemArray = new object[] {
-                        Red,
-                        Blue,
-                        Green,
-                        parentlabelRowBylabel_Color[5]};
-                this.Rows.Add(rowColorRow);
-                return rowColorRow;
-            }
-            
-            public System.Collections.IEnumerator GetEnumerator() {
-                return this.Rows.GetEnumerator();
-            }
-            
-            public override System.Data.DataTable Clone() {
-                ColorDataTable cln = ((ColorDataTable)(base.Clone()));
-                cln.InitVars();
-                return cln;
-            }
-            
-            protected override System.Data.DataTable CreateInstance() {
-                return new ColorDataTable();
-            }
-            
-            internal void InitVars() {
-                this.columnRed = this.Columns["Red"];
-                this.columnBlue = this.Columns["Blue"];
-                this.columnGreen = this.Columns["Green"];
-                this.columnlabel_Id = this.Columns["label_Id"];
-            }
-            
             private void InitClass() {
                 this.columnRed = new System.Data.DataColumn("Red", typeof(string), null, System.Data.MappingType.Element);
                 this.Columns.Add(this.columnRed);
@@ -2188,10 +1007,6 @@ namespace PdfCompiler {
                 this.Columns.Add(this.columnlabel_Id);
             }
             
-            public ColorRow NewColorRow() {
-                return ((ColorRow)(this.NewRow()));
-            }
-            
             protected override System.Data.DataRow NewRowFromBuilder(System.Data.DataRowBuilder builder) {
                 return new ColorRow(builder);
             }
@@ -2199,68 +1014,10 @@ namespace PdfCompiler {
             protected override System.Type GetRowType() {
                 return typeof(ColorRow);
             }
-            
-            protected override void OnRowChanged(System.Data.DataRowChangeEventArgs e) {
-                base.OnRowChanged(e);
-                if ((this.ColorRowChanged != null)) {
-                    this.ColorRowChanged(this, new ColorRowChangeEvent(((ColorRow)(e.Row)), e.Action));
-                }
-            }
-            
-            protected override void OnRowChanging(System.Data.DataRowChangeEventArgs e) {
-                base.OnRowChanging(e);
-                if ((this.ColorRowChanging != null)) {
-                    this.ColorRowChanging(this, new ColorRowChangeEvent(((ColorRow)(e.Row)), e.Action));
-                }
-            }
-            
-            protected override void OnRowDeleted(System.Data.DataRowChangeEventArgs e) {
-                base.OnRowDeleted(e);
-                if ((this.ColorRowDeleted != null)) {
-                    this.ColorRowDeleted(this, new ColorRowChangeEvent(((ColorRow)(e.Row)), e.Action));
-                }
-            }
-            
-            protected override void OnRowDeleting(System.Data.DataRowChangeEventArgs e) {
-                base.OnRowDeleting(e);
-                if ((this.ColorRowDeleting != null)) {
-                    this.ColorRowDeleting(this, new ColorRowChangeEvent(((ColorRow)(e.Row)), e.Action));
-                }
-            }
-            
-            public void RemoveColorRow(ColorRow row) {
-                this.Rows.Remove(row);
-            }
         }
         
         [System.Diagnostics.DebuggerStepThrough()]
-        public class ColorRowChangeEvent : System.EventArgs {
-            
-            private ColorRow eventRow;
-            
-            private System.Data.DataRowAction eventAction;
-            
-            public ColorRowChangeEvent(ColorRow row, System.Data.DataRowAction action) {
-                this.eventRow = row;
-                this.eventAction = action;
-            }
-            
-            public ColorRow Row {
-                get {
-                    return this.eventRow;
-                }
-            }
-            
-            public System.Data.DataRowAction Action {
-                get {
-                    return this.eventAction;
-                }
-            }
-        }
-        
-        [System.Serializable()]
-        [System.Diagnostics.DebuggerStepThrough()]
-        public class MarkDataTable : System.Data.DataTable, System.Collections.IEnumerable {
+        public class MarkDataTable : System.Data.DataTable {
             
             private System.Data.DataColumn columnFile;
             
@@ -2281,27 +1038,6 @@ namespace PdfCompiler {
             internal MarkDataTable() : 
                     base("Mark") {
                 this.InitClass();
-            }
-            
-            protected MarkDataTable(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : 
-                    base(info, context) {
-                this.InitVars();
-            }
-            
-            internal MarkDataTable(System.Data.DataTable table) : 
-                    base(table.TableName) {
-                if ((table.CaseSensitive != table.DataSet.CaseSensitive)) {
-                    this.CaseSensitive = table.CaseSensitive;
-                }
-                if ((table.Locale.ToString() != table.DataSet.Locale.ToString())) {
-                    this.Locale = table.Locale;
-                }
-                if ((table.Namespace != table.DataSet.Namespace)) {
-                    this.Namespace = table.Namespace;
-                }
-                this.Prefix = table.Prefix;
-                this.MinimumCapacity = table.MinimumCapacity;
-                this.DisplayExpression = table.DisplayExpression;
             }
             
             [System.ComponentModel.Browsable(false)]
@@ -2365,58 +1101,6 @@ namespace PdfCompiler {
                 }
             }
             
-            public event MarkRowChangeEventHandler MarkRowChanged;
-            
-            public event MarkRowChangeEventHandler MarkRowChanging;
-            
-            public event MarkRowChangeEventHandler MarkRowDeleted;
-            
-            public event MarkRowChangeEventHandler MarkRowDeleting;
-            
-            public void AddMarkRow(MarkRow row) {
-                this.Rows.Add(row);
-            }
-            
-            public MarkRow AddMarkRow(string File, string Height, string Width, string Rotate, string OffsetX, string OffsetY, string Invert, LayoutRow parentLayoutRowByLayout_Mark) {
-                MarkRow rowMarkRow = ((MarkRow)(this.NewRow()));
-                rowMarkRow.ItemArray = new object[] {
-                        File,
-                        Height,
-                        Width,
-                        Rotate,
-                        OffsetX,
-                        OffsetY,
-                        Invert,
-                        parentLayoutRowByLayout_Mark[3]};
-                this.Rows.Add(rowMarkRow);
-                return rowMarkRow;
-            }
-            
-            public System.Collections.IEnumerator GetEnumerator() {
-                return this.Rows.GetEnumerator();
-            }
-            
-            public override System.Data.DataTable Clone() {
-                MarkDataTable cln = ((MarkDataTable)(base.Clone()));
-                cln.InitVars();
-                return cln;
-            }
-            
-            protected override System.Data.DataTable CreateInstance() {
-                return new MarkDataTable();
-            }
-            
-            internal void InitVars() {
-                this.columnFile = this.Columns["File"];
-                this.columnHeight = this.Columns["Height"];
-                this.columnWidth = this.Columns["Width"];
-                this.columnRotate = this.Columns["Rotate"];
-                this.columnOffsetX = this.Columns["OffsetX"];
-                this.columnOffsetY = this.Columns["OffsetY"];
-                this.columnInvert = this.Columns["Invert"];
-                this.columnLayout_Id = this.Columns["Layout_Id"];
-            }
-            
             private void InitClass() {
                 this.columnFile = new System.Data.DataColumn("File", typeof(string), null, System.Data.MappingType.Element);
                 this.Columns.Add(this.columnFile);
@@ -2436,10 +1120,6 @@ namespace PdfCompiler {
                 this.Columns.Add(this.columnLayout_Id);
             }
             
-            public MarkRow NewMarkRow() {
-                return ((MarkRow)(this.NewRow()));
-            }
-            
             protected override System.Data.DataRow NewRowFromBuilder(System.Data.DataRowBuilder builder) {
                 return new MarkRow(builder);
             }
@@ -2447,68 +1127,10 @@ namespace PdfCompiler {
             protected override System.Type GetRowType() {
                 return typeof(MarkRow);
             }
-            
-            protected override void OnRowChanged(System.Data.DataRowChangeEventArgs e) {
-                base.OnRowChanged(e);
-                if ((this.MarkRowChanged != null)) {
-                    this.MarkRowChanged(this, new MarkRowChangeEvent(((MarkRow)(e.Row)), e.Action));
-                }
-            }
-            
-            protected override void OnRowChanging(System.Data.DataRowChangeEventArgs e) {
-                base.OnRowChanging(e);
-                if ((this.MarkRowChanging != null)) {
-                    this.MarkRowChanging(this, new MarkRowChangeEvent(((MarkRow)(e.Row)), e.Action));
-                }
-            }
-            
-            protected override void OnRowDeleted(System.Data.DataRowChangeEventArgs e) {
-                base.OnRowDeleted(e);
-                if ((this.MarkRowDeleted != null)) {
-                    this.MarkRowDeleted(this, new MarkRowChangeEvent(((MarkRow)(e.Row)), e.Action));
-                }
-            }
-            
-            protected override void OnRowDeleting(System.Data.DataRowChangeEventArgs e) {
-                base.OnRowDeleting(e);
-                if ((this.MarkRowDeleting != null)) {
-                    this.MarkRowDeleting(this, new MarkRowChangeEvent(((MarkRow)(e.Row)), e.Action));
-                }
-            }
-            
-            public void RemoveMarkRow(MarkRow row) {
-                this.Rows.Remove(row);
-            }
         }
         
         [System.Diagnostics.DebuggerStepThrough()]
-        public class MarkRowChangeEvent : System.EventArgs {
-            
-            private MarkRow eventRow;
-            
-            private System.Data.DataRowAction eventAction;
-            
-            public MarkRowChangeEvent(MarkRow row, System.Data.DataRowAction action) {
-                this.eventRow = row;
-                this.eventAction = action;
-            }
-            
-            public MarkRow Row {
-                get {
-                    return this.eventRow;
-                }
-            }
-            
-            public System.Data.DataRowAction Action {
-                get {
-                    return this.eventAction;
-                }
-            }
-        }
-        
-        [System.Serializable()]
-        [System.Diagnostics.DebuggerStepThrough()]
-        public class BarcodeDataTable : System.Data.DataTable, System.Collections.IEnumerable {
+        public class BarcodeDataTable : System.Data.DataTable {
             
             private System.Data.DataColumn columnType;
             
@@ -2529,27 +1151,6 @@ namespace PdfCompiler {
             internal BarcodeDataTable() : 
                     base("Barcode") {
                 this.InitClass();
-            }
-            
-            protected BarcodeDataTable(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : 
-                    base(info, context) {
-                this.InitVars();
-            }
-            
-            internal BarcodeDataTable(System.Data.DataTable table) : 
-                    base(table.TableName) {
-                if ((table.CaseSensitive != table.DataSet.CaseSensitive)) {
-                    this.CaseSensitive = table.CaseSensitive;
-                }
-                if ((table.Locale.ToString() != table.DataSet.Locale.ToString())) {
-                    this.Locale = table.Locale;
-                }
-                if ((table.Namespace != table.DataSet.Namespace)) {
-                    this.Namespace = table.Namespace;
-                }
-                this.Prefix = table.Prefix;
-                this.MinimumCapacity = table.MinimumCapacity;
-                this.DisplayExpression = table.DisplayExpression;
             }
             
             [System.ComponentModel.Browsable(false)]
@@ -2613,58 +1214,6 @@ namespace PdfCompiler {
                 }
             }
             
-            public event BarcodeRowChangeEventHandler BarcodeRowChanged;
-            
-            public event BarcodeRowChangeEventHandler BarcodeRowChanging;
-            
-            public event BarcodeRowChangeEventHandler BarcodeRowDeleted;
-            
-            public event BarcodeRowChangeEventHandler BarcodeRowDeleting;
-            
-            public void AddBarcodeRow(BarcodeRow row) {
-                this.Rows.Add(row);
-            }
-            
-            public BarcodeRow AddBarcodeRow(string Type, string String, string OffsetX, string OffsetY, string Width, string Height, string Flip, LayoutRow parentLayoutRowByLayout_Barcode) {
-                BarcodeRow rowBarcodeRow = ((BarcodeRow)(this.NewRow()));
-                rowBarcodeRow.ItemArray = new object[] {
-                        Type,
-                        String,
-                        OffsetX,
-                        OffsetY,
-                        Width,
-                        Height,
-                        Flip,
-                        parentLayoutRowByLayout_Barcode[3]};
-                this.Rows.Add(rowBarcodeRow);
-                return rowBarcodeRow;
-            }
-            
-            public System.Collections.IEnumerator GetEnumerator() {
-                return this.Rows.GetEnumerator();
-            }
-            
-            public override System.Data.DataTable Clone() {
-                BarcodeDataTable cln = ((BarcodeDataTable)(base.Clone()));
-                cln.InitVars();
-                return cln;
-            }
-            
-            protected override System.Data.DataTable CreateInstance() {
-                return new BarcodeDataTable();
-            }
-            
-            internal void InitVars() {
-                this.columnType = this.Columns["Type"];
-                this.columnString = this.Columns["String"];
-                this.columnOffsetX = this.Columns["OffsetX"];
-                this.columnOffsetY = this.Columns["OffsetY"];
-                this.columnWidth = this.Columns["Width"];
-                this.columnHeight = this.Columns["Height"];
-                this.columnFlip = this.Columns["Flip"];
-                this.columnLayout_Id = this.Columns["Layout_Id"];
-            }
-            
             private void InitClass() {
                 this.columnType = new System.Data.DataColumn("Type", typeof(string), null, System.Data.MappingType.Element);
                 this.Columns.Add(this.columnType);
@@ -2684,10 +1233,6 @@ namespace PdfCompiler {
                 this.Columns.Add(this.columnLayout_Id);
             }
             
-            public BarcodeRow NewBarcodeRow() {
-                return ((BarcodeRow)(this.NewRow()));
-            }
-            
             protected override System.Data.DataRow NewRowFromBuilder(System.Data.DataRowBuilder builder) {
                 return new BarcodeRow(builder);
             }
@@ -2695,68 +1240,10 @@ namespace PdfCompiler {
             protected override System.Type GetRowType() {
                 return typeof(BarcodeRow);
             }
-            
-            protected override void OnRowChanged(System.Data.DataRowChangeEventArgs e) {
-                base.OnRowChanged(e);
-                if ((this.BarcodeRowChanged != null)) {
-                    this.BarcodeRowChanged(this, new BarcodeRowChangeEvent(((BarcodeRow)(e.Row)), e.Action));
-                }
-            }
-            
-            protected override void OnRowChanging(System.Data.DataRowChangeEventArgs e) {
-                base.OnRowChanging(e);
-                if ((this.BarcodeRowChanging != null)) {
-                    this.BarcodeRowChanging(this, new BarcodeRowChangeEvent(((BarcodeRow)(e.Row)), e.Action));
-                }
-            }
-            
-            protected override void OnRowDeleted(System.Data.DataRowChangeEventArgs e) {
-                base.OnRowDeleted(e);
-                if ((this.BarcodeRowDeleted != null)) {
-                    this.BarcodeRowDeleted(this, new BarcodeRowChangeEvent(((BarcodeRow)(e.Row)), e.Action));
-                }
-            }
-            
-            protected override void OnRowDeleting(System.Data.DataRowChangeEventArgs e) {
-                base.OnRowDeleting(e);
-                if ((this.BarcodeRowDeleting != null)) {
-                    this.BarcodeRowDeleting(this, new BarcodeRowChangeEvent(((BarcodeRow)(e.Row)), e.Action));
-                }
-            }
-            
-            public void RemoveBarcodeRow(BarcodeRow row) {
-                this.Rows.Remove(row);
-            }
         }
         
         [System.Diagnostics.DebuggerStepThrough()]
-        public class BarcodeRowChangeEvent : System.EventArgs {
-            
-            private BarcodeRow eventRow;
-            
-            private System.Data.DataRowAction eventAction;
-            
-            public BarcodeRowChangeEvent(BarcodeRow row, System.Data.DataRowAction action) {
-                this.eventRow = row;
-                this.eventAction = action;
-            }
-            
-            public BarcodeRow Row {
-                get {
-                    return this.eventRow;
-                }
-            }
-            
-            public System.Data.DataRowAction Action {
-                get {
-                    return this.eventAction;
-                }
-            }
-        }
-        
-        [System.Serializable()]
-        [System.Diagnostics.DebuggerStepThrough()]
-        public class GridDataTable : System.Data.DataTable, System.Collections.IEnumerable {
+        public class GridDataTable : System.Data.DataTable {
             
             private System.Data.DataColumn columnCellHeight;
             
@@ -2777,27 +1264,6 @@ namespace PdfCompiler {
             internal GridDataTable() : 
                     base("Grid") {
                 this.InitClass();
-            }
-            
-            protected GridDataTable(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : 
-                    base(info, context) {
-                this.InitVars();
-            }
-            
-            internal GridDataTable(System.Data.DataTable table) : 
-                    base(table.TableName) {
-                if ((table.CaseSensitive != table.DataSet.CaseSensitive)) {
-                    this.CaseSensitive = table.CaseSensitive;
-                }
-                if ((table.Locale.ToString() != table.DataSet.Locale.ToString())) {
-                    this.Locale = table.Locale;
-                }
-                if ((table.Namespace != table.DataSet.Namespace)) {
-                    this.Namespace = table.Namespace;
-                }
-                this.Prefix = table.Prefix;
-                this.MinimumCapacity = table.MinimumCapacity;
-                this.DisplayExpression = table.DisplayExpression;
             }
             
             [System.ComponentModel.Browsable(false)]
@@ -2861,58 +1327,6 @@ namespace PdfCompiler {
                 }
             }
             
-            public event GridRowChangeEventHandler GridRowChanged;
-            
-            public event GridRowChangeEventHandler GridRowChanging;
-            
-            public event GridRowChangeEventHandler GridRowDeleted;
-            
-            public event GridRowChangeEventHandler GridRowDeleting;
-            
-            public void AddGridRow(GridRow row) {
-                this.Rows.Add(row);
-            }
-            
-            public GridRow AddGridRow(string CellHeight, string CellWidth, string MarginTop, string MarginLeft, string MarginRight, string MarginBottom, PageRow parentPageRowByPage_Grid) {
-                GridRow rowGridRow = ((GridRow)(this.NewRow()));
-                rowGridRow.ItemArray = new object[] {
-                        CellHeight,
-                        CellWidth,
-                        MarginTop,
-                        MarginLeft,
-                        MarginRight,
-                        MarginBottom,
-                        null,
-                        parentPageRowByPage_Grid[4]};
-                this.Rows.Add(rowGridRow);
-                return rowGridRow;
-            }
-            
-            public System.Collections.IEnumerator GetEnumerator() {
-                return this.Rows.GetEnumerator();
-            }
-            
-            public override System.Data.DataTable Clone() {
-                GridDataTable cln = ((GridDataTable)(base.Clone()));
-                cln.InitVars();
-                return cln;
-            }
-            
-            protected override System.Data.DataTable CreateInstance() {
-                return new GridDataTable();
-            }
-            
-            internal void InitVars() {
-                this.columnCellHeight = this.Columns["CellHeight"];
-                this.columnCellWidth = this.Columns["CellWidth"];
-                this.columnMarginTop = this.Columns["MarginTop"];
-                this.columnMarginLeft = this.Columns["MarginLeft"];
-                this.columnMarginRight = this.Columns["MarginRight"];
-                this.columnMarginBottom = this.Columns["MarginBottom"];
-                this.columnGrid_Id = this.Columns["Grid_Id"];
-                this.columnPage_Id = this.Columns["Page_Id"];
-            }
-            
             private void InitClass() {
                 this.columnCellHeight = new System.Data.DataColumn("CellHeight", typeof(string), null, System.Data.MappingType.Element);
                 this.Columns.Add(this.columnCellHeight);
@@ -2937,10 +1351,6 @@ namespace PdfCompiler {
                 this.columnGrid_Id.Unique = true;
             }
             
-            public GridRow NewGridRow() {
-                return ((GridRow)(this.NewRow()));
-            }
-            
             protected override System.Data.DataRow NewRowFromBuilder(System.Data.DataRowBuilder builder) {
                 return new GridRow(builder);
             }
@@ -2948,68 +1358,10 @@ namespace PdfCompiler {
             protected override System.Type GetRowType() {
                 return typeof(GridRow);
             }
-            
-            protected override void OnRowChanged(System.Data.DataRowChangeEventArgs e) {
-                base.OnRowChanged(e);
-                if ((this.GridRowChanged != null)) {
-                    this.GridRowChanged(this, new GridRowChangeEvent(((GridRow)(e.Row)), e.Action));
-                }
-            }
-            
-            protected override void OnRowChanging(System.Data.DataRowChangeEventArgs e) {
-                base.OnRowChanging(e);
-                if ((this.GridRowChanging != null)) {
-                    this.GridRowChanging(this, new GridRowChangeEvent(((GridRow)(e.Row)), e.Action));
-                }
-            }
-            
-            protected override void OnRowDeleted(System.Data.DataRowChangeEventArgs e) {
-                base.OnRowDeleted(e);
-                if ((this.GridRowDeleted != null)) {
-                    this.GridRowDeleted(this, new GridRowChangeEvent(((GridRow)(e.Row)), e.Action));
-                }
-            }
-            
-            protected override void OnRowDeleting(System.Data.DataRowChangeEventArgs e) {
-                base.OnRowDeleting(e);
-                if ((this.GridRowDeleting != null)) {
-                    this.GridRowDeleting(this, new GridRowChangeEvent(((GridRow)(e.Row)), e.Action));
-                }
-            }
-            
-            public void RemoveGridRow(GridRow row) {
-                this.Rows.Remove(row);
-            }
         }
         
         [System.Diagnostics.DebuggerStepThrough()]
-        public class GridRowChangeEvent : System.EventArgs {
-            
-            private GridRow eventRow;
-            
-            private System.Data.DataRowAction eventAction;
-            
-            public GridRowChangeEvent(GridRow row, System.Data.DataRowAction action) {
-                this.eventRow = row;
-                this.eventAction = action;
-            }
-            
-            public GridRow Row {
-                get {
-                    return this.eventRow;
-                }
-            }
-            
-            public System.Data.DataRowAction Action {
-                get {
-                    return this.eventAction;
-                }
-            }
-        }
-        
-        [System.Serializable()]
-        [System.Diagnostics.DebuggerStepThrough()]
-        public class CellContentDataTable : System.Data.DataTable, System.Collections.IEnumerable {
+        public class CellContentDataTable : System.Data.DataTable {
             
             private System.Data.DataColumn columnImageFile;
             
@@ -3030,27 +1382,6 @@ namespace PdfCompiler {
             internal CellContentDataTable() : 
                     base("CellContent") {
                 this.InitClass();
-            }
-            
-            protected CellContentDataTable(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : 
-                    base(info, context) {
-                this.InitVars();
-            }
-            
-            internal CellContentDataTable(System.Data.DataTable table) : 
-                    base(table.TableName) {
-                if ((table.CaseSensitive != table.DataSet.CaseSensitive)) {
-                    this.CaseSensitive = table.CaseSensitive;
-                }
-                if ((table.Locale.ToString() != table.DataSet.Locale.ToString())) {
-                    this.Locale = table.Locale;
-                }
-                if ((table.Namespace != table.DataSet.Namespace)) {
-                    this.Namespace = table.Namespace;
-                }
-                this.Prefix = table.Prefix;
-                this.MinimumCapacity = table.MinimumCapacity;
-                this.DisplayExpression = table.DisplayExpression;
             }
             
             [System.ComponentModel.Browsable(false)]
@@ -3114,58 +1445,6 @@ namespace PdfCompiler {
                 }
             }
             
-            public event CellContentRowChangeEventHandler CellContentRowChanged;
-            
-            public event CellContentRowChangeEventHandler CellContentRowChanging;
-            
-            public event CellContentRowChangeEventHandler CellContentRowDeleted;
-            
-            public event CellContentRowChangeEventHandler CellContentRowDeleting;
-            
-            public void AddCellContentRow(CellContentRow row) {
-                this.Rows.Add(row);
-            }
-            
-            public CellContentRow AddCellContentRow(string ImageFile, string CutFile, string RegMark, string Note1, string Note2, string Barcode, GridRow parentGridRowByGrid_CellContent) {
-                CellContentRow rowCellContentRow = ((CellContentRow)(this.NewRow()));
-                rowCellContentRow.ItemArray = new object[] {
-                        ImageFile,
-                        CutFile,
-                        RegMark,
-                        Note1,
-                        Note2,
-                        Barcode,
-                        null,
-                        parentGridRowByGrid_CellContent[6]};
-                this.Rows.Add(rowCellContentRow);
-                return rowCellContentRow;
-            }
-            
-            public System.Collections.IEnumerator GetEnumerator() {
-                return this.Rows.GetEnumerator();
-            }
-            
-            public override System.Data.DataTable Clone() {
-                CellContentDataTable cln = ((CellContentDataTable)(base.Clone()));
-                cln.InitVars();
-                return cln;
-            }
-            
-            protected override System.Data.DataTable CreateInstance() {
-                return new CellContentDataTable();
-            }
-            
-            internal void InitVars() {
-                this.columnImageFile = this.Columns["ImageFile"];
-                this.columnCutFile = this.Columns["CutFile"];
-                this.columnRegMark = this.Columns["RegMark"];
-                this.columnNote1 = this.Columns["Note1"];
-                this.columnNote2 = this.Columns["Note2"];
-                this.columnBarcode = this.Columns["Barcode"];
-                this.columnCellContent_Id = this.Columns["CellContent_Id"];
-                this.columnGrid_Id = this.Columns["Grid_Id"];
-            }
-            
             private void InitClass() {
                 this.columnImageFile = new System.Data.DataColumn("ImageFile", typeof(string), null, System.Data.MappingType.Element);
                 this.Columns.Add(this.columnImageFile);
@@ -3190,48 +1469,12 @@ namespace PdfCompiler {
                 this.columnCellContent_Id.Unique = true;
             }
             
-            public CellContentRow NewCellContentRow() {
-                return ((CellContentRow)(this.NewRow()));
-            }
-            
             protected override System.Data.DataRow NewRowFromBuilder(System.Data.DataRowBuilder builder) {
                 return new CellContentRow(builder);
             }
             
             protected override System.Type GetRowType() {
                 return typeof(CellContentRow);
-            }
-            
-            protected override void OnRowChanged(System.Data.DataRowChangeEventArgs e) {
-                base.OnRowChanged(e);
-                if ((this.CellContentRowChanged != null)) {
-                    this.CellContentRowChanged(this, new CellContentRowChangeEvent(((CellContentRow)(e.Row)), e.Action));
-                }
-            }
-            
-            protected override void OnRowChanging(System.Data.DataRowChangeEventArgs e) {
-                base.OnRowChanging(e);
-                if ((this.CellContentRowChanging != null)) {
-                    this.CellContentRowChanging(this, new CellContentRowChangeEvent(((CellContentRow)(e.Row)), e.Action));
-                }
-            }
-            
-            protected override void OnRowDeleted(System.Data.DataRowChangeEventArgs e) {
-                base.OnRowDeleted(e);
-                if ((this.CellContentRowDeleted != null)) {
-                    this.CellContentRowDeleted(this, new CellContentRowChangeEvent(((CellContentRow)(e.Row)), e.Action));
-                }
-            }
-            
-            protected override void OnRowDeleting(System.Data.DataRowChangeEventArgs e) {
-                base.OnRowDeleting(e);
-                if ((this.CellContentRowDeleting != null)) {
-                    this.CellContentRowDeleting(this, new CellContentRowChangeEvent(((CellContentRow)(e.Row)), e.Action));
-                }
-            }
-            
-            public void RemoveCellContentRow(CellContentRow row) {
-                this.Rows.Remove(row);
             }
         }
         
@@ -3301,33 +1544,7 @@ namespace PdfCompiler {
         }
         
         [System.Diagnostics.DebuggerStepThrough()]
-        public class CellContentRowChangeEvent : System.EventArgs {
-            
-            private CellContentRow eventRow;
-            
-            private System.Data.DataRowAction eventAction;
-            
-            public CellContentRowChangeEvent(CellContentRow row, System.Data.DataRowAction action) {
-                this.eventRow = row;
-                this.eventAction = action;
-            }
-            
-            public CellContentRow Row {
-                get {
-                    return this.eventRow;
-                }
-            }
-            
-            public System.Data.DataRowAction Action {
-                get {
-                    return this.eventAction;
-                }
-            }
-        }
-        
-        [System.Serializable()]
-        [System.Diagnostics.DebuggerStepThrough()]
-        public class CustomerColorDataTable : System.Data.DataTable, System.Collections.IEnumerable {
+        public class CustomerColorDataTable : System.Data.DataTable {
             
             private System.Data.DataColumn columnRed;
             
@@ -3340,27 +1557,6 @@ namespace PdfCompiler {
             internal CustomerColorDataTable() : 
                     base("CustomerColor") {
                 this.InitClass();
-            }
-            
-            protected CustomerColorDataTable(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : 
-                    base(info, context) {
-                this.InitVars();
-            }
-            
-            internal CustomerColorDataTable(System.Data.DataTable table) : 
-                    base(table.TableName) {
-                if ((table.CaseSensitive != table.DataSet.CaseSensitive)) {
-                    this.CaseSensitive = table.CaseSensitive;
-                }
-                if ((table.Locale.ToString() != table.DataSet.Locale.ToString())) {
-                    this.Locale = table.Locale;
-                }
-                if ((table.Namespace != table.DataSet.Namespace)) {
-                    this.Namespace = table.Namespace;
-                }
-                this.Prefix = table.Prefix;
-                this.MinimumCapacity = table.MinimumCapacity;
-                this.DisplayExpression = table.DisplayExpression;
             }
             
             [System.ComponentModel.Browsable(false)]
@@ -3400,50 +1596,6 @@ namespace PdfCompiler {
                 }
             }
             
-            public event CustomerColorRowChangeEventHandler CustomerColorRowChanged;
-            
-            public event CustomerColorRowChangeEventHandler CustomerColorRowChanging;
-            
-            public event CustomerColorRowChangeEventHandler CustomerColorRowDeleted;
-            
-            public event CustomerColorRowChangeEventHandler CustomerColorRowDeleting;
-            
-            public void AddCustomerColorRow(CustomerColorRow row) {
-                this.Rows.Add(row);
-            }
-            
-            public CustomerColorRow AddCustomerColorRow(string Red, string Green, string Blue, CellContentRow parentCellContentRowByCellContent_CustomerColor) {
-                CustomerColorRow rowCustomerColorRow = ((CustomerColorRow)(this.NewRow()));
-                rowCustomerColorRow.ItemArray = new object[] {
-                        Red,
-                        Green,
-                        Blue,
-                        parentCellContentRowByCellContent_CustomerColor[6]};
-                this.Rows.Add(rowCustomerColorRow);
-                return rowCustomerColorRow;
-            }
-            
-            public System.Collections.IEnumerator GetEnumerator() {
-                return this.Rows.GetEnumerator();
-            }
-            
-            public override System.Data.DataTable Clone() {
-                CustomerColorDataTable cln = ((CustomerColorDataTable)(base.Clone()));
-                cln.InitVars();
-                return cln;
-            }
-            
-            protected override System.Data.DataTable CreateInstance() {
-                return new CustomerColorDataTable();
-            }
-            
-            internal void InitVars() {
-                this.columnRed = this.Columns["Red"];
-                this.columnGreen = this.Columns["Green"];
-                this.columnBlue = this.Columns["Blue"];
-                this.columnCellContent_Id = this.Columns["CellContent_Id"];
-            }
-            
             private void InitClass() {
                 this.columnRed = new System.Data.DataColumn("Red", typeof(string), null, System.Data.MappingType.Element);
                 this.Columns.Add(this.columnRed);
@@ -3455,48 +1607,12 @@ namespace PdfCompiler {
                 this.Columns.Add(this.columnCellContent_Id);
             }
             
-            public CustomerColorRow NewCustomerColorRow() {
-                return ((CustomerColorRow)(this.NewRow()));
-            }
-            
             protected override System.Data.DataRow NewRowFromBuilder(System.Data.DataRowBuilder builder) {
                 return new CustomerColorRow(builder);
             }
             
             protected override System.Type GetRowType() {
                 return typeof(CustomerColorRow);
-            }
-            
-            protected override void OnRowChanged(System.Data.DataRowChangeEventArgs e) {
-                base.OnRowChanged(e);
-                if ((this.CustomerColorRowChanged != null)) {
-                    this.CustomerColorRowChanged(this, new CustomerColorRowChangeEvent(((CustomerColorRow)(e.Row)), e.Action));
-                }
-            }
-            
-            protected override void OnRowChanging(System.Data.DataRowChangeEventArgs e) {
-                base.OnRowChanging(e);
-                if ((this.CustomerColorRowChanging != null)) {
-                    this.CustomerColorRowChanging(this, new CustomerColorRowChangeEvent(((CustomerColorRow)(e.Row)), e.Action));
-                }
-            }
-            
-            protected override void OnRowDeleted(System.Data.DataRowChangeEventArgs e) {
-                base.OnRowDeleted(e);
-                if ((this.CustomerColorRowDeleted != null)) {
-                    this.CustomerColorRowDeleted(this, new CustomerColorRowChangeEvent(((CustomerColorRow)(e.Row)), e.Action));
-                }
-            }
-            
-            protected override void OnRowDeleting(System.Data.DataRowChangeEventArgs e) {
-                base.OnRowDeleting(e);
-                if ((this.CustomerColorRowDeleting != null)) {
-                    this.CustomerColorRowDeleting(this, new CustomerColorRowChangeEvent(((CustomerColorRow)(e.Row)), e.Action));
-                }
-            }
-            
-            public void RemoveCustomerColorRow(CustomerColorRow row) {
-                this.Rows.Remove(row);
             }
         }
         
@@ -3583,31 +1699,6 @@ namespace PdfCompiler {
             
             public void SetBlueNull() {
                 this[this.tableCustomerColor.BlueColumn] = System.Convert.DBNull;
-            }
-        }
-        
-        [System.Diagnostics.DebuggerStepThrough()]
-        public class CustomerColorRowChangeEvent : System.EventArgs {
-            
-            private CustomerColorRow eventRow;
-            
-            private System.Data.DataRowAction eventAction;
-            
-            public CustomerColorRowChangeEvent(CustomerColorRow row, System.Data.DataRowAction action) {
-                this.eventRow = row;
-                this.eventAction = action;
-            }
-            
-            public CustomerColorRow Row {
-                get {
-                    return this.eventRow;
-                }
-            }
-            
-            public System.Data.DataRowAction Action {
-                get {
-                    return this.eventAction;
-                }
             }
         }
     }
