@@ -1,4 +1,5 @@
 using System.Drawing;
+using System.IO;
 using System.Linq;
 using Cutting;
 using Cutting.ProcessDatabase;
@@ -101,10 +102,11 @@ namespace Tests.EvdeVik
 
                 db.SaveDatabase(work.File("process.xml"));
                 var loaded = CutProcessDatabase.LoadDatabase(work.File("process.xml"));
+                loaded.SaveDatabase(work.File("again.xml"));
 
                 Assert.Same(loaded, CutProcessDatabaseInterface.Database);
                 Assert.Equal("PLOTTER ONE", loaded.Keys.Single());
-                Assert.Equal(db["PLOTTER ONE"].Conditions, loaded["PLOTTER ONE"].Conditions);
+                Assert.Equal(File.ReadAllText(work.File("process.xml")), File.ReadAllText(work.File("again.xml")));   // all read back as written
                 Assert.IsType<DoubleProcessValue>(loaded["PLOTTER ONE"].Conditions[0].ProcessValues[0]);
                 Assert.Equal(new[] { "Cut" }, loaded.GetProcesses("plotter one"));
                 Assert.Null(loaded.GetProcesses("other"));

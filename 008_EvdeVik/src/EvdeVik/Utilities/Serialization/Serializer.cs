@@ -476,26 +476,6 @@ namespace EvdeVik.Utilities.Serialization {
                 ?? throw new TypeLoadException(name);
         }
 
-        static readonly Dictionary<Type, List<object>> SharedCache = new Dictionary<Type, List<object>>();
-
-        /// <summary>
-        /// The program keeps shared instances in static classes (MeasurementTypes.Length ...) and
-        /// compares them by reference, so an object equal to one of them is read back as it.
-        /// </summary>
-        static object Shared(object o) {
-            Type t = o.GetType();
-            List<object> shared;
-            if (!SharedCache.TryGetValue(t, out shared)) {
-                Type[] types;
-                try { types = t.Assembly.GetTypes(); } catch (ReflectionTypeLoadException e) { types = e.Types; }
-                shared = types.Where(s => s != null && s.IsAbstract && s.IsSealed && s.Namespace == t.Namespace)
-                    .SelectMany(s => s.GetFields(BindingFlags.Public | BindingFlags.Static))
-                    .Where(f => f.IsInitOnly && f.FieldType == t).Select(f => f.GetValue(null)).ToList();
-                SharedCache[t] = shared;
-            }
-            return shared.FirstOrDefault(o.Equals) ?? o;
-        }
-
         object Read(SerializingElement element, Type declared) {
             SerializingAttribute attribute = element.Attribute("null");
             if (attribute != null && attribute.Value == "true")
@@ -542,7 +522,7 @@ namespace EvdeVik.Utilities.Serialization {
                     }
                 }
             }
-            return Shared(o);
+            return o;
         }
     }
 }
