@@ -122,7 +122,9 @@ namespace Tests.EvdeVik
                     Send(Upload("NetQ", "good.jpf", data, Guid.Empty));
                     Assert.Equal("job", File.ReadAllText(w.File("AutoLoad/good.jpf")));
                 }
-                finally { host.Close(); Manager.UnregisterQueue("NetQ"); }
+                // Mono's net.tcp listener and channel factory open a TransactionScope on this thread and never dispose
+                // it: the test leaves no ambient transaction behind for the tests after it.
+                finally { host.Close(); Manager.UnregisterQueue("NetQ"); System.Transactions.Transaction.Current = null; }
             }
         }
 

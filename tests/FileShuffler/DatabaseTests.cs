@@ -14,9 +14,6 @@ namespace Tests.FileShuffler
         public Db()
         {
             DbManager.DatabaseFile = Folder.File("FileShuffler.db3");
-            // No ambient transaction, as on the program's threads: one left on this test thread by another
-            // test (Mono's WCF) would enlist every connection and keep the database locked.
-            System.Transactions.Transaction.Current = null;
             DbManager.Initialize();
             DbManager.CheckForUpdates();
             // MainWindow's constructor makes the Actions folder beside the program.
