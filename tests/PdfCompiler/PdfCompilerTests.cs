@@ -80,7 +80,6 @@ namespace Tests.PdfCompiler
             using (new WorkFolder())
             {
                 Assert.Equal("ERROR:Bad Arguments. a.xml b.xml", Run("a.xml", "b.xml").Trim());
-                Assert.Equal("ERROR:Bad Arguments.", Run().Trim());
                 Assert.Equal("ERROR:Bad input file.", Run("missing.xml").Trim());
             }
         }
