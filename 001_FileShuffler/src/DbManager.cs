@@ -17,12 +17,12 @@ namespace FileShuffler
         // Tables as the program's SQL uses them; settings are only ever UPDATEd, so their rows must exist.
         private const string Schema = @"
 CREATE TABLE IF NOT EXISTS params (name TEXT PRIMARY KEY, value TEXT);
-CREATE TABLE IF NOT EXISTS rules (id INTEGER PRIMARY KEY AUTOINCREMENT, name TEXT NOT NULL, conditionTypeID INTEGER, processType TEXT, isActive INTEGER, created TEXT, modified TEXT, last_processed_date TEXT NOT NULL DEFAULT CURRENT_TIMESTAMP);
-CREATE TABLE IF NOT EXISTS hotFolders (id INTEGER PRIMARY KEY AUTOINCREMENT, rule_id INTEGER, folder TEXT, username TEXT, passwd TEXT, Include_subfolders INTEGER NOT NULL DEFAULT 0, ftp_fingerprint TEXT, private_key_file TEXT);
-CREATE TABLE IF NOT EXISTS ruleConditions (id INTEGER PRIMARY KEY AUTOINCREMENT, rule_id INTEGER, ruleTypeID INTEGER, conditionID INTEGER, searchString TEXT DEFAULT '', dateTypeID INTEGER NOT NULL DEFAULT 0, dateValue TEXT DEFAULT '', OlderThan INTEGER);
-CREATE TABLE IF NOT EXISTS actionTypes (id INTEGER PRIMARY KEY AUTOINCREMENT, rule_id INTEGER, moveTypeID INTEGER, fileExistsAction TEXT, folder TEXT NOT NULL DEFAULT '', action_filename TEXT);
-CREATE TABLE IF NOT EXISTS logs (id INTEGER PRIMARY KEY AUTOINCREMENT, rule_id INTEGER, fromFilename TEXT, toFilename TEXT, note TEXT NOT NULL DEFAULT '', transaction_id INTEGER, created TEXT);
-CREATE TABLE IF NOT EXISTS processedFiles (id INTEGER PRIMARY KEY AUTOINCREMENT, rule_id INTEGER, log_id INTEGER, filename TEXT, checksum TEXT, FileCreated TEXT, FileModified TEXT, created TEXT DEFAULT CURRENT_TIMESTAMP);
+CREATE TABLE IF NOT EXISTS rules (id INTEGER PRIMARY KEY AUTOINCREMENT, name TEXT NOT NULL, conditionTypeID INTEGER, processType TEXT, isActive INTEGER, created TEXT, modified TEXT, last_processed_date TEXT NOT NULL);
+CREATE TABLE IF NOT EXISTS hotFolders (id INTEGER PRIMARY KEY AUTOINCREMENT, rule_id INTEGER, folder TEXT, username TEXT, passwd TEXT, Include_subfolders INTEGER NOT NULL, ftp_fingerprint TEXT, private_key_file TEXT);
+CREATE TABLE IF NOT EXISTS ruleConditions (id INTEGER PRIMARY KEY AUTOINCREMENT, rule_id INTEGER, ruleTypeID INTEGER, conditionID INTEGER, searchString TEXT, dateTypeID INTEGER NOT NULL, dateValue TEXT, OlderThan INTEGER);
+CREATE TABLE IF NOT EXISTS actionTypes (id INTEGER PRIMARY KEY AUTOINCREMENT, rule_id INTEGER, moveTypeID INTEGER, fileExistsAction TEXT, folder TEXT NOT NULL, action_filename TEXT);
+CREATE TABLE IF NOT EXISTS logs (id INTEGER PRIMARY KEY AUTOINCREMENT, rule_id INTEGER, fromFilename TEXT, toFilename TEXT, note TEXT NOT NULL, transaction_id INTEGER, created TEXT);
+CREATE TABLE IF NOT EXISTS processedFiles (id INTEGER PRIMARY KEY AUTOINCREMENT, rule_id INTEGER, log_id INTEGER, filename TEXT, checksum TEXT, FileCreated TEXT, FileModified TEXT, created TEXT);
 INSERT OR IGNORE INTO params (name, value) VALUES ('automated_interval_seconds', '10'), ('months_old', '6'),
   ('file_copy_delay_seconds', '1'), ('display_barcode_result_type', 'none'), ('copy_duplicates', '0'),
   ('copy_order', 'modified_date'), ('barcode_scanner_ignore_start', '0'), ('barcode_scanner_ignore_end', '0'),
@@ -55,13 +55,10 @@ INSERT OR IGNORE INTO params (name, value) VALUES ('automated_interval_seconds',
             return "";
         }
 
-        /// <summary>A connection to the database, not yet opened.</summary>
+        /// <summary>A connection to the database, not yet opened (the database has no password).</summary>
         public static SQLiteConnection GetConnection(string password)
         {
-            string cs = "Data Source=" + DatabaseFile;
-            if (!string.IsNullOrEmpty(password))
-                cs += ";Password=" + password;
-            return new SQLiteConnection(cs);
+            return new SQLiteConnection("Data Source=" + DatabaseFile);
         }
 
         public static string Encrypt(string text)
