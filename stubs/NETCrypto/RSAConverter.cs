@@ -23,9 +23,9 @@ namespace NETCrypto
             return new RSAConverter(RsaPrivateKeyStructure.GetInstance(Asn1Object.FromByteArray(der)));
         }
 
-        public string ToPuttyPrivateKey(string comment = "imported-openssh-key")
+        public string ToPuttyPrivateKey()
         {
-            const string algorithm = "ssh-rsa", encryption = "none";
+            const string algorithm = "ssh-rsa", encryption = "none", comment = "imported-openssh-key";
             byte[] publicBlob = Blob(w => { SshString(w, Encoding.ASCII.GetBytes(algorithm)); Mpint(w, key.PublicExponent); Mpint(w, key.Modulus); });
             byte[] privateBlob = Blob(w => { Mpint(w, key.PrivateExponent); Mpint(w, key.Prime1); Mpint(w, key.Prime2); Mpint(w, key.Coefficient); });
             byte[] macData = Blob(w =>

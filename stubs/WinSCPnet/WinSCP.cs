@@ -66,13 +66,8 @@ namespace WinSCP
         /// <summary>Throws the first failure, if any transfer failed.</summary>
         public void Check()
         {
-            if (Failures.Count > 0) throw new SessionRemoteException(Failures[0].Message, Failures[0]);
+            if (Failures.Count > 0) throw Failures[0];
         }
-    }
-
-    public class SessionRemoteException : Exception
-    {
-        public SessionRemoteException(string message, Exception inner = null) : base(message, inner) { }
     }
 
     public sealed class Session : IDisposable
@@ -87,7 +82,7 @@ namespace WinSCP
             client = options.CreateClient(e => e.CanTrust =
                 Last(e.FingerPrintSHA256) == expected || string.Equals(e.FingerPrintMD5, expected, StringComparison.OrdinalIgnoreCase));
             try { client.Connect(); }
-            catch (Exception ex) { Dispose(); throw new SessionRemoteException(ex.Message, ex); }
+            catch { Dispose(); throw; }
         }
 
         public RemoteDirectoryInfo ListDirectory(string path)
@@ -98,27 +93,18 @@ namespace WinSCP
             return info;
         }
 
-        /// <summary>Downloads a remote file (a trailing "/" is allowed) or the files of a remote directory; a local
-        /// path that is an existing folder or ends with a separator receives the files under their own names.</summary>
-        public TransferOperationResult GetFiles(string remotePath, string localPath, bool remove = false, TransferOptions options = null)
+        /// <summary>Downloads one remote file (its path may end with "/", as ProcessedFile sends it) to a local file.
+        /// ProcessedFile keeps the remote file (remove is false).</summary>
+        public TransferOperationResult GetFiles(string remotePath, string localPath, bool remove, TransferOptions options)
         {
             var result = new TransferOperationResult();
-            string remote = remotePath.Length > 1 ? remotePath.TrimEnd('/') : remotePath;
-            bool toFolder = Directory.Exists(localPath) || localPath.EndsWith("/") || localPath.EndsWith("\\");
-            IEnumerable<string> files = client.GetAttributes(remote).IsDirectory
-                ? client.ListDirectory(remote).Where(f => f.IsRegularFile).Select(f => f.FullName).ToList()
-                : new List<string> { remote };
-            foreach (var file in files)
+            string remote = remotePath.TrimEnd('/');
+            try
             {
-                string target = toFolder || files.Count() > 1 ? Path.Combine(localPath, Path.GetFileName(file)) : localPath;
-                try
-                {
-                    using (var stream = File.Create(target)) client.DownloadFile(file, stream);
-                    if (remove) client.DeleteFile(file);
-                    result.Transfers.Add(new TransferEventArgs { FileName = file });
-                }
-                catch (Exception ex) { result.Failures.Add(ex); }
+                using (var stream = File.Create(localPath)) client.DownloadFile(remote, stream);
+                result.Transfers.Add(new TransferEventArgs { FileName = remote });
             }
+            catch (Exception ex) { result.Failures.Add(ex); }
             return result;
         }
 
@@ -132,7 +118,7 @@ namespace WinSCP
                 e.CanTrust = false;
             }))
             {
-                try { probe.Connect(); } catch (Exception ex) { if (fingerprint == null) throw new SessionRemoteException(ex.Message, ex); }
+                try { probe.Connect(); } catch (Exception) when (fingerprint != null) { }
             }
             return fingerprint;
         }
