@@ -17,8 +17,8 @@ namespace Brarenix.ClipArtViewer
     /// The clip-art viewer window in its plainest form: the clip-art files of the local folder kept in
     /// WindowViewInformation, only those with an extension handed to setFilters (".svg", ".png", ...), in
     /// the columns Name, Size, Type and Date Modified. The host sends the local clip-art folder, the folder
-    /// where the window keeps its view state (ClipArtViewer.view) and the language code. Size, position,
-    /// folder and column widths are restored from the view state and stored back when the window closes.
+    /// where the window keeps its view state (ClipArtViewer.view) and the language code. Size, position and
+    /// folder are restored from the view state; size and position are stored back when the window closes.
     /// </summary>
     class ClipArtViewerMainWindow : Window
     {
@@ -28,16 +28,13 @@ namespace Brarenix.ClipArtViewer
             ContractResolver = new DefaultContractResolver { DefaultMembersSearchFlags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic }
         };
 
-        private readonly BrarenixLoader loader;
         private readonly string viewFile;
         private readonly WindowViewInformation view;
         private readonly ListView fileList = new ListView();
         private readonly GridView columns = new GridView();
-        private StringCollection filters = new StringCollection();
 
         public ClipArtViewerMainWindow(BrarenixLoader loader, string localFolder, string settingsFolder, string language)
         {
-            this.loader = loader;
             LocalizationManager.Instance.Initialize(language, "ClipArtViewer", Properties.Resources.ResourceManager);
             viewFile = System.IO.Path.Combine(settingsFolder, "ClipArtViewer.view");
             view = File.Exists(viewFile) ? JsonConvert.DeserializeObject<WindowViewInformation>(File.ReadAllText(viewFile), viewJson) : new WindowViewInformation();
@@ -50,32 +47,25 @@ namespace Brarenix.ClipArtViewer
             Width = view.Window_width();
             Height = view.Window_height();
 
-            AddColumn(Properties.Resources.CLIPART_TOOLTIP_DETAILS_NAME, "Name", view.Name());
-            AddColumn(Properties.Resources.CLIPART_TOOLTIP_DETAILS_SIZE, "Size", view.Size());
-            AddColumn(Properties.Resources.CLIPART_TOOLTIP_DETAILS_TYPE, "Type", view.Type());
-            AddColumn(Properties.Resources.CLIPART_TOOLTIP_DETAILS_DATE_MODIFIED, "DateModified", view.DateMod());
+            AddColumn(Properties.Resources.CLIPART_TOOLTIP_DETAILS_NAME, "Name");
+            AddColumn(Properties.Resources.CLIPART_TOOLTIP_DETAILS_SIZE, "Size");
+            AddColumn(Properties.Resources.CLIPART_TOOLTIP_DETAILS_TYPE, "Type");
+            AddColumn(Properties.Resources.CLIPART_TOOLTIP_DETAILS_DATE_MODIFIED, "DateModified");
             fileList.View = columns;
             Content = fileList;
             Closing += (s, e) => StoreView();
         }
 
-        // A stored width of -1 means none was stored yet: the column sizes itself.
-        private void AddColumn(string header, string property, int width)
+        private void AddColumn(string header, string property)
         {
-            columns.Columns.Add(new GridViewColumn
-            {
-                Header = LocalizationManager.Instance.LocalizeString(header),
-                DisplayMemberBinding = new Binding(property),
-                Width = width < 0 ? double.NaN : width
-            });
+            columns.Columns.Add(new GridViewColumn { Header = LocalizationManager.Instance.LocalizeString(header), DisplayMemberBinding = new Binding(property) });
         }
 
         public void setFilters(StringCollection extensions)
         {
-            filters = extensions;
             fileList.ItemsSource = !Directory.Exists(view.Path()) ? null :
                 new DirectoryInfo(view.Path()).GetFiles()
-                    .Where(f => filters.Cast<string>().Any(x => string.Equals(x, f.Extension, StringComparison.OrdinalIgnoreCase)))
+                    .Where(f => extensions.Cast<string>().Any(x => string.Equals(x, f.Extension, StringComparison.OrdinalIgnoreCase)))
                     .Select(f => new { f.Name, Size = (f.Length + 1023) / 1024 + " KB", Type = f.Extension.TrimStart('.').ToUpperInvariant(), DateModified = f.LastWriteTime })
                     .ToList();
         }
@@ -97,10 +87,6 @@ namespace Brarenix.ClipArtViewer
             view.Window_pos_y(Top);
             view.Window_width(ActualWidth);
             view.Window_height(ActualHeight);
-            view.Name((int)columns.Columns[0].ActualWidth);
-            view.Size((int)columns.Columns[1].ActualWidth);
-            view.Type((int)columns.Columns[2].ActualWidth);
-            view.DateMod((int)columns.Columns[3].ActualWidth);
             File.WriteAllText(viewFile, JsonConvert.SerializeObject(view, viewJson));
         }
     }
