@@ -27,22 +27,20 @@ namespace Emgu.CV.CvEnum
 
 namespace Emgu.CV.Structure
 {
-    /// <summary>A colour type: how many channels an image of it has, and its value as a scalar.</summary>
+    /// <summary>A colour type: its value as a scalar.</summary>
     public interface IColor
     {
-        int Channels { get; }
         Cv.Scalar Scalar { get; }
     }
 
-    public struct Bgr : IColor { public int Channels => 3; public Cv.Scalar Scalar => default; }
-    public struct Hsv : IColor { public int Channels => 3; public Cv.Scalar Scalar => default; }
-    public struct Gray : IColor { public int Channels => 1; public Cv.Scalar Scalar => default; }
+    public struct Bgr : IColor { public Cv.Scalar Scalar => default; }
+    public struct Hsv : IColor { public Cv.Scalar Scalar => default; }
+    public struct Gray : IColor { public Cv.Scalar Scalar => default; }
 
     public struct Bgra : IColor
     {
         readonly double b, g, r, a;
         public Bgra(double blue, double green, double red, double alpha) { b = blue; g = green; r = red; a = alpha; }
-        public int Channels => 4;
         public Cv.Scalar Scalar => new Cv.Scalar(b, g, r, a);
     }
 
@@ -52,12 +50,8 @@ namespace Emgu.CV.Structure
         public MCvPoint3D32f(float x, float y, float z) { X = x; Y = y; Z = z; }
     }
 
-    /// <summary>Termination criteria; all zero (as constructed by its callers) means OpenCV's default.</summary>
-    public struct MCvTermCriteria
-    {
-        public int Type, MaxIter;
-        public double Epsilon;
-    }
+    /// <summary>Termination criteria; its callers construct it empty, which means OpenCV's default.</summary>
+    public struct MCvTermCriteria { }
 
     public struct MCvScalar
     {
@@ -67,32 +61,23 @@ namespace Emgu.CV.Structure
     }
 }
 
-namespace Emgu.CV.Util
-{
-    internal static class Unused { }
-}
-
 namespace Emgu.CV
 {
-    /// <summary>Copies between OpenCV matrices of 8-bit pixels and GDI+ bitmaps, and converts colour layouts.</summary>
+    /// <summary>Copies between OpenCV matrices of 8-bit pixels and GDI+ bitmaps, and converts BGR to HSV.</summary>
     internal static class Pixels
     {
         public static Bitmap ToBitmap(Cv.Mat m)
         {
-            Cv.Mat src = m;
-            if (m.Channels() == 1)
-                Cv.Cv2.CvtColor(m, src = new Cv.Mat(), Cv.ColorConversionCodes.GRAY2BGR);
-            var format = src.Channels() == 4 ? PixelFormat.Format32bppArgb : PixelFormat.Format24bppRgb;
-            var bmp = new Bitmap(src.Cols, src.Rows, format);
+            var format = m.Channels() == 4 ? PixelFormat.Format32bppArgb : PixelFormat.Format24bppRgb;
+            var bmp = new Bitmap(m.Cols, m.Rows, format);
             var data = bmp.LockBits(new Rectangle(0, 0, bmp.Width, bmp.Height), ImageLockMode.WriteOnly, format);
-            var row = new byte[src.Cols * src.Channels()];
+            var row = new byte[m.Cols * m.Channels()];
             for (int y = 0; y < bmp.Height; y++)
             {
-                Marshal.Copy(src.Ptr(y), row, 0, row.Length);
+                Marshal.Copy(m.Ptr(y), row, 0, row.Length);
                 Marshal.Copy(row, 0, data.Scan0 + y * data.Stride, row.Length);
             }
             bmp.UnlockBits(data);
-            if (src != m) src.Dispose();
             return bmp;
         }
 
@@ -110,22 +95,14 @@ namespace Emgu.CV
             return m;
         }
 
-        /// <summary>A copy of m (BGR, BGRA or gray) in the layout of TColor.</summary>
+        /// <summary>A copy of m in the layout of TColor: its callers hand BGR pixels for Hsv, else pixels already in that layout.</summary>
         public static Cv.Mat Convert<TColor>(Cv.Mat m) where TColor : struct, IColor
         {
-            int from = m.Channels();
-            var to = typeof(TColor);
             var dst = new Cv.Mat();
-            if (to == typeof(Hsv))
-                Cv.Cv2.CvtColor(from == 4 ? m.CvtColor(Cv.ColorConversionCodes.BGRA2BGR) : m, dst, Cv.ColorConversionCodes.BGR2HSV);
-            else if (from == default(TColor).Channels)
-                m.CopyTo(dst);
-            else if (to == typeof(Gray))
-                Cv.Cv2.CvtColor(m, dst, from == 4 ? Cv.ColorConversionCodes.BGRA2GRAY : Cv.ColorConversionCodes.BGR2GRAY);
-            else if (to == typeof(Bgra))
-                Cv.Cv2.CvtColor(m, dst, from == 1 ? Cv.ColorConversionCodes.GRAY2BGRA : Cv.ColorConversionCodes.BGR2BGRA);
+            if (typeof(TColor) == typeof(Hsv))
+                Cv.Cv2.CvtColor(m, dst, Cv.ColorConversionCodes.BGR2HSV);
             else
-                Cv.Cv2.CvtColor(m, dst, from == 1 ? Cv.ColorConversionCodes.GRAY2BGR : Cv.ColorConversionCodes.BGRA2BGR);
+                m.CopyTo(dst);
             return dst;
         }
 
@@ -224,8 +201,6 @@ namespace Emgu.CV
         {
             var objects = objectPoints.Select(view => (Cv.Mat)Cv.Mat.FromArray(view.Select(p => new Cv.Point3f(p.X, p.Y, p.Z)).ToArray())).ToList();
             var images = imagePoints.Select(view => (Cv.Mat)Cv.Mat.FromArray(view.Select(p => new Cv.Point2f(p.X, p.Y)).ToArray())).ToList();
-            Cv.TermCriteria? criteria = termCriteria.Type == 0 ? (Cv.TermCriteria?)null
-                : new Cv.TermCriteria((Cv.CriteriaTypes)termCriteria.Type, termCriteria.MaxIter, termCriteria.Epsilon);
             var flags = (Cv.CalibrationFlags)calibrationType;
             // OpenCV 4.13 refuses to fit more unknowns (9 intrinsic + 6 per view) than there are residuals (2 per
             // point), which older OpenCV fitted; with so few points only the focal lengths are fitted, the principal
@@ -236,7 +211,7 @@ namespace Emgu.CV
             try
             {
                 double error = Cv.Cv2.CalibrateCamera(objects, images, new Cv.Size(imageSize.Width, imageSize.Height), cameraMatrix.M, distortionCoeffs.M,
-                    out Cv.Mat[] r, out Cv.Mat[] t, flags, criteria);
+                    out Cv.Mat[] r, out Cv.Mat[] t, flags);
                 rotationVectors = r.Select(m => new Mat(m)).ToArray();
                 translationVectors = t.Select(m => new Mat(m)).ToArray();
                 return error;

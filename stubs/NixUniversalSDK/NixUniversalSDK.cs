@@ -10,7 +10,7 @@ using System.Threading.Tasks;
 namespace NixUniversalSDK
 {
     public enum DeviceScannerState { Idle, Scanning }
-    public enum DeviceStatus { Success, ErrorConnectionFailed, ErrorDisconnected }
+    public enum DeviceStatus { Success }
     public enum CommandStatus { Success, ErrorInvalidArgument }
     public enum ReferenceWhite { D50 }
     public enum ColorType { Xyz, Lab }

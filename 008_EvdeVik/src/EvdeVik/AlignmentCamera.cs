@@ -15,7 +15,6 @@ using System.Numerics;
 using System.Drawing.Imaging;
 using Emgu.CV;
 using Emgu.CV.Structure;
-using Emgu.CV.Util;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
