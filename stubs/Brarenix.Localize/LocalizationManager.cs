@@ -18,7 +18,7 @@ namespace Brarenix.Localize
 
     public class LocalizationManager : IDisposable
     {
-        public const string Marker = "(*v*)";
+        private const string Marker = "(*v*)";
         private static readonly LocalizationManager instance = new LocalizationManager();
         public static LocalizationManager Instance { get { return instance; } }
 
