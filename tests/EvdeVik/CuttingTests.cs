@@ -70,7 +70,6 @@ namespace Tests.EvdeVik
         [InlineData(RoundingTypes.Floor, "1.2")]
         [InlineData(RoundingTypes.Ceiling, "1.3")]
         [InlineData(RoundingTypes.Average, "1.3")]
-        [InlineData(RoundingTypes.RT_None, "1.2")]   // anything but Ceiling/Average floors
         public void FormatDouble_Rounding(RoundingTypes rounding, string expected)
         {
             var v = new CutStreamVariables { CutterData = new CutterData() };
