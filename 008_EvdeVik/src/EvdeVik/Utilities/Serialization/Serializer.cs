@@ -377,7 +377,7 @@ namespace EvdeVik.Utilities.Serialization {
         }
 
         static bool IsText(Type t) {
-            return t.IsPrimitive || t.IsEnum || t == typeof(string) || t == typeof(decimal) || t == typeof(DateTime) || t == typeof(Guid);
+            return t.IsPrimitive || t.IsEnum || t == typeof(string);
         }
 
         static Type Generic(Type t, Type definition) {
@@ -485,7 +485,7 @@ namespace EvdeVik.Utilities.Serialization {
             if (t.IsEnum)
                 return Enum.Parse(t, element.Value);
             if (IsText(t))
-                return t == typeof(Guid) ? new Guid(element.Value) : Convert.ChangeType(element.Value, t, CultureInfo.InvariantCulture);
+                return Convert.ChangeType(element.Value, t, CultureInfo.InvariantCulture);
             object o = Activator.CreateInstance(t, true);
             // Members are matched by name, in order, so a base class field with the same name as
             // one of a derived class takes the next element of that name.
