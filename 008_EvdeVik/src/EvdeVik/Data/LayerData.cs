@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Security;
 using System.Xml;
 
 namespace EvdeVik.Data
@@ -38,18 +39,45 @@ namespace EvdeVik.Data
                 foreach (XmlNode node in layerNode.ChildNodes)
                 {
                     string s = node.InnerText;
-                    switch (node.Name)
+                    if (node.Name == "name")
                     {
-                        case "name": layer.name = s; break;
-                        case "bCMYK": layer.bCMYK = Convert.ToBoolean(s); break;
-                        case "bHasWhite": layer.bHasWhite = Convert.ToBoolean(s); break;
-                        case "alphaEnabled": layer.alphaEnabled = Convert.ToBoolean(s); break;
-                        case "clearEnabled": layer.clearEnabled = Convert.ToBoolean(s); break;
-                        case "bInkRemovalEnabled": layer.bInkRemovalEnabled = Convert.ToBoolean(s); break;
-                        case "useAlpha": layer.useAlpha = Convert.ToInt32(s); break;
-                        case "whiteUsage": layer.whiteUsage = Convert.ToInt32(s); break;
-                        case "gammaAlpha": layer.gammaAlpha = Convert.ToDouble(s, CultureInfo.InvariantCulture); break;
-                        case "thresholdOffset": layer.thresholdOffset = Convert.ToDouble(s, CultureInfo.InvariantCulture); break;
+                        layer.name = s;
+                    }
+                    else if (node.Name == "bCMYK")
+                    {
+                        layer.bCMYK = Convert.ToBoolean(s);
+                    }
+                    else if (node.Name == "bHasWhite")
+                    {
+                        layer.bHasWhite = Convert.ToBoolean(s);
+                    }
+                    else if (node.Name == "alphaEnabled")
+                    {
+                        layer.alphaEnabled = Convert.ToBoolean(s);
+                    }
+                    else if (node.Name == "clearEnabled")
+                    {
+                        layer.clearEnabled = Convert.ToBoolean(s);
+                    }
+                    else if (node.Name == "bInkRemovalEnabled")
+                    {
+                        layer.bInkRemovalEnabled = Convert.ToBoolean(s);
+                    }
+                    else if (node.Name == "useAlpha")
+                    {
+                        layer.useAlpha = Convert.ToInt32(s);
+                    }
+                    else if (node.Name == "whiteUsage")
+                    {
+                        layer.whiteUsage = Convert.ToInt32(s);
+                    }
+                    else if (node.Name == "gammaAlpha")
+                    {
+                        layer.gammaAlpha = Convert.ToDouble(s, CultureInfo.InvariantCulture);
+                    }
+                    else if (node.Name == "thresholdOffset")
+                    {
+                        layer.thresholdOffset = Convert.ToDouble(s, CultureInfo.InvariantCulture);
                     }
                 }
                 lstLayers.Add(layer);
@@ -59,29 +87,24 @@ namespace EvdeVik.Data
 
         public void WriteToXML(ref string sXMLString)
         {
-            var settings = new XmlWriterSettings { OmitXmlDeclaration = true, Indent = true };
-            var sb = new System.Text.StringBuilder();
-            using (XmlWriter writer = XmlWriter.Create(sb, settings))
+            sXMLString = "<LayerData>\r\n";
+            foreach (Layer layer in lstLayers)
             {
-                writer.WriteStartElement("LayerData");
-                foreach (Layer layer in lstLayers)
-                {
-                    writer.WriteStartElement("Layer");
-                    writer.WriteElementString("name", layer.name);
-                    writer.WriteElementString("bCMYK", layer.bCMYK.ToString());
-                    writer.WriteElementString("bHasWhite", layer.bHasWhite.ToString());
-                    writer.WriteElementString("alphaEnabled", layer.alphaEnabled.ToString());
-                    writer.WriteElementString("clearEnabled", layer.clearEnabled.ToString());
-                    writer.WriteElementString("bInkRemovalEnabled", layer.bInkRemovalEnabled.ToString());
-                    writer.WriteElementString("useAlpha", layer.useAlpha.ToString());
-                    writer.WriteElementString("whiteUsage", layer.whiteUsage.ToString());
-                    writer.WriteElementString("gammaAlpha", layer.gammaAlpha.ToString(CultureInfo.InvariantCulture));
-                    writer.WriteElementString("thresholdOffset", layer.thresholdOffset.ToString(CultureInfo.InvariantCulture));
-                    writer.WriteEndElement();
-                }
-                writer.WriteEndElement();
+                sXMLString += "  <Layer>\r\n";
+                // Only the name is free text, so only it is escaped.
+                sXMLString += ("    <name>" + SecurityElement.Escape(layer.name) + "</name>\r\n");
+                sXMLString += ("    <bCMYK>" + Convert.ToString(layer.bCMYK) + "</bCMYK>\r\n");
+                sXMLString += ("    <bHasWhite>" + Convert.ToString(layer.bHasWhite) + "</bHasWhite>\r\n");
+                sXMLString += ("    <alphaEnabled>" + Convert.ToString(layer.alphaEnabled) + "</alphaEnabled>\r\n");
+                sXMLString += ("    <clearEnabled>" + Convert.ToString(layer.clearEnabled) + "</clearEnabled>\r\n");
+                sXMLString += ("    <bInkRemovalEnabled>" + Convert.ToString(layer.bInkRemovalEnabled) + "</bInkRemovalEnabled>\r\n");
+                sXMLString += ("    <useAlpha>" + Convert.ToString(layer.useAlpha) + "</useAlpha>\r\n");
+                sXMLString += ("    <whiteUsage>" + Convert.ToString(layer.whiteUsage) + "</whiteUsage>\r\n");
+                sXMLString += ("    <gammaAlpha>" + Convert.ToString(layer.gammaAlpha, CultureInfo.InvariantCulture) + "</gammaAlpha>\r\n");
+                sXMLString += ("    <thresholdOffset>" + Convert.ToString(layer.thresholdOffset, CultureInfo.InvariantCulture) + "</thresholdOffset>\r\n");
+                sXMLString += "  </Layer>\r\n";
             }
-            sXMLString = sb.ToString();
+            sXMLString += "</LayerData>";
         }
     }
 
