@@ -331,13 +331,14 @@ namespace EvdeVik.Utilities.Serialization {
         public bool SerializeBaseClass { get; set; }
         public bool SerializeBaseCollection { get; set; }
     }
-}
 
-namespace EvdeVik.Utilities.Serialization {
     /// <summary>
     /// The serialization attributes found on one type, field or property.
     /// </summary>
     public class AttributeHelper {
+        /// <summary>
+        /// Reads the serialization attributes declared on the member itself, not inherited ones.
+        /// </summary>
         public AttributeHelper(MemberInfo member) {
             Member = (SerializeMember)Attribute.GetCustomAttribute(member, typeof(SerializeMember), false);
             BaseClass = (SerializeBaseClass)Attribute.GetCustomAttribute(member, typeof(SerializeBaseClass), false);
@@ -345,9 +346,24 @@ namespace EvdeVik.Utilities.Serialization {
             Members = (SerializeMembers)Attribute.GetCustomAttribute(member, typeof(SerializeMembers), false);
         }
 
+        /// <summary>
+        /// The [SerializeMember] attribute, or null when the member has none.
+        /// </summary>
         public SerializeMember Member { get; }
+
+        /// <summary>
+        /// The [SerializeBaseClass] attribute, or null when the member has none.
+        /// </summary>
         public SerializeBaseClass BaseClass { get; }
+
+        /// <summary>
+        /// The [SerializeBaseCollection] attribute, or null when the member has none.
+        /// </summary>
         public SerializeBaseCollection BaseCollection { get; }
+
+        /// <summary>
+        /// The [SerializeMembers] attribute, or null when the member has none.
+        /// </summary>
         public SerializeMembers Members { get; }
     }
 
@@ -361,6 +377,9 @@ namespace EvdeVik.Utilities.Serialization {
     public class Serializer<T> {
         readonly SerializerSettings Settings = new SerializerSettings();
 
+        /// <summary>
+        /// Writes o as an indented XML fragment whose root element is named after T.
+        /// </summary>
         public string Serialize(T o) {
             XElement root = new XElement(typeof(T).Name, "");
             Write(new SerializingElement(root), o, typeof(T));
@@ -372,6 +391,9 @@ namespace EvdeVik.Utilities.Serialization {
             return xml.ToString();
         }
 
+        /// <summary>
+        /// Reads back an object written by Serialize, keeping the white space of the values.
+        /// </summary>
         public T Deserialize(string xml) {
             return (T)Read(new SerializingElement(XElement.Parse(xml, LoadOptions.PreserveWhitespace)), typeof(T));
         }
@@ -401,12 +423,20 @@ namespace EvdeVik.Utilities.Serialization {
             bool collection = Generic(t, typeof(ICollection<>)) != null;
             for (Type c = t; c != null && !c.FullName.StartsWith("System."); c = c.BaseType) {
                 AttributeHelper type = Helper(SerializerCache.TypeAttributeCache, c);
-                MemberTypes level = type.Members != null ? type.Members.SerializeMemberLevel
-                    : collection ? Settings.CollectionMemberFlags : Settings.MemberFlags;
+                MemberTypes level = Settings.MemberFlags;
+                if (type.Members != null) {
+                    level = type.Members.SerializeMemberLevel;
+                } else if (collection) {
+                    level = Settings.CollectionMemberFlags;
+                }
                 foreach (FieldInfo f in c.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
                     SerializeMember mark = Helper(SerializerCache.FieldAttributeCache, f).Member;
-                    if (mark != null ? mark.Serialize : (level & MemberTypes.Fields) != 0 && FieldCaller.IsSerializable(f) && !typeof(Delegate).IsAssignableFrom(f.FieldType))
+                    if (mark != null) {
+                        if (mark.Serialize)
+                            yield return f;
+                    } else if ((level & MemberTypes.Fields) != 0 && FieldCaller.IsSerializable(f) && !typeof(Delegate).IsAssignableFrom(f.FieldType)) {
                         yield return f;
+                    }
                 }
                 IEnumerable<PropertyInfo> properties;
                 if (!SerializerCache.PropertiesCache.TryGetValue(c, out properties)) {
@@ -416,10 +446,18 @@ namespace EvdeVik.Utilities.Serialization {
                 }
                 foreach (PropertyInfo p in properties) {
                     SerializeMember mark = Helper(SerializerCache.PropertyAttributeCache, p).Member;
-                    if (mark != null ? mark.Serialize : (level & MemberTypes.Properties) != 0 && p.GetGetMethod() != null)
+                    if (mark != null) {
+                        if (mark.Serialize)
+                            yield return p;
+                    } else if ((level & MemberTypes.Properties) != 0 && p.GetGetMethod() != null) {
                         yield return p;
+                    }
                 }
-                if (!(type.BaseClass != null ? type.BaseClass.Serialize : Settings.SerializeBaseClass))
+                bool baseClass = Settings.SerializeBaseClass;
+                if (type.BaseClass != null) {
+                    baseClass = type.BaseClass.Serialize;
+                }
+                if (!baseClass)
                     break;
             }
         }
@@ -438,9 +476,13 @@ namespace EvdeVik.Utilities.Serialization {
             if (t != declared)
                 element.Add(new SerializingAttribute("type", t.FullName));
             if (IsText(t)) {
-                element.Value = o is double ? ((double)o).ToString("R", CultureInfo.InvariantCulture)
-                    : o is float ? ((float)o).ToString("R", CultureInfo.InvariantCulture)
-                    : Convert.ToString(o, CultureInfo.InvariantCulture);
+                if (o is double) {
+                    element.Value = ((double)o).ToString("R", CultureInfo.InvariantCulture);
+                } else if (o is float) {
+                    element.Value = ((float)o).ToString("R", CultureInfo.InvariantCulture);
+                } else {
+                    element.Value = Convert.ToString(o, CultureInfo.InvariantCulture);
+                }
                 return;
             }
             foreach (MemberInfo m in Members(t)) {
@@ -471,9 +513,12 @@ namespace EvdeVik.Utilities.Serialization {
         }
 
         static Type FindType(string name, Type declared) {
-            return declared.Assembly.GetType(name) ?? Type.GetType(name)
-                ?? AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(name)).FirstOrDefault(x => x != null)
-                ?? throw new TypeLoadException(name);
+            Type t = declared.Assembly.GetType(name) ?? Type.GetType(name)
+                ?? AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(name)).FirstOrDefault(x => x != null);
+            if (t == null) {
+                throw new TypeLoadException(name);
+            }
+            return t;
         }
 
         object Read(SerializingElement element, Type declared) {
@@ -516,9 +561,11 @@ namespace EvdeVik.Utilities.Serialization {
                 Queue<SerializingElement> items;
                 if (children.TryGetValue("Item", out items)) {
                     foreach (SerializingElement item in items) {
-                        add.Invoke(o, dictionary != null
-                            ? new[] { Read(item.Element("Key"), types[0]), Read(item.Element("Value"), types[1]) }
-                            : new[] { Read(item, types[0]) });
+                        if (dictionary != null) {
+                            add.Invoke(o, new[] { Read(item.Element("Key"), types[0]), Read(item.Element("Value"), types[1]) });
+                        } else {
+                            add.Invoke(o, new[] { Read(item, types[0]) });
+                        }
                     }
                 }
             }
