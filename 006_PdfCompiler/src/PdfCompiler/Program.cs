@@ -288,16 +288,17 @@ namespace PdfCompiler
                         float xmove = 0 - cropSize.Left;
                         float ymove = 0 - cropSize.Bottom;
 
-                        // After a 90 or 270 degree turn the content lies below the x axis, so it
-                        // is lifted back up by the full page height; this uses the media box
-                        // height, not the crop height.
+                        // After a 90 degree turn the content lies below the x axis, so it is
+                        // lifted back up by the page width; after a 270 degree turn it lies left
+                        // of the y axis, so it is moved right by the page height; this uses the
+                        // media box, not the crop box.
                         switch (pageRotation)
                         {
                             case 90:
-                                ymove += pageHeight2;
+                                ymove += pageWidth2;
                                 break;
                             case 270:
-                                ymove += pageHeight2;
+                                xmove += pageHeight2;
                                 break;
                         }
                         newTemp.AddTemplate(pageSource, ab1, cd1, ab2, cd2, xmove, ymove);
