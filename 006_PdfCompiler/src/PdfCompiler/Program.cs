@@ -356,8 +356,8 @@ namespace PdfCompiler
                             float height3 = (float)offsetY;
                             // Each case picks the translation that keeps the clipped area's
                             // top-left corner at (offsetX, offsetY) measured from the top of the
-                            // sheet after rotation. The clip origin is subtracted because the
-                            // whole template, not just the clipped part, is placed.
+                            // sheet after rotation. The clip origin counts because the whole
+                            // template, not just the clipped part, is placed.
                             switch(rotate)
                             {
                                 case 0:
@@ -373,12 +373,12 @@ namespace PdfCompiler
                                     height3 = (float)pageHeight - (float)offsetY - (float)originX * scaleX - (float)widthCut * scaleX;
                                     break;
                                 case 180:
-                                    width3 = (float)offsetX + newWidth * scaleX - (float)originX * scaleX - (float)widthCut * scaleX;
-                                    height3 = (float)pageHeight - (float)offsetY + (float)originY * scaleY - (float)heightCut * scaleY;
+                                    width3 = (float)offsetX + (float)originX * scaleX + (float)widthCut * scaleX;
+                                    height3 = (float)pageHeight - (float)offsetY + newHeight * scaleY - (float)originY * scaleY - (float)heightCut * scaleY;
                                     break;
                                 case 270:
-                                    width3 = (float)offsetX;
-                                    height3 = (float)pageHeight - (float)offsetY - (float)originX * scaleX;
+                                    width3 = (float)offsetX - newHeight * scaleY + (float)originY * scaleY + (float)heightCut * scaleY;
+                                    height3 = (float)pageHeight - (float)offsetY + (float)originX * scaleX;
                                     break;
                             }
                             cbd3.AddTemplate(temp, ab21, cd21, ab22, cd22, width3, height3);
