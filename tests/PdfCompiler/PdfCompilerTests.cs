@@ -40,6 +40,20 @@ namespace Tests.PdfCompiler
         }
 
         [Fact]
+        public void TurnedObjectTakesItsWidthAlongTheSheetsHeight()
+        {
+            using (var folder = new WorkFolder("006"))
+            {
+                // art.pdf is 200 x 150: Width 100 halves it, Height 300 doubles it; turned 90 it fills 300 x 100 at 10,20.
+                File.WriteAllText(folder.File("turned.xml"), "<Page><Height>400</Height><Width>400</Width><OutputFile>turned.pdf</OutputFile><Layout>" +
+                    "<Object><File>art.pdf</File><Width>100</Width><Height>300</Height><OffsetX>10</OffsetX><OffsetY>20</OffsetY><Rotate>90</Rotate></Object></Layout></Page>");
+                Run("turned.xml");
+                var content = System.Text.Encoding.ASCII.GetString(new PdfReader(folder.File("turned.pdf")).GetPageContent(1));
+                Assert.Contains("0 0.5 -2 0 310 280 cm", content);
+            }
+        }
+
+        [Fact]
         public void SingleFileZeroWithMultiPageWritesOneFilePerSheet()
         {
             using (var folder = new WorkFolder("006"))

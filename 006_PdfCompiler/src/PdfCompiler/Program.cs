@@ -349,8 +349,8 @@ namespace PdfCompiler
                             // raw offsets without flipping the y axis.
                             double radiansRotate = rotate * Math.PI / 180;
                             float ab21 = scaleX * (float)Math.Cos(radiansRotate);
-                            float cd21 = scaleY * (float)Math.Sin(radiansRotate);
-                            float ab22 = scaleX * (float)(-Math.Sin(radiansRotate));
+                            float cd21 = scaleX * (float)Math.Sin(radiansRotate);
+                            float ab22 = scaleY * (float)(-Math.Sin(radiansRotate));
                             float cd22 = scaleY * (float)Math.Cos(radiansRotate);
                             float width3 = (float)offsetX;
                             float height3 = (float)offsetY;
@@ -408,8 +408,8 @@ namespace PdfCompiler
                             }
                             double radiansRotate = rotate * Math.PI / 180;
                             float ab21 = scaleX * (float)Math.Cos(radiansRotate);
-                            float cd21 = scaleY * (float)Math.Sin(radiansRotate);
-                            float ab22 = scaleX * (float)(-Math.Sin(radiansRotate));
+                            float cd21 = scaleX * (float)Math.Sin(radiansRotate);
+                            float ab22 = scaleY * (float)(-Math.Sin(radiansRotate));
                             float cd22 = scaleY * (float)Math.Cos(radiansRotate);
                             float width3 = (float)offsetX;
                             float height3 = (float)offsetY;
@@ -514,8 +514,8 @@ namespace PdfCompiler
                             float scaleY = (float)height / temp.Height;
                             double radians = rotate * Math.PI / 180;
                             float ab1 = scaleX * (float)Math.Cos(radians);
-                            float cd1 = scaleY * (float)Math.Sin(radians);
-                            float ab2 = scaleX * (float)(-Math.Sin(radians));
+                            float cd1 = scaleX * (float)Math.Sin(radians);
+                            float ab2 = scaleY * (float)(-Math.Sin(radians));
                             float cd2 = scaleY * (float)Math.Cos(radians);
 
                             float ab3 = (float)offsetX;
@@ -563,8 +563,8 @@ namespace PdfCompiler
                             float scaleY = (float)height / temp.Height;
                             double radians = rotate * Math.PI / 180;
                             float ab1 = scaleX * (float)Math.Cos(radians);
-                            float cd1 = scaleY * (float)Math.Sin(radians);
-                            float ab2 = scaleX * (float)(-Math.Sin(radians));
+                            float cd1 = scaleX * (float)Math.Sin(radians);
+                            float ab2 = scaleY * (float)(-Math.Sin(radians));
                             float cd2 = scaleY * (float)Math.Cos(radians);
                             float ab3 = (float)offsetX;
                             float cd3 = (float)offsetY;
