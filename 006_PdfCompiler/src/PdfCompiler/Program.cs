@@ -290,12 +290,16 @@ namespace PdfCompiler
 
                         // After a 90 degree turn the content lies below the x axis, so it is
                         // lifted back up by the page width; after a 270 degree turn it lies left
-                        // of the y axis, so it is moved right by the page height; this uses the
-                        // media box, not the crop box.
+                        // of the y axis, so it is moved right by the page height; after a 180
+                        // degree turn it needs both; this uses the media box, not the crop box.
                         switch (pageRotation)
                         {
                             case 90:
                                 ymove += pageWidth2;
+                                break;
+                            case 180:
+                                xmove += pageWidth2;
+                                ymove += pageHeight2;
                                 break;
                             case 270:
                                 xmove += pageHeight2;
