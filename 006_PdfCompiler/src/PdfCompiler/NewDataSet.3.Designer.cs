@@ -84,14 +84,6 @@ namespace PdfCompiler {
         
         [System.ComponentModel.Browsable(false)]
         [System.ComponentModel.DesignerSerializationVisibilityAttribute(System.ComponentModel.DesignerSerializationVisibility.Content)]
-        public SubStrateDataTable SubStrate {
-            get {
-                return this.tableSubStrate;
-            }
-        }
-        
-        [System.ComponentModel.Browsable(false)]
-        [System.ComponentModel.DesignerSerializationVisibilityAttribute(System.ComponentModel.DesignerSerializationVisibility.Content)]
         public LayoutDataTable Layout {
             get {
                 return this.tableLayout;
@@ -108,25 +100,9 @@ namespace PdfCompiler {
         
         [System.ComponentModel.Browsable(false)]
         [System.ComponentModel.DesignerSerializationVisibilityAttribute(System.ComponentModel.DesignerSerializationVisibility.Content)]
-        public ClippingDataTable Clipping {
-            get {
-                return this.tableClipping;
-            }
-        }
-        
-        [System.ComponentModel.Browsable(false)]
-        [System.ComponentModel.DesignerSerializationVisibilityAttribute(System.ComponentModel.DesignerSerializationVisibility.Content)]
         public labelDataTable label {
             get {
                 return this.tablelabel;
-            }
-        }
-        
-        [System.ComponentModel.Browsable(false)]
-        [System.ComponentModel.DesignerSerializationVisibilityAttribute(System.ComponentModel.DesignerSerializationVisibility.Content)]
-        public ColorDataTable Color {
-            get {
-                return this.tableColor;
             }
         }
         
@@ -159,14 +135,6 @@ namespace PdfCompiler {
         public CellContentDataTable CellContent {
             get {
                 return this.tableCellContent;
-            }
-        }
-        
-        [System.ComponentModel.Browsable(false)]
-        [System.ComponentModel.DesignerSerializationVisibilityAttribute(System.ComponentModel.DesignerSerializationVisibility.Content)]
-        public CustomerColorDataTable CustomerColor {
-            get {
-                return this.tableCustomerColor;
             }
         }
         
@@ -354,13 +322,6 @@ namespace PdfCompiler {
                 this.InitClass();
             }
             
-            [System.ComponentModel.Browsable(false)]
-            public int Count {
-                get {
-                    return this.Rows.Count;
-                }
-            }
-            
             internal System.Data.DataColumn HeightColumn {
                 get {
                     return this.columnHeight;
@@ -451,13 +412,6 @@ namespace PdfCompiler {
                 this.InitClass();
             }
             
-            [System.ComponentModel.Browsable(false)]
-            public int Count {
-                get {
-                    return this.Rows.Count;
-                }
-            }
-            
             internal System.Data.DataColumn RedColumn {
                 get {
                     return this.columnRed;
@@ -479,12 +433,6 @@ namespace PdfCompiler {
             internal System.Data.DataColumn Page_IdColumn {
                 get {
                     return this.columnPage_Id;
-                }
-            }
-            
-            public SubStrateRow this[int index] {
-                get {
-                    return ((SubStrateRow)(this.Rows[index]));
                 }
             }
             
@@ -524,13 +472,6 @@ namespace PdfCompiler {
             internal LayoutDataTable() : 
                     base("Layout") {
                 this.InitClass();
-            }
-            
-            [System.ComponentModel.Browsable(false)]
-            public int Count {
-                get {
-                    return this.Rows.Count;
-                }
             }
             
             internal System.Data.DataColumn SingleFileColumn {
@@ -772,13 +713,6 @@ namespace PdfCompiler {
                 this.InitClass();
             }
             
-            [System.ComponentModel.Browsable(false)]
-            public int Count {
-                get {
-                    return this.Rows.Count;
-                }
-            }
-            
             internal System.Data.DataColumn OriginXColumn {
                 get {
                     return this.columnOriginX;
@@ -806,12 +740,6 @@ namespace PdfCompiler {
             internal System.Data.DataColumn Object_IdColumn {
                 get {
                     return this.columnObject_Id;
-                }
-            }
-            
-            public ClippingRow this[int index] {
-                get {
-                    return ((ClippingRow)(this.Rows[index]));
                 }
             }
             
@@ -961,13 +889,6 @@ namespace PdfCompiler {
                 this.InitClass();
             }
             
-            [System.ComponentModel.Browsable(false)]
-            public int Count {
-                get {
-                    return this.Rows.Count;
-                }
-            }
-            
             internal System.Data.DataColumn RedColumn {
                 get {
                     return this.columnRed;
@@ -989,12 +910,6 @@ namespace PdfCompiler {
             internal System.Data.DataColumn label_IdColumn {
                 get {
                     return this.columnlabel_Id;
-                }
-            }
-            
-            public ColorRow this[int index] {
-                get {
-                    return ((ColorRow)(this.Rows[index]));
                 }
             }
             
@@ -1483,61 +1398,28 @@ namespace PdfCompiler {
         [System.Diagnostics.DebuggerStepThrough()]
         public partial class CellContentRow : System.Data.DataRow {
             
-            public GridRow GridRow {
-                get {
-                    return ((GridRow)(this.GetParentRow(this.Table.ParentRelations["Grid_CellContent"])));
-                }
-                set {
-                    this.SetParentRow(value, this.Table.ParentRelations["Grid_CellContent"]);
-                }
-            }
-            
             public bool IsImageFileNull() {
                 return this.IsNull(this.tableCellContent.ImageFileColumn);
-            }
-            
-            public void SetImageFileNull() {
-                this[this.tableCellContent.ImageFileColumn] = System.Convert.DBNull;
             }
             
             public bool IsCutFileNull() {
                 return this.IsNull(this.tableCellContent.CutFileColumn);
             }
             
-            public void SetCutFileNull() {
-                this[this.tableCellContent.CutFileColumn] = System.Convert.DBNull;
-            }
-            
             public bool IsRegMarkNull() {
                 return this.IsNull(this.tableCellContent.RegMarkColumn);
-            }
-            
-            public void SetRegMarkNull() {
-                this[this.tableCellContent.RegMarkColumn] = System.Convert.DBNull;
             }
             
             public bool IsNote1Null() {
                 return this.IsNull(this.tableCellContent.Note1Column);
             }
             
-            public void SetNote1Null() {
-                this[this.tableCellContent.Note1Column] = System.Convert.DBNull;
-            }
-            
             public bool IsNote2Null() {
                 return this.IsNull(this.tableCellContent.Note2Column);
             }
             
-            public void SetNote2Null() {
-                this[this.tableCellContent.Note2Column] = System.Convert.DBNull;
-            }
-            
             public bool IsBarcodeNull() {
                 return this.IsNull(this.tableCellContent.BarcodeColumn);
-            }
-            
-            public void SetBarcodeNull() {
-                this[this.tableCellContent.BarcodeColumn] = System.Convert.DBNull;
             }
             
             public CustomerColorRow[] GetCustomerColorRows() {
@@ -1561,13 +1443,6 @@ namespace PdfCompiler {
                 this.InitClass();
             }
             
-            [System.ComponentModel.Browsable(false)]
-            public int Count {
-                get {
-                    return this.Rows.Count;
-                }
-            }
-            
             internal System.Data.DataColumn RedColumn {
                 get {
                     return this.columnRed;
@@ -1589,12 +1464,6 @@ namespace PdfCompiler {
             internal System.Data.DataColumn CellContent_IdColumn {
                 get {
                     return this.columnCellContent_Id;
-                }
-            }
-            
-            public CustomerColorRow this[int index] {
-                get {
-                    return ((CustomerColorRow)(this.Rows[index]));
                 }
             }
             
@@ -1637,9 +1506,6 @@ namespace PdfCompiler {
                         throw new System.Data.StrongTypingException("StrongTyping_CananotAccessDBNull", e);
                     }
                 }
-                set {
-                    this[this.tableCustomerColor.RedColumn] = value;
-                }
             }
             
             public string Green {
@@ -1650,9 +1516,6 @@ namespace PdfCompiler {
                     catch (System.InvalidCastException e) {
                         throw new System.Data.StrongTypingException("StrongTyping_CananotAccessDBNull", e);
                     }
-                }
-                set {
-                    this[this.tableCustomerColor.GreenColumn] = value;
                 }
             }
             
@@ -1665,42 +1528,6 @@ namespace PdfCompiler {
                         throw new System.Data.StrongTypingException("StrongTyping_CananotAccessDBNull", e);
                     }
                 }
-                set {
-                    this[this.tableCustomerColor.BlueColumn] = value;
-                }
-            }
-            
-            public CellContentRow CellContentRow {
-                get {
-                    return ((CellContentRow)(this.GetParentRow(this.Table.ParentRelations["CellContent_CustomerColor"])));
-                }
-                set {
-                    this.SetParentRow(value, this.Table.ParentRelations["CellContent_CustomerColor"]);
-                }
-            }
-            
-            public bool IsRedNull() {
-                return this.IsNull(this.tableCustomerColor.RedColumn);
-            }
-            
-            public void SetRedNull() {
-                this[this.tableCustomerColor.RedColumn] = System.Convert.DBNull;
-            }
-            
-            public bool IsGreenNull() {
-                return this.IsNull(this.tableCustomerColor.GreenColumn);
-            }
-            
-            public void SetGreenNull() {
-                this[this.tableCustomerColor.GreenColumn] = System.Convert.DBNull;
-            }
-            
-            public bool IsBlueNull() {
-                return this.IsNull(this.tableCustomerColor.BlueColumn);
-            }
-            
-            public void SetBlueNull() {
-                this[this.tableCustomerColor.BlueColumn] = System.Convert.DBNull;
             }
         }
     }
