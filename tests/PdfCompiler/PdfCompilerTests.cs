@@ -85,6 +85,11 @@ namespace Tests.PdfCompiler
                 Assert.Equal(1, reader.NumberOfPages);
                 Assert.Equal(700f, reader.GetPageSize(1).Width);
                 Assert.Equal(new[] { "Artwork", "Background", "Kiss-cut", "Register", "Thru-cut" }, Layers(reader));
+                // The second cell sits one cell width (300) right of the first; its order text and QR code move with it.
+                var content = System.Text.Encoding.ASCII.GetString(reader.GetPageContent(1));
+                Assert.Contains("1 0 0 1 32 460 Tm\n(Order # A-1001)Tj", content);
+                Assert.Contains("1 0 0 1 332 460 Tm\n(Order # A-1002)Tj", content);
+                Assert.Contains("q 58 0 0 58 332 400 cm", content);
             }
         }
 
