@@ -1,3 +1,6 @@
+using System;
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using System.Xml.Linq;
@@ -58,6 +61,33 @@ namespace Tests.DeviceColors
                 Assert.True(dialog.Visible);
                 Assert.Equal(new object[] { "Red", "Green", "Blue" }, dialog.Spot4ComboBox.Items.Cast<object>());
                 dialog.Close();
+            }
+        }
+
+        // The swatch templates lie beside the program, so the built program runs as a child under the same
+        // display and is worked as a user would. 003 sets no queue: Create asks for the file to write.
+        [Fact]
+        public void CreateSwatchWritesTheSwatchToTheFileChosenInTheSaveDialog()
+        {
+            using (var folder = new WorkFolder("003"))
+            {
+                var start = new ProcessStartInfo("mono", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DeviceSpots.exe"))
+                { UseShellExecute = false, WorkingDirectory = folder.Path };
+                start.EnvironmentVariables["MONO_IOMAP"] = "all";
+                using (var app = Process.Start(start))
+                try
+                {
+                    var user = Process.Start("sh", "-c \"xdotool search --sync --onlyvisible --name '^Create Swatch$' sleep 1 mousemove --window %1 5 5 click 1" +
+                        " sleep 1 search --sync --onlyvisible --name '^Create$' mousemove --window %1 5 5 click 1" +
+                        " sleep 1 search --sync --onlyvisible --name '^Save As$' type swatch.ps; xdotool key Return\"");
+                    Assert.True(user.WaitForExit(60000));
+                    for (var i = 0; i < 20 && !File.Exists(folder.File("swatch.ps")); i++) System.Threading.Thread.Sleep(500);
+                }
+                finally { if (!app.HasExited) app.Kill(); }
+
+                var swatch = File.ReadAllText(folder.File("swatch.ps"));
+                Assert.StartsWith("%!PS-Adobe-3.0", swatch);
+                Assert.Contains("/Primary1 (Cyan) def", swatch);
             }
         }
     }

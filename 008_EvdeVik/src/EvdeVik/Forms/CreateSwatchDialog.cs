@@ -496,11 +496,16 @@ namespace EvdeVik.Forms
 			}
 
 			// Only whether m_szQName is set matters here; the job itself goes to m_szHotFolder,
-			// not to the AutoLoad path. With no queue name nothing is written.
-			if (!string.IsNullOrEmpty(GetAutoHotFolder()))
+			// not to the AutoLoad path. With no queue name it goes to the file chosen in
+			// SaveFileDialog, and cancelling writes nothing.
+			if (!string.IsNullOrEmpty(GetAutoHotFolder()) || SaveFileDialog.ShowDialog(this) == DialogResult.OK)
 			{
+				if (string.IsNullOrEmpty(GetAutoHotFolder()))
+				{
+					SnippetName = SaveFileDialog.FileName;
+				}
 				// The template reader is already open, so it is closed before returning.
-				if (!Directory.Exists(m_szHotFolder))
+				else if (!Directory.Exists(m_szHotFolder))
 				{
 					MessageBox.Show(this, string.Format(Translator.Translate(Resources.Printer_Queue_could_not_be_found), m_szQueueName), Translator.Translate(Resources.Queue_not_found));
 					if (SnippetIn != null)
@@ -509,16 +514,19 @@ namespace EvdeVik.Forms
 					}
 					return;
 				}
-				SnippetName = m_szHotFolder;
-				SnippetName += "\\";
-				// The job file is named from at most the first five characters of the queue name,
-				// so "ABCDEFG" gives "ABCDE.ps" and "AB" gives "AB.ps"; Math.Min keeps Substring
-				// from throwing on names shorter than five.
-				SnippetName += m_szQName.Substring(0, Math.Min(5, m_szQName.Length));
-				SnippetName += ".ps";
-				// Any earlier job of the same name in the hot folder is replaced.
-				if (File.Exists(SnippetName))
-					File.Delete(SnippetName);
+				else
+				{
+					SnippetName = m_szHotFolder;
+					SnippetName += "\\";
+					// The job file is named from at most the first five characters of the queue name,
+					// so "ABCDEFG" gives "ABCDE.ps" and "AB" gives "AB.ps"; Math.Min keeps Substring
+					// from throwing on names shorter than five.
+					SnippetName += m_szQName.Substring(0, Math.Min(5, m_szQName.Length));
+					SnippetName += ".ps";
+					// Any earlier job of the same name in the hot folder is replaced.
+					if (File.Exists(SnippetName))
+						File.Delete(SnippetName);
+				}
 				PageOut = File.CreateText(SnippetName);
 
 				PageOut.WriteLine("%!PS-Adobe-3.0");
@@ -626,6 +634,10 @@ namespace EvdeVik.Forms
 				{
 					SnippetIn.Close();
 				}
+			}
+			else
+			{
+				SnippetIn.Close();
 			}
 		}
 
