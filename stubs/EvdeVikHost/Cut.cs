@@ -1,9 +1,11 @@
 // Stands in for the cutting side of the native print-and-cut host that loads EvdeVik: it builds a
 // cutter's driver model (CutterData) as the host does from its driver file, loads the process
 // database, merges it with the driver and saves it, turns a cut-language line into cutter stream
-// text with the stored process values, and renders cut outlines to a BMP preview.
+// text with the stored process values, and renders the outline it is given to a BMP preview.
 using System;
 using System.Drawing;
+using System.Globalization;
+using System.Linq;
 using Cutting;
 using Cutting.ProcessDatabase;
 using NativeCuttingNest;
@@ -13,8 +15,15 @@ namespace EvdeVikHost
 {
     static class Cut
     {
-        public static int Run(string databaseFile, string previewFile, string line)
+        public static int Run(string databaseFile, string previewFile, string vertices, string line)
         {
+            // The outline in cut units: "x,y,bulge" vertices separated by spaces; a bulge that is not 0 makes
+            // the edge from that vertex an arc.
+            var outline = new CutSubPolygon { Closed = true };
+            outline.AddRange(vertices.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)
+                .Select(v => v.Split(',').Select(n => double.Parse(n, CultureInfo.InvariantCulture)).ToArray())
+                .Select(v => new CutVertex(v[0], v[1], v[2])));
+
             // The driver: one cutter with a knife process of two settings and one global.
             var process = new Process { Name = "Cut", IsDefault = true, ToolType = Process.ToolTypes.TT_KNIFE };
             process.Controls.Add("Speed", new Control { Name = "Speed", DisplayName = "Speed", ControlType = Control.ControlTypes.CT_DOUBLE,
@@ -31,8 +40,9 @@ namespace EvdeVikHost
 
             var tokens = LanguageParser.ParseString(line ?? "@Init@@Speed@@Pressure@PU@XAbs,2f,40@,@YAbs,2f,40@;", out string text);
             var stream = new CutStreamVariables { CutterData = cutter, Process = process, Condition = database.HasRecord(cutter.DisplayName).HasCondition(process.Name) };
-            stream.SetValue("XAbs", 1.234);
-            stream.SetValue("YAbs", 5.678);
+            // The tool moves to the start of the path it cuts.
+            stream.SetValue("XAbs", outline[0].GetX());
+            stream.SetValue("YAbs", outline[0].GetY());
             foreach (var token in tokens)
             {
                 // A global, else a tool-path value set by the host, else a process setting.
@@ -48,9 +58,6 @@ namespace EvdeVikHost
             }
             Console.WriteLine("stream: " + text);
 
-            // An outline in cut units: straight edges and one arc (a bulge on its second vertex).
-            var outline = new CutSubPolygon { Closed = true };
-            outline.AddRange(new[] { new CutVertex(0.5, 0.5, 0), new CutVertex(2.5, 0.5, 0.3), new CutVertex(3, 1, 0), new CutVertex(3, 2, 0), new CutVertex(0.5, 2, 0) });
             var cut = new CutObject { CutColor = Color.Red };
             cut.Add(new CutPolygon { outline });
             new CutRenderer().Render(new CutObjects { cut }, previewFile, 400, 300, 400, 300, false, 254);

@@ -9,7 +9,7 @@
 //   EvdeVikHost CameraSelect "<device path|NONE>;<name>;<brightness>;<contrast>;<saturation>;<sharpness>;<focus>;<autofocus>;<positioning>"
 //   EvdeVikHost AlignmentCamera "<type>;<image>;<device path>;...;<autofocus>" (25 fields, AlignmentCamera.cs)
 // Both print what the window returns; the camera is the stand-in named by STANDIN_CAMERA_IMAGES.
-//   EvdeVikHost Cut <process database .xml> <preview .bmp> ["<cut-language line>"]
+//   EvdeVikHost Cut <process database .xml> <preview .bmp> "<x,y,bulge> <x,y,bulge> ..." ["<cut-language line>"]
 using System;
 using System.Globalization;
 using System.IO;
@@ -70,10 +70,10 @@ namespace EvdeVikHost
                 case "AlignmentCamera" when args.Length == 2:
                     Console.WriteLine(EvdeVik.AlignmentCamera.Run(args[1]));
                     return 0;
-                case "Cut" when args.Length == 3 || args.Length == 4:
-                    return Cut.Run(args[1], args[2], args.Length == 4 ? args[3] : null);
+                case "Cut" when args.Length == 4 || args.Length == 5:
+                    return Cut.Run(args[1], args[2], args[3], args.Length == 5 ? args[4] : null);
                 default:
-                    Console.Error.WriteLine("usage: EvdeVikHost DeviceSpot <printer> <ink model> <queue> <hot folder> | SystemSpot | CreateSwatchDialog <printer> <queue> <hot folder> <ink>... | CameraSelect <args> | AlignmentCamera <args> | Cut <process database .xml> <preview .bmp> [<cut-language line>]");
+                    Console.Error.WriteLine("usage: EvdeVikHost DeviceSpot <printer> <ink model> <queue> <hot folder> | SystemSpot | CreateSwatchDialog <printer> <queue> <hot folder> <ink>... | CameraSelect <args> | AlignmentCamera <args> | Cut <process database .xml> <preview .bmp> <outline> [<cut-language line>]");
                     return 2;
             }
             Application.Run(window);
