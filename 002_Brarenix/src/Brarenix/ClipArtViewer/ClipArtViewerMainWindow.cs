@@ -17,8 +17,9 @@ namespace Brarenix.ClipArtViewer
     /// The clip-art viewer window in its plainest form: the clip-art files of the local folder kept in
     /// WindowViewInformation, only those with an extension handed to setFilters (".svg", ".png", ...), in
     /// the columns Name, Size, Type and Date Modified. The host sends the local clip-art folder, the folder
-    /// where the window keeps its view state (ClipArtViewer.view) and the language code. Size, position and
-    /// folder are restored from the view state; size and position are stored back when the window closes.
+    /// where the window keeps its view state (ClipArtViewer.view) and the language code. The window shows the
+    /// folder the host sends; size and position are restored from the view state and stored back when the
+    /// window closes.
     /// </summary>
     class ClipArtViewerMainWindow : Window
     {
@@ -38,7 +39,7 @@ namespace Brarenix.ClipArtViewer
             LocalizationManager.Instance.Initialize(language, "ClipArtViewer", Properties.Resources.ResourceManager);
             viewFile = System.IO.Path.Combine(settingsFolder, "ClipArtViewer.view");
             view = File.Exists(viewFile) ? JsonConvert.DeserializeObject<WindowViewInformation>(File.ReadAllText(viewFile), viewJson) : new WindowViewInformation();
-            if (view.Path() == "") view.Path(localFolder);
+            view.Path(localFolder);
 
             Title = LocalizationManager.Instance.LocalizeString(Properties.Resources.WINDOW_TITLE);
             WindowStartupLocation = WindowStartupLocation.Manual;

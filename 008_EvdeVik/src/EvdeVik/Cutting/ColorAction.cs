@@ -83,6 +83,14 @@ namespace EvdeVik.Cutting
             return that != null && Color.Equals(that.Color);
         }
 
+        /// <summary>
+        /// The colour's name, as the cut-by-colour list shows the row.
+        /// </summary>
+        public override string ToString()
+        {
+            return Color.Name;
+        }
+
         public event PropertyChangedEventHandler PropertyChanged;
 
         public void OnPropertyChanged(String propName)

@@ -197,7 +197,7 @@ namespace EvdeVik.RemoteCommunication
 				discoveryClient.FindProgressChanged += DiscoveryClient_FindProgressChanged;
 
 				FindCriteria criteria = FindCriteria.CreateMetadataExchangeEndpointCriteria(typeof(IRemoteConnection));
-				criteria.Scopes.Add(new Uri("net.tcp://www.brarenix.com/printspooler"));
+				criteria.Scopes.Add(new Uri("net.tcp://www.spooler.example/printspooler"));
 				criteria.Duration = TimeSpan.FromSeconds(10);
 				criteria.ScopeMatchBy = FindCriteria.ScopeMatchByExact;
 				
