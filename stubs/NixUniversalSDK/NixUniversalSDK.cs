@@ -122,7 +122,6 @@ namespace NixUniversalSDK
         public int Rssi { get; set; }
         /// <summary>The sample under the meter, XYZ (D50, 0-100).</summary>
         public double[] Xyz { get; set; } = { 96.42, 100, 82.51 };
-        public SpectralData Spectrum { get; set; }
 
         public event EventHandler Connected;
         public event EventHandler<DeviceStatusArgs> Disconnected;
@@ -142,12 +141,12 @@ namespace NixUniversalSDK
         public Task<CommandResult> RunFieldCalibrationAsync(string tile)
             => Task.FromResult(new CommandResult { Status = IsTileStringValid(tile) ? CommandStatus.Success : CommandStatus.ErrorInvalidArgument });
 
-        public Task<IMeasurementData> MeasureAsync() => Task.FromResult<IMeasurementData>(new Measurement(Xyz, Spectrum));
+        public Task<IMeasurementData> MeasureAsync() => Task.FromResult<IMeasurementData>(new Measurement(Xyz));
 
         class Measurement : IMeasurementData
         {
             readonly double[] xyz;
-            public Measurement(double[] xyz, SpectralData spectrum) { this.xyz = (double[])xyz.Clone(); SpectralData = spectrum; }
+            public Measurement(double[] xyz) { this.xyz = (double[])xyz.Clone(); }
             public bool ProvidesSpectral => SpectralData != null;
             public SpectralData SpectralData { get; }
 

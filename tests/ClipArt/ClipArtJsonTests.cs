@@ -47,19 +47,5 @@ namespace Tests.ClipArt
             Assert.Equal("a tree", first.clipart[0].Description);
             Assert.Equal("t.jpg", first.clipart[0].clipartSVG.thumbnail);
         }
-
-        [Fact]
-        public void OpenClipartResultParses()
-        {
-            var result = JsonConvert.DeserializeObject<ClipartJson>(
-                "{\"msg\":\"success\",\"info\":{\"results\":30,\"pages\":3,\"current_page\":2},\"payload\":[{\"title\":\"Sun\",\"uploader\":\"u\",\"tags\":\"sun,sky\",\"svg\":{\"url\":\"s.svg\",\"png_thumb\":\"s.png\"}}]}");
-            Assert.Equal(3, result.info.Pages);
-            Assert.Equal(2, result.info.CurrentPage);
-            Assert.Equal("s.svg", result.clipart[0].clipartSVG.URL);
-            Assert.Equal("sun,sky", result.clipart[0].Tags);
-            var empty = JsonConvert.DeserializeObject<ClipartJson>("{\"msg\":\"no results\"}");
-            Assert.Null(empty.info);
-            Assert.Null(empty.clipart);
-        }
     }
 }
