@@ -74,6 +74,7 @@ namespace Tests.DeviceColors
                 var start = new ProcessStartInfo("mono", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DeviceSpots.exe"))
                 { UseShellExecute = false, WorkingDirectory = folder.Path };
                 start.EnvironmentVariables["MONO_IOMAP"] = "all";
+                Application.DoEvents(); // the forms of the tests above stay mapped, under the same names, until this process pumps
                 using (var app = Process.Start(start))
                 try
                 {
@@ -83,7 +84,7 @@ namespace Tests.DeviceColors
                     Assert.True(user.WaitForExit(60000));
                     for (var i = 0; i < 20 && !File.Exists(folder.File("swatch.ps")); i++) System.Threading.Thread.Sleep(500);
                 }
-                finally { if (!app.HasExited) app.Kill(); }
+                finally { if (!app.HasExited) app.Kill(); app.WaitForExit(); }
 
                 var swatch = File.ReadAllText(folder.File("swatch.ps"));
                 Assert.StartsWith("%!PS-Adobe-3.0", swatch);

@@ -79,6 +79,8 @@ namespace Tests.EvdeVik
 
             public static Host Start(WorkFolder folder, string args, string title)
             {
+                // A window an in-process test disposed stays mapped, under the same title, until this process pumps.
+                System.Windows.Forms.Application.DoEvents();
                 foreach (var name in new[] { "EvdeVikHost.exe", "EvdeVikHost.exe.config" })
                     File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, name), folder.File(name));
                 var start = new ProcessStartInfo("mono", "EvdeVikHost.exe " + args) { UseShellExecute = false, WorkingDirectory = folder.Path };
