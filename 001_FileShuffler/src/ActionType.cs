@@ -187,10 +187,7 @@ namespace FileShuffler
                 }
                 catch (Exception er)
                 {
-                    if (conn.State == System.Data.ConnectionState.Open)
-                    {
-                        Console.WriteLine(er.Message);
-                    }
+                    Console.WriteLine(er.Message);
                 }
                 finally
                 {
