@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Security;
 using System.Text;
 using Brarenix.Localize;
 
@@ -276,14 +277,14 @@ namespace FileShuffler
                 if (headerData.printMode != "")
                 {
                     headerFile.Append(" <PrintMode name=\"");
-                    headerFile.Append(headerData.printMode);
+                    headerFile.Append(SecurityElement.Escape(headerData.printMode));
                     headerFile.Append("\" />\n");
                 }
 
                 if (headerData.mediaName != "")
                 {
                     headerFile.Append(" <Media name=\"");
-                    headerFile.Append(headerData.mediaName);
+                    headerFile.Append(SecurityElement.Escape(headerData.mediaName));
                     headerFile.Append("\" />\n");
                 }
                 // The Template name reuses the media name. Without a media name the attribute is
@@ -293,7 +294,7 @@ namespace FileShuffler
                     headerFile.Append(" <Template name=\"");
                     if (headerData.mediaName != "")
                     {
-                        headerFile.Append(headerData.mediaName);
+                        headerFile.Append(SecurityElement.Escape(headerData.mediaName));
                     }
                     headerFile.Append("\"");
 
