@@ -23,6 +23,7 @@ namespace FileShuffler
         {
             var list = GetAll_(path);
             this.Id = list[0].Id;
+            this.Name = list[0].Name;
             this.IsHeaderType = false;
         }
         public static List<MoveType> GetAll(string path)
