@@ -449,14 +449,14 @@ namespace FileShuffler
                                 // So we need to remove the host, file and adjust the path...
                                 Uri uri = new Uri(fileName);
                                 string host = uri.Host;
-                                // AbsolutePath includes the file name. A trailing / is added,
-                                // which WinSCP treats as a target directory, unlike the local path
+                                // AbsolutePath includes the file name. Any trailing / is removed,
+                                // since WinSCP would treat it as a directory, unlike the local path
                                 // given for newFileName.
                                 string path = uri.AbsolutePath;
 
-                                if (!path.EndsWith("/") && !path.EndsWith("\\"))
+                                if (path.EndsWith("/") || path.EndsWith("\\"))
                                 {
-                                    path += "/";
+                                    path = path.TrimEnd('/', '\\');
                                 }
 
                                 // Set up session options
