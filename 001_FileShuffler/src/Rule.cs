@@ -112,7 +112,8 @@ namespace FileShuffler {
         /// type selects the query: "copy" loads one rule by id whether active or not and keeps
         /// blank folders and conditions; any other type with a nonzero rule_id loads that rule only
         /// if active; rule_id 0 loads every active rule with processType 'manual'. Exceptions are
-        /// swallowed, so a failure yields an empty or partial list.
+        /// swallowed, so a failure yields an empty or partial list, without the rule being read
+        /// unless type is "copy".
         /// </summary>
         public static List<Rule> GetAllForProcessing(string type, int rule_id) {
             List<Rule> rules = new List<Rule>();
@@ -233,13 +234,12 @@ namespace FileShuffler {
                                                 ||
                                                 type == "copy"                                                    
                                             ) {
-                                                // GetString on a null searchString or dateValue
-                                                // throws here, so a row must have both columns
-                                                // non-null to pass this check even though the check
-                                                // above needs only one.
+                                                // A null searchString or dateValue counts as empty
+                                                // here, so a row passes this check when either
+                                                // column holds text.
                                                 if (
-                                                    (r2.GetString(r2.GetOrdinal("searchString")) != "") ||
-                                                    (r2.GetString(r2.GetOrdinal("dateValue")) != "") ||
+                                                    (!r2.IsDBNull(r2.GetOrdinal("searchString")) && r2.GetString(r2.GetOrdinal("searchString")) != "") ||
+                                                    (!r2.IsDBNull(r2.GetOrdinal("dateValue")) && r2.GetString(r2.GetOrdinal("dateValue")) != "") ||
                                                     (type == "copy")
                                                 ) {
 
@@ -401,6 +401,10 @@ namespace FileShuffler {
                 }
                 catch (Exception e) {
                     System.Console.WriteLine(e.Message);
+                    // An incomplete rule is not processed; Copy indexes the result, so it keeps it.
+                    if (type != "copy") {
+                        rules.Remove(rule);
+                    }
                 }
                 finally {
                     connect.Close();
