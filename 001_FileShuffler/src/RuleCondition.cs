@@ -122,6 +122,7 @@ namespace FileShuffler
             ////
             // Get the connection!
             SQLiteTransaction trans = null;
+            int originalId = ruleCondition.Id;
             using (SQLiteConnection conn = DbManager.GetConnection(DbManager.GetDefaultPassword()))
             {
                 try
@@ -201,6 +202,9 @@ namespace FileShuffler
                     {
                         Console.WriteLine(ex.Message);
                     }
+
+                    // A rolled-back insert leaves no row, so the next save inserts again.
+                    ruleCondition.Id = originalId;
                 }
                 finally
                 {
