@@ -783,7 +783,7 @@ namespace FileShuffler
             int indexOf = Convert.ToInt32(index);
 
             // Get new value
-            string newVal = combobox.Text;
+            string newVal = combobox.SelectedDate.HasValue ? combobox.SelectedDate.Value.ToString("yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture) : combobox.Text;
             this.ruleConditions[indexOf].DateValue = newVal.Trim();
             RuleCondition.AddUpdate(this.ruleConditions[indexOf]);
 
