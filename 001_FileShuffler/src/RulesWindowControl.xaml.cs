@@ -43,6 +43,14 @@ namespace FileShuffler
             this.RuleName.TextChanged += new TextChangedEventHandler(this.RuleName_Changed);
 
             this.IsActive.IsChecked = rule.IsActive;
+            if (rule.ProcessType == "manual")
+            {
+                Manual.IsChecked = true;
+            }
+            else if (rule.ProcessType == "automated")
+            {
+                Automated.IsChecked = true;
+            }
             this.IsActive.Checked += new RoutedEventHandler(this.IsActive_Checked);
             this.IsActive.Unchecked += new RoutedEventHandler(this.IsActive_Checked);
 
