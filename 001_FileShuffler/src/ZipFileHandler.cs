@@ -83,10 +83,10 @@ namespace FileShuffler
                     string file = Path.GetFileName(zip.FullName);
                     // An existing file is neither overwritten nor recorded, so a rebuilt archive
                     // leaves it out. Directory entries have an empty name and are skipped.
-                    if(!File.Exists(filePath + file) && file != "")
+                    if(!File.Exists(Path.Combine(filePath, file)) && file != "")
                     { 
                         zip.ExtractToFile(Path.Combine(filePath, file), true);
-                        files.Add(filePath + file);
+                        files.Add(Path.Combine(filePath, file));
                     }
                 }
             }
@@ -142,17 +142,18 @@ namespace FileShuffler
             return false;
         }
         /// <summary>
-        /// The rebuilt archive holds exactly the paths still in files. The old archive is deleted
-        /// before the new one is written.
+        /// The rebuilt archive holds exactly the paths still in files. The new archive is written
+        /// to a temporary file before the old one is replaced.
         /// </summary>
         public bool Finish()
         {
             if (isModified)
             {
                 //overwrite the zip file
-                File.Delete(source);
+                string tempZip = Path.GetTempFileName();
+                File.Delete(tempZip);
 
-                using (ZipArchive archieve = ZipFile.Open(source, ZipArchiveMode.Create))
+                using (ZipArchive archieve = ZipFile.Open(tempZip, ZipArchiveMode.Create))
                 {
                     foreach (string file in files)
                     {
@@ -164,6 +165,9 @@ namespace FileShuffler
                         archieve.CreateEntryFromFile(file, outputFile);
                     }
                 }
+
+                File.Delete(source);
+                File.Move(tempZip, source);
             }
 
             //delete all the old temp and final files
