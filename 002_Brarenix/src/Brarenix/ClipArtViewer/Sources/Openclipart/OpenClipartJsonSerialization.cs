@@ -124,7 +124,7 @@ namespace Brarenix.ClipArtViewer.Sources.Openclipart
         {
             get
             {
-                return "https://freesvg.org/storage/zip/blog/" +  "";
+                return "https://freesvg.org/storage/zip/blog/" +  svg;
             }
         }
     } //FreeSVG2Item
