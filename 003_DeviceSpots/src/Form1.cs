@@ -175,16 +175,16 @@ namespace DeviceSpots
 
                 var strs = tnode.InnerText;
                 // "DeviceCMY " has a trailing space so it does not match inside "DeviceCMYK". A
-                // match at position 0 of the text is not counted.
-                if ((strs.IndexOf("DeviceCMYK") > 0) | (strs.IndexOf("SpotColor") > 0) | (strs.IndexOf("DeviceX") > 0) | (strs.IndexOf("DeviceRGB") > 0) | (strs.IndexOf("DeviceCMY ") > 0))
+                // match at position 0 of the text is counted.
+                if ((strs.IndexOf("DeviceCMYK") >= 0) | (strs.IndexOf("SpotColor") >= 0) | (strs.IndexOf("DeviceX") >= 0) | (strs.IndexOf("DeviceRGB") >= 0) | (strs.IndexOf("DeviceCMY ") >= 0))
                 {
                     string strtype = null;
                     // If you have found one, determine which type of colour space is used
-                    if (strs.IndexOf("DeviceCMYK") > 0)
+                    if (strs.IndexOf("DeviceCMYK") >= 0)
                     {
                         // "DeviceCMYKX" also contains "DeviceCMYK", so it can only be told apart
                         // inside this branch.
-                        if (strs.IndexOf("DeviceCMYKX") > 0)
+                        if (strs.IndexOf("DeviceCMYKX") >= 0)
                             strtype = "CMYKX";
                         else
                             strtype = "CMYK";
@@ -199,7 +199,7 @@ namespace DeviceSpots
                     // These checks do not exclude each other. A later match overwrites strtype, so
                     // the order of precedence is XCOLR, then SPOT, CMY, RGB and CMYK last. Base
                     // inks from every matching space are added.
-                    if (strs.IndexOf("DeviceRGB") > 0)
+                    if (strs.IndexOf("DeviceRGB") >= 0)
                     {
                         strtype = "RGB";
                         cnod[iS] = "Red";
@@ -207,7 +207,7 @@ namespace DeviceSpots
                         cnod[iS + 2] = "Blue";
                         iS = iS + 3;
                     }
-                    if (strs.IndexOf("DeviceCMY ") > 0)
+                    if (strs.IndexOf("DeviceCMY ") >= 0)
                     {
                         strtype = "CMY";
                         cnod[iS] = "Cyan";
@@ -215,11 +215,11 @@ namespace DeviceSpots
                         cnod[iS + 2] = "Yellow";
                         iS = iS + 3;
                     }
-                    if (strs.IndexOf("SpotColor") > 0)
+                    if (strs.IndexOf("SpotColor") >= 0)
                     {
                         strtype = "SPOT";
                     }
-                    if (strs.IndexOf("DeviceX") > 0)
+                    if (strs.IndexOf("DeviceX") >= 0)
                     {
                         strtype = "XCOLR";
                     }
@@ -506,8 +506,8 @@ namespace DeviceSpots
                 if (xS.ShowDialog() == DialogResult.OK)
                 {
                     var f = xS.FileName;
-                    // FileStuff is not cleared here, so tables already read for the current
-                    // printer are merged again along with the imported file.
+                    // FileStuff is cleared here, so only the imported file's tables are merged.
+                    FileStuff.Tables.Clear();
                     FileStuff.ReadXml(f);
                     foreach (DataTable TestTable in FileStuff.Tables)
                     {
