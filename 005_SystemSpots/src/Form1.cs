@@ -403,8 +403,8 @@ namespace System_Spots
             }
             // The checks match on header text, so they depend on the HeaderText values set in
             // Form1_Load. If a header is renamed there, its check stops running and no error is
-            // shown. Each check only sets the row's ErrorText. It does not set e.Cancel, so the
-            // value is still committed.
+            // shown. Each channel check sets the row's ErrorText and, while the cell is edited,
+            // e.Cancel, so a typed bad value is not committed. The name check only sets ErrorText.
             if (hTextBox.Equals("Spot Color Name"))
             {
                 if (string.IsNullOrEmpty(e.FormattedValue.ToString()))
@@ -417,7 +417,10 @@ namespace System_Spots
                     // each range are allowed. For example, "100" passes, "100.01" fails, and an
                     // empty cell fails because it does not parse.
                     if (!decimal.TryParse(e.FormattedValue.ToString(), out var number) || Convert.ToDouble(number) < 0d || decimal.Compare(number, 100L) > 0)
+                    {
                         DataGridView1.Rows[e.RowIndex].ErrorText = "Lightness must be between 0 and 100";
+                        e.Cancel = DataGridView1.IsCurrentCellInEditMode;
+                    }
                 }
             }
             {
@@ -426,13 +429,19 @@ namespace System_Spots
                     // The a and b channels accept -128 through 127, both included. For example,
                     // "-128" passes and "127.5" fails.
                     if (!decimal.TryParse(e.FormattedValue.ToString(), out var number) || Convert.ToDouble(number) < -128d || decimal.Compare(number, 127L) > 0)
+                    {
                         DataGridView1.Rows[e.RowIndex].ErrorText = "a Color must be between -128 and 127";
+                        e.Cancel = DataGridView1.IsCurrentCellInEditMode;
+                    }
                 }
             }
             if (hTextBox.Equals("b Color"))
             {
                 if (!decimal.TryParse(e.FormattedValue.ToString(), out var number) || Convert.ToDouble(number) < -128d || decimal.Compare(number, 127L) > 0)
+                {
                     DataGridView1.Rows[e.RowIndex].ErrorText = "b Color must be between -128 and 127";
+                    e.Cancel = DataGridView1.IsCurrentCellInEditMode;
+                }
             }
         }
 
@@ -453,27 +462,39 @@ namespace System_Spots
                     // CMYK values must parse as int, so "12.5" fails even though it lies inside
                     // 0..100.
                     if (!int.TryParse(e.FormattedValue.ToString(), out var number) || number < 0 || number > 100)
+                    {
                         DataGridView3.Rows[e.RowIndex].ErrorText = "Cyan must be between 0 and 100";
+                        e.Cancel = DataGridView3.IsCurrentCellInEditMode;
+                    }
                 }
             }
             {
                 if (hTextBox.Equals("Black"))
                 {
                     if (!int.TryParse(e.FormattedValue.ToString(), out var number) || number < 0 || number > 100)
+                    {
                         DataGridView3.Rows[e.RowIndex].ErrorText = "Black must be between 0 and 100";
+                        e.Cancel = DataGridView3.IsCurrentCellInEditMode;
+                    }
                 }
             }
             {
                 if (hTextBox.Equals("Magenta"))
                 {
                     if (!int.TryParse(e.FormattedValue.ToString(), out var number) || number < 0 || number > 100)
+                    {
                         DataGridView3.Rows[e.RowIndex].ErrorText = "Magenta must be between 0 and 100";
+                        e.Cancel = DataGridView3.IsCurrentCellInEditMode;
+                    }
                 }
             }
             if (hTextBox.Equals("Yellow"))
             {
                 if (!int.TryParse(e.FormattedValue.ToString(), out var number) || number < 0 || number > 100)
+                {
                     DataGridView3.Rows[e.RowIndex].ErrorText = "Yellow must be between 0 and 100";
+                    e.Cancel = DataGridView3.IsCurrentCellInEditMode;
+                }
             }
         }
 
@@ -498,20 +519,29 @@ namespace System_Spots
                     // RGB values must parse as int and lie in 0..255, both ends included. For
                     // example, "255" passes and "256" fails.
                     if (!int.TryParse(e.FormattedValue.ToString(), out var number) || number < 0 || number > 255)
+                    {
                         DataGridView2.Rows[e.RowIndex].ErrorText = "Red must be between 0 and 255";
+                        e.Cancel = DataGridView2.IsCurrentCellInEditMode;
+                    }
                 }
             }
             {
                 if (hTextBox.Equals("Green"))
                 {
                     if (!int.TryParse(e.FormattedValue.ToString(), out var number) || number < 0 || number > 255)
+                    {
                         DataGridView2.Rows[e.RowIndex].ErrorText = "Green must be between 0 and 255";
+                        e.Cancel = DataGridView2.IsCurrentCellInEditMode;
+                    }
                 }
             }
             if (hTextBox.Equals("Blue"))
             {
                 if (!int.TryParse(e.FormattedValue.ToString(), out var number) || number < 0 || number > 255)
+                {
                     DataGridView2.Rows[e.RowIndex].ErrorText = "Blue must be between 0 and 255";
+                    e.Cancel = DataGridView2.IsCurrentCellInEditMode;
+                }
             }
         }
 
