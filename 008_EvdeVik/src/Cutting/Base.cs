@@ -61,7 +61,7 @@ namespace Cutting
 
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			return m_sName.GetHashCode();
 		}
 
 		#endregion
