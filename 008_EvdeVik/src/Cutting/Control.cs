@@ -697,7 +697,7 @@ namespace Cutting
                 case "Binary Motorola 8 Byte":
                     That.IsBinary = true;
                     That.IsMotorola = true;
-                    That.BinarySize = 4;
+                    That.BinarySize = 8;
                     break;
                 case "Binary Intel 1 Byte":
                     That.IsBinary = true;
@@ -717,7 +717,7 @@ namespace Cutting
                 case "Binary Intel 8 Byte":
                     That.IsBinary = true;
                     That.IsMotorola = false;
-                    That.BinarySize = 4;
+                    That.BinarySize = 8;
                     break;
                 // Any unmatched output string, including different casing or extra spaces, falls
                 // here. It leaves a text control with the same field values a new Control starts
@@ -1056,6 +1056,11 @@ namespace Cutting
                  CompositeControl That = obj as CompositeControl;
 
                  if (this.m_ParentControl != That.m_ParentControl)
+                 {
+                     eqReport = false;
+                 }
+
+                 if (this.Children.Count != That.Children.Count)
                  {
                      eqReport = false;
                  }
