@@ -237,9 +237,9 @@ namespace Cutting
                     }
 
                     currentRecord.Conditions.Add(condition);
-                    // Both fields point at the new condition, so the selection change below sees
-                    // no pending edits and raises no prompt.
-                    originalCondition = condition;
+                    // Clearing the original means the selection change below raises no prompt
+                    // and builds a fresh working copy of the new condition.
+                    originalCondition = null;
                     newCondition = condition;
                     ProcessComboBox.SelectedItem = condition;
                 }
