@@ -60,12 +60,18 @@ namespace Cutting
         }
 
         /// <summary>
-        /// The hash is based on the reference, so two instances that are Equal can still hash
-        /// differently in dictionaries and sets.
+        /// The hash is based on the same three fields that Equals compares, so two instances that
+        /// are Equal hash the same in dictionaries and sets.
         /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            unchecked
+            {
+                int hash = Value.GetHashCode();
+                hash = (hash * 397) ^ MachineValue.GetHashCode();
+                hash = (hash * 397) ^ IsSourceCodeVar.GetHashCode();
+                return hash;
+            }
         }
 
         private double m_dValue;
