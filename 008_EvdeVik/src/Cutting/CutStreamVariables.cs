@@ -128,9 +128,8 @@ namespace Cutting
                 string sInnerItem = "";
                 Regex rgxGlobalFix = new Regex(GlobalRegEx, RegexOptions.IgnoreCase);
                 Match match = rgxGlobalFix.Match(temp);
-                // The loop searches again from the start after each pass, so a token that does not
-                // resolve is matched again on every iteration. Expansion only moves forward while
-                // replacements succeed.
+                // The loop searches again from the start after each replacement; a token that does
+                // not resolve is skipped and the search goes on just past its first character.
                 while (match.Success)
                 {
                     string sInternalVar = match.Groups[1].ToString();
@@ -141,9 +140,11 @@ namespace Cutting
                         sInternalVar = "@" + sInternalVar + "@";
                         temp = temp.Replace(sInternalVar, sInnerItem);
                         bHasGlobal = true;
+                        match = rgxGlobalFix.Match(temp);
+                        continue;
                     }
                     //Find next match.
-                    match = rgxGlobalFix.Match(temp);
+                    match = rgxGlobalFix.Match(temp, match.Index + 1);
                 }
 
                 if (bHasGlobal)
@@ -638,9 +639,10 @@ namespace Cutting
             if (controlLookup != null)
             {
                 double dValue = 0.0;
-                // The setting's text is parsed with the current culture. Text that does not parse
-                // throws here, with the original exception kept as the inner one.
-                try { dValue = double.Parse(sValue); }
+                // The setting's text is parsed with the invariant culture, commas taken as decimal
+                // points. Text that does not parse throws here, with the original exception kept as
+                // the inner one.
+                try { dValue = double.Parse(sValue.Replace(",", "."), NumberStyles.Float, CultureInfo.InvariantCulture); }
                 catch (Exception e) { throw new Exception(string.Format("Error converting {0} to a usable double", sValue), e); }
 
                 uint nDecimalPlaces = controlLookup.DecimalPlaces;
@@ -859,6 +861,8 @@ namespace Cutting
                         sInternalVar = "@" + sInternalVar + "@";
                         temp = temp.Replace(sInternalVar, sInnerItem);
                         bInnerGlobal = true;
+                        match = rgxGlobalFix.Match(temp);
+                        continue;
                     }
                     else
                     {
@@ -870,10 +874,12 @@ namespace Cutting
                             sInternalVar = "@" + sInternalVar + "@";
                             temp = temp.Replace(sInternalVar, exists.ParsedString);
                             bInnerGlobal = true;
+                            match = rgxGlobalFix.Match(temp);
+                            continue;
                         }
                     }
                     //Find next match.
-                    match = rgxGlobalFix.Match(temp);
+                    match = rgxGlobalFix.Match(temp, match.Index + 1);
                 }
 
                 if (bInnerGlobal)
