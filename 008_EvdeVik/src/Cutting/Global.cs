@@ -226,12 +226,11 @@ namespace Cutting
                         That.BinarySize = 4;
                         break;
                     }
-                // BinarySize is set to 4 in this branch, as in the 4 Byte case.
                 case "Binary Motorola 8 Byte":
                     {
                         That.IsBinary = true;
                         That.IsMotorola = true;
-                        That.BinarySize = 4;
+                        That.BinarySize = 8;
                         break;
                     }
                 case "Binary Intel 1 Byte":
@@ -259,7 +258,7 @@ namespace Cutting
                     {
                         That.IsBinary = true;
                         That.IsMotorola = false;
-                        That.BinarySize = 4;
+                        That.BinarySize = 8;
                         break;
                     }
                 // "String" and every unrecognised value give the same result.
