@@ -101,16 +101,19 @@ namespace Cutting.ProcessDatabase
 		/// </summary>
 		public void SaveDatabase(string sFilename)
 		{
-			// FileMode.CreateNew throws if the file exists, so the old file is deleted first.
+			Serializer<CutProcessDatabase> serializer = new Serializer<CutProcessDatabase>();
+			String s = serializer.Serialize(this);
+			string sTempFilename = sFilename + ".tmp";
+			using (StreamWriter sw = new StreamWriter(new FileStream(sTempFilename, FileMode.Create, FileAccess.Write)))
+			{
+				sw.Write(s);
+			}
+			// File.Move throws if the target exists, so the old file is deleted once the new content is written.
 			if (File.Exists(sFilename))
 			{
 				File.Delete(sFilename);
 			}
-			Serializer<CutProcessDatabase> serializer = new Serializer<CutProcessDatabase>();
-			StreamWriter sw = new StreamWriter(new FileStream(sFilename, FileMode.CreateNew, FileAccess.Write));
-			String s = serializer.Serialize(this);
-			sw.Write(s);
-			sw.Close();
+			File.Move(sTempFilename, sFilename);
 		}
 
 		public CutProcessDatabase Clone()
@@ -1314,7 +1317,10 @@ namespace Cutting.ProcessDatabase
 			{
 				try
 				{
-					double.TryParse(value as string, NumberStyles.Any, CultureInfo.InvariantCulture, out m_dValue);
+					if (value is string)
+						DoubleValue = double.Parse(value as string, NumberStyles.Any, CultureInfo.InvariantCulture);
+					else
+						DoubleValue = Convert.ToDouble(value, CultureInfo.InvariantCulture);
 				}
 				catch (Exception)
 				{
@@ -1540,7 +1546,7 @@ namespace Cutting.ProcessDatabase
 			{
 				try
 				{
-					m_sValue = Convert.ToString(value);
+					ColorValue = Convert.ToString(value);
 				}
 				catch (Exception e)
 				{
