@@ -50,6 +50,7 @@ namespace Cutting.ProcessDatabase
             set
             {
                 m_sValue = value;
+                m_bRGB = m_bCMYK = m_bNamedColor = false;
 
                 // Extract all of the info from this string
                 Regex cmykRegex = new Regex(@"CMYK,(\d*)(?:,\s*)(\d*)(?:,\s*)(\d*),\s*(\d*)");
@@ -437,9 +438,9 @@ namespace Cutting.ProcessDatabase
             {
                 try
                 {
-                    // Convert.ToString turns null into an empty string. Only the raw string is
-                    // stored here; the type flags and components are not re-parsed.
-                    m_sValue = Convert.ToString(value);
+                    // Convert.ToString turns null into an empty string. The string is parsed
+                    // through ColorValue, which sets the type flags and components.
+                    ColorValue = Convert.ToString(value);
                 }
                 catch (Exception e)
                 {
@@ -1200,7 +1201,7 @@ namespace Cutting.ProcessDatabase
                         }
                         else if (child.ControlType == Control.ControlTypes.CT_FULL_COLOR)
                         {
-                            if (!pv_type.Equals(typeof(StringProcessValue)))
+                            if (!pv_type.Equals(typeof(StringProcessValue)) && !pv_type.Equals(typeof(FullColorProcessValue)))
                             {
                                 if (pv_type.Equals(typeof(LongProcessValue)))
                                 {
