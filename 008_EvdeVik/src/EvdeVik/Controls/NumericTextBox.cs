@@ -544,7 +544,8 @@ namespace EvdeVik.Controls
       {
         // A failed parse keeps the old Number. Either way the text is rewritten afterwards with
         // the unit suffix.
-        DisplayNumberString = templateChild.Text;
+        if (templateChild.Text != DisplayNumberString)
+          DisplayNumberString = templateChild.Text;
         UpdateNumericTextBox();
       }
     }
@@ -578,7 +579,7 @@ namespace EvdeVik.Controls
   }
 
     /// <summary>
-    /// Convert formats with the binding culture when the parameter is a format string. ConvertBack
+    /// Convert formats invariantly when the parameter is a format string. ConvertBack
     /// always parses invariantly, so input must use '.', and text that fails to parse is handed
     /// back unchanged as a string.
     /// </summary>
@@ -590,7 +591,7 @@ namespace EvdeVik.Controls
         {
             var format = parameter as string;
             if (format != null)
-                return String.Format(culture, format, value);
+                return String.Format(CultureInfo.InvariantCulture, format, value);
 
             return value.ToString();
         }
