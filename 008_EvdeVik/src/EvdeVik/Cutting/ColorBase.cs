@@ -101,9 +101,9 @@ namespace EvdeVik.Cutting
 
 #region COLOR EQUALITY OPERATORS
         /// <summary>
-        /// Named colours match on Name alone. Unnamed ones match on the four stored channels within
-        /// ColorHelper's tolerance. Type is not compared, so the raw numbers are compared without
-        /// converting between RGB and CMYK.
+        /// Named colours match on Name alone. Unnamed ones match on Type and on the four stored
+        /// channels within ColorHelper's tolerance. Colours of different Type never match, since
+        /// the raw numbers are compared without converting between RGB and CMYK.
         /// </summary>
         public override bool Equals(object obj)
         {
@@ -123,6 +123,8 @@ namespace EvdeVik.Cutting
                 else
                 {
                     if (cath.IsNamed)
+                        return false;
+                    if (Type != cath.Type)
                         return false;
                     if (!AreChannelsEqual(Channel1, cath.Channel1))
                         return false;
@@ -607,6 +609,7 @@ namespace EvdeVik.Cutting
             byte r, g, b;
             ToRGB(C, M, Y, K, out r, out g, out b);
             Type = ColorType.RGB;
+            Channel4 = 0;
             R = r;
             G = g;
             B = b;
