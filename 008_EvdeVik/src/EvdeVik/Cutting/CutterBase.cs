@@ -270,7 +270,7 @@ namespace EvdeVik.Cutting
             }
 
             if (objA.Enabled != objB.Enabled) { return false; }
-            if (!ReferenceEquals(objA.Color, objB.Color)) { return false; }
+            if (!Equals(objA.Color?.Color, objB.Color?.Color)) { return false; }
             
             return true;
         }
@@ -452,13 +452,15 @@ namespace EvdeVik.Cutting
 
             if (objA.Enabled != objB.Enabled) { return false; }
             if (objA.Name != objB.Name) { return false; }
-            if (!ReferenceEquals(objA.Color, objB.Color)) { return false; }
+            if (!Equals(objA.Color?.Color, objB.Color?.Color)) { return false; }
             if (objA.StartLineOffset != objB.StartLineOffset) { return false; }
             if (objA.CutFromEndofRoll != objB.CutFromEndofRoll) { return false; }
             if (objA.TwoSideCut != objB.TwoSideCut) { return false; }
             if (objA.EndLineOffset != objB.EndLineOffset) { return false; }
             if (objA.ReserveLeftSpace != objB.ReserveLeftSpace) { return false; }
             if (objA.ReserveRightSpace != objB.ReserveRightSpace) { return false; }
+            if (objA.ReserveTopSpace != objB.ReserveTopSpace) { return false; }
+            if (objA.ReserveBottomSpace != objB.ReserveBottomSpace) { return false; }
             if (objA.WhiteBorderWidth != objB.WhiteBorderWidth) { return false; }
             if (objA.Mode != objB.Mode) { return false; }
             if (objA.FirstMarkDetect != objB.FirstMarkDetect) { return false; }
