@@ -183,9 +183,9 @@ namespace EvdeVik.CxFColors
         }
 
         /// <summary>
-        /// Decimal style is detected only from the first child's text. A "." selects en-US and a
-        /// "," selects fr-FR, so "50,5" parses as 50.5. A first value with neither, such as "50",
-        /// leaves the flag unset, so the next call tries again. Throws if the node has no children.
+        /// Decimal style is detected from the first child whose text holds a "." or ",". A "."
+        /// selects en-US and a "," selects fr-FR, so "50,5" parses as 50.5. Values with neither,
+        /// such as "50", leave the flag unset, so the next call tries again. Throws if the node has no children.
         /// </summary>
         private void LoadColorValues(XmlNode node, ref List<Tuple<string, decimal>> ColorValues)
         {
@@ -194,8 +194,9 @@ namespace EvdeVik.CxFColors
                 bool dp = false;
                 bool comma = false;
 
-                dp = node.ChildNodes[0].InnerText.IndexOf('.') == -1 ? false : true;
-                comma = node.ChildNodes[0].InnerText.IndexOf(',') == -1 ? false : true;
+                XmlNode sampleNode = node.ChildNodes.Cast<XmlNode>().FirstOrDefault(c => c.InnerText.IndexOfAny(new[] { '.', ',' }) != -1) ?? node.ChildNodes[0];
+                dp = sampleNode.InnerText.IndexOf('.') == -1 ? false : true;
+                comma = sampleNode.InnerText.IndexOf(',') == -1 ? false : true;
 
                 if (dp)
                 {
