@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using System.Windows.Forms;
 using EvdeVik.Properties;
@@ -222,11 +223,16 @@ namespace EvdeVik.Forms
 		}
 
 		/// <summary>
-		/// Clamps a box to the range; the text must parse as a number. A value equal to a bound is
-		/// rewritten in its plain form, so "0.0" becomes "0".
+		/// Clamps a box to the range; text that does not parse as a number becomes the minimum. A
+		/// value equal to a bound is rewritten in its plain form, so "0.0" becomes "0".
 		/// </summary>
 		private void VerifyTextBoxRange(TextBox TintTextBox, double dMin = 0.0, double dMax = 100.0)
 		{
+			double dValue;
+			if (!double.TryParse(TintTextBox.Text, out dValue))
+			{
+				TintTextBox.Text = dMin.ToString();
+			}
 			if (Convert.ToDouble(TintTextBox.Text) <= dMin)
 			{
 				TintTextBox.Text = dMin.ToString();
@@ -283,7 +289,7 @@ namespace EvdeVik.Forms
 				default_step_value = 1;
 			}
 			//keep a step the user entered as long as it fits the spread
-			if (dStep > spread || !theBox.Name.Contains("Increment"))
+			if (dStep <= 0 || dStep > spread || !theBox.Name.Contains("Increment"))
 			{
 				// A Min or Max edit always resets the step; an Increment edit is replaced only
 				// when it exceeds the spread.
@@ -354,6 +360,9 @@ namespace EvdeVik.Forms
 			// typing.
 			decimal dLowLimit = 0;
 			decimal dHighLimit = 100;
+			double dParsed;
+			if (!double.TryParse(Tint1TextBox.Text, out dParsed))
+				return;
 			if (Convert.ToDouble(Tint1TextBox.Text) < 0)
 			{
 				Tint1TextBox.Text = dLowLimit.ToString();
@@ -369,6 +378,9 @@ namespace EvdeVik.Forms
 		{
 			decimal dLowLimit = 0;
 			decimal dHighLimit = 100;
+			double dParsed;
+			if (!double.TryParse(Tint2TextBox.Text, out dParsed))
+				return;
 			if (Convert.ToDouble(Tint2TextBox.Text) < 0)
 			{
 				Tint2TextBox.Text = dLowLimit.ToString();
@@ -384,6 +396,9 @@ namespace EvdeVik.Forms
 		{
 			decimal dLowLimit = 0;
 			decimal dHighLimit = 100;
+			double dParsed;
+			if (!double.TryParse(Tint3TextBox.Text, out dParsed))
+				return;
 			if (Convert.ToDouble(Tint3TextBox.Text) < 0)
 			{
 				Tint3TextBox.Text = dLowLimit.ToString();
@@ -399,6 +414,9 @@ namespace EvdeVik.Forms
 		{
 			decimal dLowLimit = 0;
 			decimal dHighLimit = 100;
+			double dParsed;
+			if (!double.TryParse(Tint4TextBox.Text, out dParsed))
+				return;
 			if (Convert.ToDouble(Tint4TextBox.Text) < 0)
 			{
 				Tint4TextBox.Text = dLowLimit.ToString();
@@ -567,7 +585,7 @@ namespace EvdeVik.Forms
 					{
 						// Percent becomes a fraction, so 25 is written as 0.25.
 						double dTint = Convert.ToDouble(Tint1TextBox.Text) / 100.0;
-						PageOut.WriteLine("/MyTint " + dTint.ToString() + " def");
+						PageOut.WriteLine("/MyTint " + dTint.ToString(CultureInfo.InvariantCulture) + " def");
 					}
 				}
 				else if (Spot34TintRadioButton.Checked == true)
@@ -575,21 +593,21 @@ namespace EvdeVik.Forms
 					PageOut.WriteLine("/Primary3 (" + Spot3ComboBox.Text + ") def");
 					PageOut.WriteLine("/Primary4 (" + Spot4ComboBox.Text + ") def");
 					double dTint = Convert.ToDouble(Tint1TextBox.Text) / 100.0;
-					PageOut.WriteLine("/MyTint1 " + dTint.ToString() + " def");
+					PageOut.WriteLine("/MyTint1 " + dTint.ToString(CultureInfo.InvariantCulture) + " def");
 
 					dTint = Convert.ToDouble(Tint2TextBox.Text) / 100.0;
-					PageOut.WriteLine("/MyTint2 " + dTint.ToString() + " def");
+					PageOut.WriteLine("/MyTint2 " + dTint.ToString(CultureInfo.InvariantCulture) + " def");
 
 					dTint = Convert.ToDouble(Tint3TextBox.Text) / 100.0;
-					PageOut.WriteLine("/MyTint3 " + dTint.ToString() + " def");
+					PageOut.WriteLine("/MyTint3 " + dTint.ToString(CultureInfo.InvariantCulture) + " def");
 
 					dTint = Convert.ToDouble(Tint4TextBox.Text) / 100.0;
-					PageOut.WriteLine("/MyTint4 " + dTint.ToString() + " def");
+					PageOut.WriteLine("/MyTint4 " + dTint.ToString(CultureInfo.InvariantCulture) + " def");
 				}
 				else if ((Cmy1SpotRadioButton.Checked == true) | (Cmyk1SpotRadioButton.Checked == true))
 				{
 					double dTint = Convert.ToDouble(Tint1TextBox.Text) / 100.0;
-					PageOut.WriteLine("/MyTint " + dTint.ToString() + " def");
+					PageOut.WriteLine("/MyTint " + dTint.ToString(CultureInfo.InvariantCulture) + " def");
 				}
 				// Tint ranges are written only for the 2x and 3x spot layouts, and the third range
 				// only for 3x.
