@@ -37,6 +37,7 @@ namespace EvdeVik.Forms
 		private List<CxFFile> m_CxFFiles;
 
         private const string COLORLAB = "COLORLAB";
+        private bool m_bLabRead = false;
 
 		public CallbackDelegate queueCallback;
 		private System.Globalization.CultureInfo culture = new System.Globalization.CultureInfo("en-US");
@@ -684,8 +685,8 @@ namespace EvdeVik.Forms
 					Cxffile.AddColorsToFile(ref newColors);
 					Cxffile.SaveToFile();
 				}
-			} catch (IOException ex) {
-				ex.GetType();
+			} catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException) {
+				MessageBox.Show(ex.Message, Translator.Translate(EvdeVik.Properties.Resources.export_CXF), MessageBoxButtons.OK, MessageBoxIcon.Error);
 			}
 		}
 
@@ -704,7 +705,7 @@ namespace EvdeVik.Forms
 			if (nColorSpace == (int)CxFColorObject.ColorSpace.LAB) {
 				LAB_selectedRows = new DataGridViewRow[nRowCount];
 				for (int i = 0; i < nRowCount; ) {
-					LAB_selectedRows[i] = this.LABGridView.SelectedRows[nRowCount - 1 - i];
+					LAB_selectedRows[i] = this.LABGridView.SelectedRows.Cast<DataGridViewRow>().Where(r => !r.IsNewRow).ElementAt(nRowCount - 1 - i);
 					i++;
 				}
 
@@ -721,7 +722,7 @@ namespace EvdeVik.Forms
 			if (nColorSpace == (int)CxFColorObject.ColorSpace.RGB) {
 				RGB_selectedRows = new DataGridViewRow[nRowCount];
 				for (int i = 0; i < nRowCount; ) {
-					RGB_selectedRows[i] = this.RGBGridView.SelectedRows[nRowCount - 1 - i];
+					RGB_selectedRows[i] = this.RGBGridView.SelectedRows.Cast<DataGridViewRow>().Where(r => !r.IsNewRow).ElementAt(nRowCount - 1 - i);
 					i++;
 				}
 			} else {
@@ -737,7 +738,7 @@ namespace EvdeVik.Forms
 			if (nColorSpace == (int)CxFColorObject.ColorSpace.CMYK) {
 				Cmyk_selectedRows = new DataGridViewRow[nRowCount];
 				for (int i = 0; i < nRowCount; ) {
-					Cmyk_selectedRows[i] = this.CMYKGridView.SelectedRows[nRowCount - 1 - i];
+					Cmyk_selectedRows[i] = this.CMYKGridView.SelectedRows.Cast<DataGridViewRow>().Where(r => !r.IsNewRow).ElementAt(nRowCount - 1 - i);
 					i++;
 				}
 			} else {
@@ -882,9 +883,9 @@ namespace EvdeVik.Forms
 				this.MeasureText.Text = b.ToString();
 
 				DataGridViewSelectedRowCollection selected_row = this.LABGridView.SelectedRows;
-				// The values go into the selected Lab row only when exactly one row is selected.
-				// Otherwise they are only shown.
-				if (selected_row.Count == 1) {
+				// The values go into the selected Lab row only when a Lab reading was read and
+				// exactly one row is selected. Otherwise they are only shown.
+				if (m_bLabRead && selected_row.Count == 1) {
 					DataGridViewRow row = selected_row[0];
 					row.Cells[1].Value = L;
 					row.Cells[2].Value = A;
@@ -900,6 +901,7 @@ namespace EvdeVik.Forms
 		// Get LAB measured from XML string
 		void LAB_FromString(string data)
 		{
+			m_bLabRead = false;
 			// Create an XmlReader
 			try {
 				// Fragment conformance accepts a reply with no XML declaration and no single
@@ -912,9 +914,10 @@ namespace EvdeVik.Forms
 					// unchanged.
 					if (xmlReader.NodeType == XmlNodeType.Element && xmlReader.Name == COLORLAB)
 					{
-						L = Convert.ToDouble(xmlReader.GetAttribute("L"));
-						A = Convert.ToDouble(xmlReader.GetAttribute("A"));
-						B = Convert.ToDouble(xmlReader.GetAttribute("B"));
+						L = Convert.ToDouble(xmlReader.GetAttribute("L"), CultureInfo.InvariantCulture);
+						A = Convert.ToDouble(xmlReader.GetAttribute("A"), CultureInfo.InvariantCulture);
+						B = Convert.ToDouble(xmlReader.GetAttribute("B"), CultureInfo.InvariantCulture);
+						m_bLabRead = true;
 					}
 				}
 			} catch (Exception ex) when (ex is InvalidOperationException || ex is XmlException) {
