@@ -173,6 +173,8 @@ namespace EvdeVik
                     window.SaveReplacementToTicket();
                     window.AllowClose = true;
                     window.Close();
+                    // Ends Dispatcher.Run so the dialog's thread can finish.
+                    window.Dispatcher.BeginInvokeShutdown(DispatcherPriority.Background);
                 });
             }
         }
