@@ -52,7 +52,7 @@ namespace EvdeVik.RemoteCommunication
 				{
 					destFilePath = Path.Combine(queueInfo.AutoLoadLocation, Path.GetRandomFileName() + fileUpload.Metadata.FileName);
 				}
-				if(Path.GetDirectoryName(destFilePath) != Path.GetFullPath(queueInfo.AutoLoadLocation))
+				if(Path.GetDirectoryName(destFilePath).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) != Path.GetFullPath(queueInfo.AutoLoadLocation).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar))
 				{
 					CommunicationManager.Instance.HandleSuspiciousBehavior("Filename has relative path.");
 					OperationContext.Current.RequestContext.Abort();
