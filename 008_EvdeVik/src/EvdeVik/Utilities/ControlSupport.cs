@@ -213,10 +213,12 @@ namespace EvdeVik.Utilities {
                     grid.Children.Add(back);
 
                     double freespace = 0;
+                    ulong freeBytes = 0;
                     try {
                         // This is the used fraction, not the free one. For example, 40 GB free of
                         // 100 GB gives 0.6, so the bar is filled to 117.
-                        freespace = 1 - (double)drive.TotalFreeSpace / (double)drive.TotalSize;
+                        freeBytes = (ulong)drive.TotalFreeSpace;
+                        freespace = 1 - (double)freeBytes / (double)drive.TotalSize;
                     } catch (IOException) {
                     }
 
@@ -229,7 +231,7 @@ namespace EvdeVik.Utilities {
                         Margin = new Thickness(8, 0, 0, 0),
                         VerticalAlignment = VerticalAlignment.Center,
                         HorizontalAlignment = HorizontalAlignment.Left,
-                        Text = drive.Name.Substring(0, 1) + ": " + Utilities.Conversion.FormatSize((ulong)drive.TotalFreeSpace) + " free",
+                        Text = drive.Name.Substring(0, 1) + ": " + Utilities.Conversion.FormatSize(freeBytes) + " free",
                     };
 
                     grid.Children.Add(label);
