@@ -98,10 +98,10 @@ namespace EvdeVik.Utilities
                 xml = System.IO.File.ReadAllText(filepath);
             }
             Serialize(o, ref xml, loading);
-            if (!loading)
+            if (!loading && xml.Length > 0)
             {
-                // The XML declaration comes from WriteStartDocument and the body is written raw,
-                // so after a failed Serialize the file holds only the declaration.
+                // The XML declaration comes from WriteStartDocument and the body is written raw;
+                // after a failed Serialize the file is left untouched.
                 XmlWriter xw = XmlWriter.Create(filepath);
                 xw.WriteStartDocument();
 
@@ -124,9 +124,9 @@ namespace EvdeVik.Utilities
         {
             XmlElement subnode = xdoc.CreateElement(tag);
 
-            // A null value throws; the ToString result depends on the current culture, while the
-            // Double reader parses with the invariant culture.
-            subnode.InnerText = value.ToString();
+            // A null value throws; Double values are written with the invariant culture to match
+            // the Double reader.
+            subnode.InnerText = value is Double d ? d.ToString(CultureInfo.InvariantCulture) : value.ToString();
             node.AppendChild(subnode);
 
         }
@@ -378,11 +378,10 @@ namespace EvdeVik.Utilities
                 this.Add(value);
             }
 
-            // The collection is padded to four values, but more than four are kept as read; the
-            // while test on != 4 would never end if Count were above 4.
+            // The collection is padded to four values, but more than four are kept as read.
             if (this.Count != 4)
             {
-                while (this.Count != 4)
+                while (this.Count < 4)
                 {
                     this.Add(0);
                 }
@@ -393,9 +392,8 @@ namespace EvdeVik.Utilities
         {
             XmlElement returnNode = xdoc.CreateElement(tag);
             // Writing pads the collection itself to four zeros when it's short, which changes the
-            // object and raises change notifications; with more than four entries this loop never
-            // ends.
-            while (this.Count != 4)
+            // object and raises change notifications.
+            while (this.Count < 4)
             {
                 this.Add(0);
             }
