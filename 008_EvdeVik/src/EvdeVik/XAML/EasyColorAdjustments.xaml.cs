@@ -282,9 +282,9 @@ namespace EvdeVik.XAML
 			set 
 			{
 				// Checking one radio button makes WPF uncheck the others, whose bindings then call
-				// their setters with false; acting only for the button under the pointer stops
+				// their setters with false; acting only when the value is true stops
 				// those calls from changing the mode.
-				if (this.rbIccSetting.IsMouseOver)
+				if (value)
 				{
 					colorAdjustData.CorrectionType = (int)CORRECTION_TYPE.CORR_ICC;
 					this.iccLabels.Visibility = Visibility.Hidden;
@@ -299,7 +299,7 @@ namespace EvdeVik.XAML
 			get { return colorAdjustData.CorrectionType == (int)CORRECTION_TYPE.CORR_PHOTO; }
 			set 
 			{
-				if (this.rbPhoto.IsMouseOver)
+				if (value)
 				{
 					colorAdjustData.CorrectionType = (int)CORRECTION_TYPE.CORR_PHOTO;
 					this.iccLabels.Visibility = Visibility.Visible;					
@@ -319,7 +319,7 @@ namespace EvdeVik.XAML
 			get { return colorAdjustData.CorrectionType == (int)CORRECTION_TYPE.CORR_GRAPHIC; }
 			set 
 			{
-				if (this.rbGraphics.IsMouseOver)
+				if (value)
 				{
 					colorAdjustData.CorrectionType = (int)CORRECTION_TYPE.CORR_GRAPHIC;
 					this.iccLabels.Visibility = Visibility.Hidden;
