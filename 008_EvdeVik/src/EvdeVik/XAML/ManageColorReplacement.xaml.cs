@@ -352,8 +352,8 @@ namespace EvdeVik.XAML
                                     
                                     var attr = xmlReader.GetAttribute(INPUTTYPE);
                                     // Without the attribute the input type stays 0. A non-numeric
-                                    // value throws FormatException, which the filter below does
-                                    // not catch.
+                                    // value throws FormatException, which the filter below
+                                    // catches.
                                     if (attr != null)
                                         iInputType = (int)Convert.ToInt32(attr, provider);
 
@@ -380,7 +380,7 @@ namespace EvdeVik.XAML
                     }
                 }
             }
-            catch (Exception ex) when (ex is InvalidOperationException || ex is XmlException)
+            catch (Exception ex) when (ex is InvalidOperationException || ex is XmlException || ex is FormatException)
             {
                 // All or nothing: one malformed element discards every rule parsed so far.
                 replacements.Clear();
