@@ -93,14 +93,15 @@ namespace WinSCP
             return info;
         }
 
-        /// <summary>Downloads one remote file (its path may end with "/", as ProcessedFile sends it) to a local file.
-        /// ProcessedFile keeps the remote file (remove is false).</summary>
+        /// <summary>Downloads one remote file to a local file. WinSCP reads a path ending with "/" as a directory whose
+        /// contents are wanted, so such a path fails here. ProcessedFile keeps the remote file (remove is false).</summary>
         public TransferOperationResult GetFiles(string remotePath, string localPath, bool remove, TransferOptions options)
         {
             var result = new TransferOperationResult();
-            string remote = remotePath.TrimEnd('/');
+            string remote = remotePath;
             try
             {
+                if (remote.EndsWith("/")) throw new IOException("Not a file: " + remote);
                 using (var stream = File.Create(localPath)) client.DownloadFile(remote, stream);
                 result.Transfers.Add(new TransferEventArgs { FileName = remote });
             }
