@@ -63,10 +63,8 @@ namespace FileShuffler
                             while (reader.Read())
                             {
                                 RuleCondition rc = new RuleCondition(rule_id);
-                                // Rows with a null id are skipped entirely. Only ruleTypeID,
-                                // ConditionID and olderThan are checked for null; a null
-                                // searchString, dateTypeID or dateValue throws, and the catch then
-                                // returns only the rows read before it.
+                                // Rows with a null id are skipped entirely. A null dateTypeID
+                                // throws, and the catch then returns only the rows read before it.
                                 if ( !reader.IsDBNull(reader.GetOrdinal("id")) )
                                 {
                                     rc.Id = reader.GetInt32(reader.GetOrdinal("id"));
@@ -80,9 +78,15 @@ namespace FileShuffler
                                         rc.ConditionType.Id = reader.GetInt32(reader.GetOrdinal("ConditionID"));
                                     }
 
-                                    rc.Text = reader.GetString(reader.GetOrdinal("searchString"));
+                                    if ( !reader.IsDBNull(reader.GetOrdinal("searchString")) )
+                                    {
+                                        rc.Text = reader.GetString(reader.GetOrdinal("searchString"));
+                                    }
                                     rc.DateType.Id = reader.GetInt32(reader.GetOrdinal("dateTypeID"));
-                                    rc.DateValue= reader.GetString(reader.GetOrdinal("dateValue"));
+                                    if ( !reader.IsDBNull(reader.GetOrdinal("dateValue")) )
+                                    {
+                                        rc.DateValue= reader.GetString(reader.GetOrdinal("dateValue"));
+                                    }
 
                                     if (!reader.IsDBNull(reader.GetOrdinal("olderThan")))
                                     {
