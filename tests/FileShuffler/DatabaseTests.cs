@@ -76,6 +76,23 @@ namespace Tests.FileShuffler
         }
 
         [Fact]
+        public void DateConditionWithoutSearchTextIsLoadedWithTheRestOfTheRule()
+        {
+            using (var db = new Db())
+            {
+                Rule rule = Rule.AddUpdate(new Rule { IsActive = true });
+                Folder.AddUpdate(new Folder(rule.Id) { Path = db.Folder.Path }, false);
+                RuleCondition.AddUpdate(new RuleCondition(rule.Id) { Text = null, DateValue = "2" });
+                ActionType.AddUpdate(new ActionType(rule.Id) { Folder = db.Folder.File("out") });
+
+                Rule loaded = Rule.GetAllForProcessing("single", rule.Id).Single();
+                Assert.Equal("2", loaded.Conditions.Single().DateValue);
+                Assert.Single(loaded.Actions);
+                Assert.Equal("2", RuleCondition.GetByRuleID(rule.Id).Single().DateValue);
+            }
+        }
+
+        [Fact]
         public void FolderPasswordIsStoredEncryptedAndReadBackForProcessing()
         {
             using (new Db())

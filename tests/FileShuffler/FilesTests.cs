@@ -30,6 +30,15 @@ namespace Tests.FileShuffler
             Assert.Throws<Exception>(() => HeaderFileGenerator.GenerateKornitHeaderFile(HeaderFileGenerator.ParseKornitFilename("Fast_Cotton")));
         }
 
+        [Fact]
+        public void HeaderValuesWithAnAmpersandGiveWellFormedXml()
+        {
+            var doc = new System.Xml.XmlDocument();
+            doc.LoadXml(HeaderFileGenerator.GenerateBrarenixHeaderFile(HeaderFileGenerator.ParseBrarenixFilename("PM;Fast&Fine_MN;Black&White_SL;1"))["header"]);
+            Assert.Equal("Fast&Fine", doc.SelectSingleNode("/JHDR/PrintMode/@name").Value);
+            Assert.Equal("Black&White", doc.SelectSingleNode("/JHDR/Template/@name").Value);
+        }
+
         private static string MakeZip(string path, params string[] entries)
         {
             using (var zip = ZipFile.Open(path, ZipArchiveMode.Create))
@@ -59,6 +68,24 @@ namespace Tests.FileShuffler
                     Assert.Equal("job_2.pdf", Path.GetFileName(zip.Entries.Single().FullName.Replace('\\', '/')));
                 MakeZip(w.File("evil.zip"), "../escape.txt");
                 Assert.Throws<InvalidDataException>(() => new ZipFileHandler(w.File("evil.zip"), unzipDir));
+            }
+        }
+
+        [Fact]
+        public void ArchiveIsKeptWhenItCannotBeRebuilt()
+        {
+            using (var w = new WorkFolder())
+            {
+                string zipFile = MakeZip(w.File("jobs.zip"), "job_1.pdf", "job_2.pdf");
+                string unzipDir = w.Path + "/tmp/ajs-x\\";
+                Directory.CreateDirectory(unzipDir);
+                var handler = new ZipFileHandler(zipFile, unzipDir);
+                handler.RemoveFile(handler.files.Single(f => f.EndsWith("job_1.pdf")));
+                // The other entry's extracted copy is gone, so the rebuild fails.
+                File.Delete(handler.files.Single());
+                Assert.ThrowsAny<Exception>(() => handler.Finish());
+                using (var zip = ZipFile.OpenRead(zipFile))
+                    Assert.Equal(2, zip.Entries.Count);
             }
         }
 
