@@ -402,15 +402,15 @@ namespace Cutting
 
                 if (nDecimalPlaces > 0)
                 {
-                    // With decimal places the value is always written as a 4-byte single-precision
-                    // float, whatever the requested byte size.
-                    bytes = BitConverter.GetBytes((float)dResult); //we force a desired float
+                    // With decimal places the value is written as a 4-byte single-precision
+                    // float, or as an 8-byte double when 8 bytes are requested.
+                    bytes = nByteSize == 8 ? BitConverter.GetBytes(dResult) : BitConverter.GetBytes((float)dResult); //we force a desired float
 
                     byte[] temp = new byte[nByteSize];
-                    // Copies the low-order end of the 4-byte float image. Example: nByteSize 2
-                    // takes bytes 2 and 3, nByteSize 4 takes all four. A size above 4 makes the
+                    // Copies the low-order end of the float image. Example: nByteSize 2 takes
+                    // bytes 2 and 3, nByteSize 4 takes all four. A size of 5 to 7 makes the
                     // source offset negative and the copy throws.
-                    Buffer.BlockCopy(bytes, 4 - (int)nByteSize, temp, 0, (int)nByteSize);
+                    Buffer.BlockCopy(bytes, bytes.Length - (int)nByteSize, temp, 0, (int)nByteSize);
                     bytes = temp;
                 }
                 else
