@@ -1163,7 +1163,7 @@ namespace Cutting.ProcessDatabase
                         }
                         else if (child.ControlType == Control.ControlTypes.CT_COLOR)
                         {
-                            if (!pv_type.Equals(typeof(StringProcessValue)))
+                            if (!pv_type.Equals(typeof(StringProcessValue)) && !pv_type.Equals(typeof(ColorProcessValue)))
                             {
                                 if (pv_type.Equals(typeof(LongProcessValue)))
                                 {
