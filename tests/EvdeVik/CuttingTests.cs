@@ -1,6 +1,9 @@
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
 using Cutting;
 using Cutting.ProcessDatabase;
 using NativeCuttingNest;
@@ -88,6 +91,62 @@ namespace Tests.EvdeVik
         }
 
         [Fact]
+        public void FormatDouble_UnknownTokenInPrefixOrSuffix_IsKept_KnownOnesExpanded()
+        {
+            var p = new Process { Name = "Cut" };
+            p.Controls.Add("Speed", new Control { Name = "Speed", DefaultValue = "2", Prefix = "@Wait@@Init@", Suffix = "@Wait@@Init@" });
+            var cutter = Cutter(p);
+            cutter.Globals.Add("Init", new Global { Name = "Init", Value = "IN;" });
+            var v = new CutStreamVariables { CutterData = cutter, Process = p };
+
+            string speed = "", suffix = "";
+            var run = Task.Run(() => { v.FormatDouble("Speed", ref speed); v.GetSuffixString("Speed", ref suffix); });
+
+            Assert.True(run.Wait(10000));   // hung on the unknown @Wait@ before
+            Assert.Equal("@Wait@IN;2@Wait@IN;", speed);
+            Assert.Equal("@Wait@IN;", suffix);
+        }
+
+        [Fact]
+        public void FormatDouble_DotDecimalDefault_UnderDecimalCommaCulture()
+        {
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                var p = Cut();
+                var v = new CutStreamVariables { CutterData = Cutter(p), Process = p };
+                string speed = "";
+                Assert.True(v.FormatDouble("Speed", ref speed));
+                Assert.Equal("VS123.5;", speed);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
+        [Theory]
+        [InlineData("Binary Intel 8 Byte", 0u, "[!002!][!001!][!000!][!000!][!000!][!000!][!000!][!000!]")]
+        [InlineData("Binary Motorola 8 Byte", 0u, "[!000!][!000!][!000!][!000!][!000!][!000!][!001!][!002!]")]
+        [InlineData("Binary Intel 8 Byte", 1u, "[!000!][!000!][!000!][!000!][!000!][!032!][!112!][!064!]")]   // 258.0 as a double
+        public void EightByteOutputType_WritesEightBytes(string outputType, uint decimals, string expected)
+        {
+            var control = new Control { Name = "V", DefaultValue = "258", DecimalPlaces = decimals };
+            Control.ParseOutputType(outputType, ref control);
+            var global = new Global();
+            Global.ParseOutputType(outputType, ref global);
+            var cutter = new CutterData();
+            cutter.UserGlobals.Add("V", control);
+
+            string value = "";
+            new CutStreamVariables { CutterData = cutter }.FormatDouble("V", ref value);
+
+            Assert.Equal(expected, value);
+            Assert.Equal(8u, global.BinarySize);
+        }
+
+        [Fact]
         public void ProcessDatabase_ValidateSaveLoad_RoundTrip()
         {
             using (var work = new WorkFolder())
@@ -132,6 +191,41 @@ namespace Tests.EvdeVik
             var speed = db["PLOTTER ONE"].Conditions[0].ProcessValues.Single(pv => pv.Name == "Speed");
             Assert.Equal(7.0, Assert.IsType<DoubleProcessValue>(speed).DoubleValue);
             Assert.False(db.ContainsKey("Gone"));
+        }
+
+        [Fact]
+        public void Validate_NewValuesTakeDefaults_ClampedAndParsed()
+        {
+            var p = new Process { Name = "Cut" };
+            p.Controls.Add("Speed", new Control { Name = "Speed", ControlType = Control.ControlTypes.CT_DOUBLE, MaximumRange = 100, DefaultValue = "150" });
+            p.Controls.Add("Line", new Control { Name = "Line", ControlType = Control.ControlTypes.CT_COLOR, DefaultValue = "10,20,30" });
+            p.Controls.Add("Fill", new Control { Name = "Fill", ControlType = Control.ControlTypes.CT_FULL_COLOR, DefaultValue = "CMYK,0,100,0,50" });
+            var condition = new ProcessCondition();
+
+            condition.Validate(p);
+
+            var values = condition.ProcessValues;
+            Assert.Equal(100.0, ((DoubleProcessValue)values.Single(v => v.Name == "Speed")).DoubleValue);
+            Assert.Equal("#0A141E", ((ColorProcessValue)values.Single(v => v.Name == "Line")).HexColorValue);
+            Assert.Equal("#7F007F", ((FullColorProcessValue)values.Single(v => v.Name == "Fill")).HexColorValue);
+        }
+
+        [Fact]
+        public void Validate_KeepsColourChildrenOfComposite()
+        {
+            var p = new Process { Name = "Cut" };
+            p.Controls.Add("Mark", new CompositeControl { Name = "Mark", ControlType = Control.ControlTypes.CT_BOOL, DefaultValue = "1", Children = new ControlMap {
+                { "Fill", new Control { Name = "Fill", ControlType = Control.ControlTypes.CT_FULL_COLOR, DefaultValue = "RGB,0,0,0" } },
+                { "Line", new Control { Name = "Line", ControlType = Control.ControlTypes.CT_COLOR, DefaultValue = "0,0,0" } } } });
+            var condition = new ProcessCondition();
+            condition.Validate(p);
+            var children = ((CompositeProcessValue)condition.ProcessValues.Single()).Children;
+            ((FullColorProcessValue)children.Single(c => c.Name == "Fill")).ColorValue = "RGB,255,0,0";
+            ((ColorProcessValue)children.Single(c => c.Name == "Line")).ColorValue = "255,0,0";
+
+            condition.Validate(p);
+
+            Assert.Equal(new[] { "RGB,255,0,0", "255,0,0" }, children.OrderBy(c => c.Name).Select(c => (string)c.Value));
         }
 
         [Fact]
