@@ -613,18 +613,18 @@ namespace EvdeVik.Forms
 				// only for 3x.
 				if ((Spot2RadioButton.Checked == true) || (Spot3RadioButton.Checked == true))
 				{
-					PageOut.WriteLine("/Mc1start " + this.Spot1MinTintBox.Text + " def");
-					PageOut.WriteLine("/Mc1stop " + this.Spot1MaxTintBox.Text + " def");
-					PageOut.WriteLine("/Mc1step " + this.Spot1IncrementBox.Text + " def");
-					PageOut.WriteLine("/Mc2start " + this.Spot2MinTintBox.Text + " def");
-					PageOut.WriteLine("/Mc2stop " + this.Spot2MaxTintBox.Text + " def");
-					PageOut.WriteLine("/Mc2step " + this.Spot2IncrementBox.Text + " def");
+					PageOut.WriteLine("/Mc1start " + Convert.ToDouble(this.Spot1MinTintBox.Text).ToString(CultureInfo.InvariantCulture) + " def");
+					PageOut.WriteLine("/Mc1stop " + Convert.ToDouble(this.Spot1MaxTintBox.Text).ToString(CultureInfo.InvariantCulture) + " def");
+					PageOut.WriteLine("/Mc1step " + Convert.ToDouble(this.Spot1IncrementBox.Text).ToString(CultureInfo.InvariantCulture) + " def");
+					PageOut.WriteLine("/Mc2start " + Convert.ToDouble(this.Spot2MinTintBox.Text).ToString(CultureInfo.InvariantCulture) + " def");
+					PageOut.WriteLine("/Mc2stop " + Convert.ToDouble(this.Spot2MaxTintBox.Text).ToString(CultureInfo.InvariantCulture) + " def");
+					PageOut.WriteLine("/Mc2step " + Convert.ToDouble(this.Spot2IncrementBox.Text).ToString(CultureInfo.InvariantCulture) + " def");
 				}
 				if (Spot3RadioButton.Checked == true)
 				{
-					PageOut.WriteLine("/Mc3start " + this.Spot3MinTintBox.Text + " def");
-					PageOut.WriteLine("/Mc3stop " + this.Spot3MaxTintBox.Text + " def");
-					PageOut.WriteLine("/Mc3step " + this.Spot3IncrementBox.Text + " def");
+					PageOut.WriteLine("/Mc3start " + Convert.ToDouble(this.Spot3MinTintBox.Text).ToString(CultureInfo.InvariantCulture) + " def");
+					PageOut.WriteLine("/Mc3stop " + Convert.ToDouble(this.Spot3MaxTintBox.Text).ToString(CultureInfo.InvariantCulture) + " def");
+					PageOut.WriteLine("/Mc3step " + Convert.ToDouble(this.Spot3IncrementBox.Text).ToString(CultureInfo.InvariantCulture) + " def");
 				}
 				if (SnippetIn != null)
 				{
