@@ -1352,7 +1352,7 @@ namespace EvdeVik.Forms
 
 		#region _Measure Dialog Methods_
 
-		private void LAB_FromString(string data)
+		private bool LAB_FromString(string data)
 		{
 			var culture = new NumberFormatInfo();
 			culture.NumberDecimalSeparator = ".";
@@ -1367,11 +1367,13 @@ namespace EvdeVik.Forms
 						if (xmlTextReader.NodeType == XmlNodeType.Element && xmlTextReader.Name == COLORLAB)
 						{
 							// A '.' decimal separator is used whatever the current culture. A
-							// missing attribute converts to 0. On XML errors the previous L, A and
-							// B values are kept.
+							// missing attribute converts to 0. Without a COLORLAB element, or on
+							// XML errors, the previous L, A and B values are kept and false is
+							// returned.
 							dL = Convert.ToDouble(xmlTextReader.GetAttribute("L"), culture);
 							dA = Convert.ToDouble(xmlTextReader.GetAttribute("A"), culture);
 							dB = Convert.ToDouble(xmlTextReader.GetAttribute("B"), culture);
+							return true;
 						}
 					}
 				}
@@ -1379,6 +1381,7 @@ namespace EvdeVik.Forms
 			catch (Exception ex) when (ex is InvalidOperationException || ex is XmlException)
 			{
 			}
+			return false;
 		}
 
 		private void OnMeasureButtonClick(object sender, EventArgs e)
@@ -1392,9 +1395,8 @@ namespace EvdeVik.Forms
 			// The buffer and the capacity passed are both 1048576 characters.
 			StringBuilder sbResult = new StringBuilder(MAX_BUFFER_SIZE * 2);
 			QueryMeasureDialog(Query, sbResult, MAX_BUFFER_SIZE * 2, theQueue);
-			if (sbResult.Length > 0)
+			if (sbResult.Length > 0 && LAB_FromString(sbResult.ToString()))
 			{
-				LAB_FromString(sbResult.ToString());
 				Query = "ConvertSingleColor";
 				StringBuilder converted = new StringBuilder(MAX_BUFFER_SIZE * 2);
 
