@@ -185,31 +185,31 @@ namespace EvdeVik.Cutting
                 // Pad the color channels up to four
                 if (Registration.Color.Color.Channels.Count != 4)
                 {
-                    while (Registration.Color.Color.Channels.Count != 4)
+                    while (Registration.Color.Color.Channels.Count < 4)
                         Registration.Color.Color.Channels.Add(0.0);
                 }
 
                 if (WeedBorders.Color.Color.Channels.Count != 4)
                 {
-                    while (WeedBorders.Color.Color.Channels.Count != 4)
+                    while (WeedBorders.Color.Color.Channels.Count < 4)
                         WeedBorders.Color.Color.Channels.Add(0.0);
                 }
 
                 if (PageWeedBorders.Color.Color.Channels.Count != 4)
                 {
-                    while (PageWeedBorders.Color.Color.Channels.Count != 4)
+                    while (PageWeedBorders.Color.Color.Channels.Count < 4)
                         PageWeedBorders.Color.Color.Channels.Add(0.0);
                 }
 
                 if (PowerWeed.Color.Color.Channels.Count != 4)
                 {
-                    while (PowerWeed.Color.Color.Channels.Count != 4)
+                    while (PowerWeed.Color.Color.Channels.Count < 4)
                         PowerWeed.Color.Color.Channels.Add(0.0);
                 }
 
                 if (Template.Color.Color.Channels.Count != 4)
                 {
-                    while (Template.Color.Color.Channels.Count != 4)
+                    while (Template.Color.Color.Channels.Count < 4)
                         Template.Color.Color.Channels.Add(0.0);
                 }
             }
