@@ -92,6 +92,23 @@ namespace Tests.EvdeVik
         }
 
         [Fact]
+        public void CompareColors_RgbBlackIsNotCmykWhite()
+        {
+            Assert.False(new ColorAction(new ColorBase(0, 0, 0)).CompareColors(new ColorAction(new ColorBase(0.0, 0.0, 0.0, 0.0))));
+        }
+
+        [Fact]
+        public void RegistrationAndTemplateEquals_CompareColorValues_AndTopBottomSpace()
+        {
+            var registration = Settings().Registration;
+            Assert.Equal(registration, new RegistrationBase(registration));
+            Assert.NotEqual(registration, new RegistrationBase(registration) { ReserveTopSpace = 5 });
+            Assert.NotEqual(registration, new RegistrationBase(registration) { ReserveBottomSpace = 5 });
+            var template = new TemplateCutBase { Enabled = true };
+            Assert.Equal(template, new TemplateCutBase(template));
+        }
+
+        [Fact]
         public void ActionEquals_ComparesOffsetsWithinTolerance_AndProcess()
         {
             var a = Named("Spot", "Cut").Action;

@@ -54,5 +54,20 @@ namespace Tests.EvdeVik
                 Assert.Equal("FOGRA39", red.ColorNameFogra);
             }
         }
+
+        [Fact]
+        public void CommaDecimalsAreFoundAfterAWholeFirstValue()
+        {
+            using (var folder = new WorkFolder())
+            {
+                File.WriteAllText(folder.File("in.cxf"), "<cc:CxF xmlns:cc='http://colorexchangeformat.com/CxF3-core'><cc:Resources><cc:ObjectCollection>" +
+                    "<cc:Object Name='Red' Id='r'><cc:ColorValues><cc:ColorCIELab><cc:L>50</cc:L><cc:A>60,25</cc:A><cc:B>40,5</cc:B></cc:ColorCIELab></cc:ColorValues></cc:Object>" +
+                    "</cc:ObjectCollection></cc:Resources></cc:CxF>");
+                var file = new CxFFile(folder.File("in.cxf"));
+                file.LoadColorsFromFile();
+
+                Assert.Equal(new[] { 50m, 60.25m, 40.5m }, Assert.Single(file.m_CxFColors).ColorValuesLAB.Select(v => v.Item2));
+            }
+        }
     }
 }

@@ -73,6 +73,23 @@ namespace Tests.EvdeVik
         }
 
         [Fact]
+        public void An_upload_lands_in_an_AutoLoad_folder_given_with_a_trailing_separator()
+        {
+            using (var w = new WorkFolder())
+            {
+                Directory.CreateDirectory(w.File("AutoLoad"));
+                Manager.RegisterQueue("SlashQ", w.File("AutoLoad") + Path.DirectorySeparatorChar, true, true, "", IntPtr.Zero, null);
+                try
+                {
+                    var service = new RemoteConnection();
+                    service.UploadFile(Upload("SlashQ", "job.jpf", Encoding.ASCII.GetBytes("print me"), service.GetVPMInfo().ID));
+                    Assert.Equal("print me", File.ReadAllText(w.File("AutoLoad/job.jpf")));
+                }
+                finally { Manager.UnregisterQueue("SlashQ"); }
+            }
+        }
+
+        [Fact]
         public void Queues_are_found_by_their_exact_name_and_registered_once()
         {
             Manager.RegisterQueue("LookQ", "/a", false, true, "", IntPtr.Zero, null);
