@@ -365,10 +365,11 @@ namespace DeviceSpots
             else if (!int.TryParse(e.FormattedValue.ToString(), out percent) || percent < 0 || percent > 100)
             {
                 // The range check applies only once the grid is bound, which is when nColor is
-                // hidden. It marks the row and does not cancel the edit.
+                // hidden. It marks the row and cancels an edit in progress.
                 if (!DataGridView3.Columns["nColor"].Visible)
                 {
                     DataGridView3.Rows[e.RowIndex].ErrorText = "Value must be between 0 and 100";
+                    e.Cancel = DataGridView3.IsCurrentCellInEditMode;
                 }
             }
         }
