@@ -668,13 +668,13 @@ namespace EvdeVik.Forms
 
 					// The keyword checks run in a fixed order. The device sets are appended in the
 					// order CMYK, RGB, CMY, and each later match overwrites szDevColor.
-					if (szAttributes.IndexOf("DeviceCMYK") > 0 | szAttributes.IndexOf("SpotColor") > 0 | szAttributes.IndexOf("DeviceX") > 0 | szAttributes.IndexOf("DeviceRGB") > 0 | szAttributes.IndexOf("DeviceCMY ") > 0)
+					if (szAttributes.IndexOf("DeviceCMYK") >= 0 | szAttributes.IndexOf("SpotColor") >= 0 | szAttributes.IndexOf("DeviceX") >= 0 | szAttributes.IndexOf("DeviceRGB") >= 0 | szAttributes.IndexOf("DeviceCMY ") >= 0)
 					{
-						if (szAttributes.IndexOf("DeviceCMYK") > 0)
+						if (szAttributes.IndexOf("DeviceCMYK") >= 0)
 						{
 							// "DeviceCMYKX" also contains "DeviceCMYK", so it must be tested
 							// inside that branch.
-							if (szAttributes.IndexOf("DeviceCMYKX") > 0)
+							if (szAttributes.IndexOf("DeviceCMYKX") >= 0)
 							{
 								szDevColor = "CMYKX";
 							}
@@ -690,7 +690,7 @@ namespace EvdeVik.Forms
 							i = i + 4;
 						}
 
-						if (szAttributes.IndexOf("DeviceRGB") > 0)
+						if (szAttributes.IndexOf("DeviceRGB") >= 0)
 						{
 							szDevColor = "RGB";
 							szColors[i] = "Red";
@@ -700,7 +700,7 @@ namespace EvdeVik.Forms
 						}
 
 						// The trailing space keeps "DeviceCMYK" from matching as CMY.
-						if (szAttributes.IndexOf("DeviceCMY ") > 0)
+						if (szAttributes.IndexOf("DeviceCMY ") >= 0)
 						{
 							szDevColor = "CMY";
 							szColors[i] = "Cyan";
@@ -709,13 +709,13 @@ namespace EvdeVik.Forms
 							i = i + 3;
 						}
 
-						if (szAttributes.IndexOf("SpotColor") > 0)
+						if (szAttributes.IndexOf("SpotColor") >= 0)
 						{
 							szDevColor = "SPOT";
 							//	SPECIFICALLY DONT CHECK HERE THAT THE COLORS ARE NEEDED FOR PLANEORDER
 						}
 
-						if (szAttributes.IndexOf("DeviceX") > 0)
+						if (szAttributes.IndexOf("DeviceX") >= 0)
 						{
 							szDevColor = "XCOLR";
 						}
