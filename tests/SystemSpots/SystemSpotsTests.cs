@@ -25,5 +25,25 @@ namespace Tests.SystemSpots
                 Assert.Equal("65", spots.Single(s => (string)s.Attribute("name") == "Brand Blue").Attribute("f2").Value);
             }
         }
+
+        [Fact]
+        public void AnOutOfRangeChannelTypedInIsNotSaved()
+        {
+            using (var folder = new WorkFolder("005"))
+            using (var form = new System_Spots.Form1())
+            {
+                form.Show();
+                var grid = form.DataGridView3; // CMYK
+                grid.CurrentCell = grid.Rows[0].Cells["f1"];
+                grid.BeginEdit(true);
+                grid.EditingControl.Text = "150";
+                grid.NotifyCurrentCellDirty(true);
+                grid.CurrentCell = grid.Rows[0].Cells["f2"];
+                form.Button2.PerformClick();
+
+                var spots = XDocument.Load(folder.File("PDF/Resource/SpotAppend.xml")).Root.Elements("SPOT");
+                Assert.Equal("100", spots.Single(s => (string)s.Attribute("name") == "Brand Blue").Attribute("f1").Value);
+            }
+        }
     }
 }
