@@ -12,7 +12,7 @@ namespace PdfCompiler
     {
         static void Main(string[] args)
         {
-            NewDataSet pngFormat = new NewDataSet();
+            NewDataSet jobData = new NewDataSet();
             String errorInfo;
             if (args.Count() != 1)
             {
@@ -28,28 +28,28 @@ namespace PdfCompiler
             String dataFile = args[0];
             try
             {
-                pngFormat.ReadXml(dataFile);
+                jobData.ReadXml(dataFile);
             }
             catch (System.IO.IOException)
             {
                 Console.Error.WriteLine("ERROR:Bad input file.");
                 return;
             }
-            NewDataSet.GridDataTable gridTable = pngFormat.Grid;
+            NewDataSet.GridDataTable gridTable = jobData.Grid;
             // When any Grid rows are present, the grid layout takes over the whole job and none of
             // the code below runs.
             if (gridTable.Count > 0)
             {
-                GridLayout.GridXmlSystem gridXml = new GridLayout.GridXmlSystem(pngFormat);
+                GridLayout.GridXmlSystem gridXml = new GridLayout.GridXmlSystem(jobData);
                 return;
             }
             // Page and layout values come from the first row only. Numbers are parsed with en-US
             // rules so a decimal point is read the same on any system locale.
-            NewDataSet.PageRow tabPageRow = pngFormat.Page[0];
+            NewDataSet.PageRow tabPageRow = jobData.Page[0];
             CultureInfo provider = new CultureInfo("en-US");
             double pageHeight = Convert.ToDouble(tabPageRow.Height, provider);
             double pageWidth = Convert.ToDouble(tabPageRow.Width, provider);
-            NewDataSet.LayoutDataTable layoutTable = pngFormat.Layout;
+            NewDataSet.LayoutDataTable layoutTable = jobData.Layout;
             // By default everything goes into one file with one sheet. SingleFile 0 writes one
             // file per sheet, named output name plus the sheet number.
             int singleFile = 1;
@@ -140,15 +140,15 @@ namespace PdfCompiler
                 }
                 List<PieceObject> pieceList = new List<PieceObject>();
                 List<CutLayer> cutList = new List<CutLayer>();
-                NewDataSet.ObjectDataTable objectTable = pngFormat.Object;
-                NewDataSet.labelDataTable labelTable = pngFormat.label;
-                NewDataSet.BarcodeDataTable barcodeTable = pngFormat.Barcode;
-                NewDataSet.MarkDataTable markTable = pngFormat.Mark;
+                NewDataSet.ObjectDataTable objectTable = jobData.Object;
+                NewDataSet.labelDataTable labelTable = jobData.label;
+                NewDataSet.BarcodeDataTable barcodeTable = jobData.Barcode;
+                NewDataSet.MarkDataTable markTable = jobData.Mark;
                 int objectCount = objectTable.Count + labelTable.Count + barcodeTable.Count + markTable.Count;
                 int j = 1;
                 for (int i = 0; i < objectTable.Count; i++)
                 {
-                    NewDataSet.ObjectRow objectRow = pngFormat.Object[i];
+                    NewDataSet.ObjectRow objectRow = jobData.Object[i];
                     double height = Convert.ToDouble(objectRow.Height, provider);
                     double width = Convert.ToDouble(objectRow.Width, provider);
                     double offsetX = Convert.ToDouble(objectRow.OffsetX, provider);
@@ -321,7 +321,7 @@ namespace PdfCompiler
                             double heightCut = Convert.ToDouble(clippingRow.Height, provider);
                             double originX = Convert.ToDouble(clippingRow.OriginX, provider);
                             double originY = Convert.ToDouble(clippingRow.OriginY, provider);
-                            PdfContentByte cbd3 = writer.DirectContent;
+                            PdfContentByte cbd = writer.DirectContent;
                             if (layerOn)
                             {
                                 PdfLayer cbLayer = null;
@@ -336,9 +336,9 @@ namespace PdfCompiler
                                     CutLayer tempLayer = cutList[foundLayerAt];
                                     cbLayer = tempLayer.m_Layer;
                                 }
-                                cbd3.BeginLayer(cbLayer);
+                                cbd.BeginLayer(cbLayer);
                             }
-                            PdfTemplate temp = writer.DirectContent.CreateTemplate((float)newWidth, (float)newHeight);
+                            PdfTemplate temp = writer.DirectContent.CreateTemplate(newWidth, newHeight);
                             // The clip rectangle is given from the top-left in the job file but
                             // PDF measures from the bottom, so y becomes template height minus
                             // originY minus the clip height; with height 792, originY 100 and
@@ -356,8 +356,8 @@ namespace PdfCompiler
                             float cd21 = scaleX * (float)Math.Sin(radiansRotate);
                             float ab22 = scaleY * (float)(-Math.Sin(radiansRotate));
                             float cd22 = scaleY * (float)Math.Cos(radiansRotate);
-                            float width3 = (float)offsetX;
-                            float height3 = (float)offsetY;
+                            float translateX = (float)offsetX;
+                            float translateY = (float)offsetY;
                             // Each case picks the translation that keeps the clipped area's
                             // top-left corner at (offsetX, offsetY) measured from the top of the
                             // sheet after rotation. The clip origin counts because the whole
@@ -365,35 +365,35 @@ namespace PdfCompiler
                             switch(rotate)
                             {
                                 case 0:
-                                    width3 = (float)offsetX - (float)originX * scaleX;
+                                    translateX = (float)offsetX - (float)originX * scaleX;
                                     // The sheet's y axis points up, so a top-based offset becomes
                                     // pageHeight minus offsetY minus the scaled height; the
                                     // originY term moves the template up so the clip window, not
                                     // the template base, lines up.
-                                    height3 = (float)pageHeight - (float)offsetY - newHeight * scaleY + (float)originY * scaleY;
+                                    translateY = (float)pageHeight - (float)offsetY - newHeight * scaleY + (float)originY * scaleY;
                                     break;
                                 case 90:
-                                    width3 = (float)offsetX + newHeight * scaleY - (float)originY * scaleY;
-                                    height3 = (float)pageHeight - (float)offsetY - (float)originX * scaleX - (float)widthCut * scaleX;
+                                    translateX = (float)offsetX + newHeight * scaleY - (float)originY * scaleY;
+                                    translateY = (float)pageHeight - (float)offsetY - (float)originX * scaleX - (float)widthCut * scaleX;
                                     break;
                                 case 180:
-                                    width3 = (float)offsetX + (float)originX * scaleX + (float)widthCut * scaleX;
-                                    height3 = (float)pageHeight - (float)offsetY + newHeight * scaleY - (float)originY * scaleY - (float)heightCut * scaleY;
+                                    translateX = (float)offsetX + (float)originX * scaleX + (float)widthCut * scaleX;
+                                    translateY = (float)pageHeight - (float)offsetY + newHeight * scaleY - (float)originY * scaleY - (float)heightCut * scaleY;
                                     break;
                                 case 270:
-                                    width3 = (float)offsetX - newHeight * scaleY + (float)originY * scaleY + (float)heightCut * scaleY;
-                                    height3 = (float)pageHeight - (float)offsetY + (float)originX * scaleX;
+                                    translateX = (float)offsetX - newHeight * scaleY + (float)originY * scaleY + (float)heightCut * scaleY;
+                                    translateY = (float)pageHeight - (float)offsetY + (float)originX * scaleX;
                                     break;
                             }
-                            cbd3.AddTemplate(temp, ab21, cd21, ab22, cd22, width3, height3);
+                            cbd.AddTemplate(temp, ab21, cd21, ab22, cd22, translateX, translateY);
                             if (layerOn)
                             {
-                                cbd3.EndLayer();
+                                cbd.EndLayer();
                             }
                         }
                         else
                         {
-                            PdfContentByte cbd3 = writer.DirectContent;
+                            PdfContentByte cbd = writer.DirectContent;
                             if (layerOn)
                             {
                                 PdfLayer cbLayer = null;
@@ -408,41 +408,41 @@ namespace PdfCompiler
                                     CutLayer tempLayer = cutList[foundLayerAt];
                                     cbLayer = tempLayer.m_Layer;
                                 }
-                                cbd3.BeginLayer(cbLayer);
+                                cbd.BeginLayer(cbLayer);
                             }
                             double radiansRotate = rotate * Math.PI / 180;
                             float ab21 = scaleX * (float)Math.Cos(radiansRotate);
                             float cd21 = scaleX * (float)Math.Sin(radiansRotate);
                             float ab22 = scaleY * (float)(-Math.Sin(radiansRotate));
                             float cd22 = scaleY * (float)Math.Cos(radiansRotate);
-                            float width3 = (float)offsetX;
-                            float height3 = (float)offsetY;
+                            float translateX = (float)offsetX;
+                            float translateY = (float)offsetY;
                             // Without clipping, the translations move the rotated bounding box
                             // back into the positive quadrant. At 90 degrees the box extends to
                             // the left of the origin, so it is shifted right by its scaled height.
                             switch (rotate)
                             {
                                 case 0:
-                                    width3 = (float)offsetX;
-                                    height3 = (float)pageHeight - (float)offsetY - newHeight * scaleY;
+                                    translateX = (float)offsetX;
+                                    translateY = (float)pageHeight - (float)offsetY - newHeight * scaleY;
                                     break;
                                 case 90:
-                                    width3 = (float)offsetX + newHeight * scaleY;
-                                    height3 = (float)pageHeight - (float)offsetY - newWidth * scaleX;
+                                    translateX = (float)offsetX + newHeight * scaleY;
+                                    translateY = (float)pageHeight - (float)offsetY - newWidth * scaleX;
                                     break;
                                 case 180:
-                                    width3 = (float)offsetX + newWidth * scaleX;
-                                    height3 = (float)pageHeight - (float)offsetY;
+                                    translateX = (float)offsetX + newWidth * scaleX;
+                                    translateY = (float)pageHeight - (float)offsetY;
                                     break;
                                 case 270:
-                                    width3 = (float)offsetX;
-                                    height3 = (float)pageHeight - (float)offsetY;
+                                    translateX = (float)offsetX;
+                                    translateY = (float)pageHeight - (float)offsetY;
                                     break;
                             }
-                            cbd3.AddTemplate(newTemp, ab21, cd21, ab22, cd22, width3, height3);
+                            cbd.AddTemplate(newTemp, ab21, cd21, ab22, cd22, translateX, translateY);
                             if (layerOn)
                             {
-                                cbd3.EndLayer();
+                                cbd.EndLayer();
                             }
                         }
                     }
@@ -465,17 +465,17 @@ namespace PdfCompiler
                             }
                             cb.BeginLayer(cbLayer);
                         }
-                        iTextSharp.text.Image im1 = null;
+                        iTextSharp.text.Image image = null;
                         int foundAt = pieceList.FindIndex(new FindFile(file, pageNumber).FindFilePredicate);
                         if (foundAt == -1)
                         {
-                            im1 = iTextSharp.text.Image.GetInstance(Path.GetFullPath(file));
-                            pieceList.Add(new PieceObject(file, 1, im1, pageNumber));
+                            image = iTextSharp.text.Image.GetInstance(Path.GetFullPath(file));
+                            pieceList.Add(new PieceObject(file, 1, image, pageNumber));
                         }
                         else
                         {
                             PieceObject temp = pieceList[foundAt];
-                            im1 = temp.m_Img;
+                            image = temp.m_Img;
                         }
                         NewDataSet.ClippingRow[] clippingRows = objectRow.GetClippingRows();
                         if (clippingRows.Length > 0)
@@ -485,8 +485,8 @@ namespace PdfCompiler
                             double heightCut = Convert.ToDouble(clippingRow.Height, provider);
                             double originX = Convert.ToDouble(clippingRow.OriginX, provider);
                             double originY = Convert.ToDouble(clippingRow.OriginY, provider);
-                            float imageWidth = im1.ScaledWidth;
-                            float imageHeight = im1.ScaledHeight;
+                            float imageWidth = image.ScaledWidth;
+                            float imageHeight = image.ScaledHeight;
                             PdfTemplate temp = writer.DirectContent.CreateTemplate((float)widthCut, (float)heightCut);
                             // ReverseImage 1 mirrors the image vertically: the negative d term
                             // flips it, and the translation adds the image height back so it stays
@@ -504,13 +504,13 @@ namespace PdfCompiler
                                 // converts originY, measured from the image's top, into PDF's
                                 // bottom-up coordinates.
                                 float newY = imageHeight - (imageHeight - (float)heightCut - (float)originY);
-                                temp.AddImage(im1, imageWidth, 0, 0, -imageHeight, newX, newY);
+                                temp.AddImage(image, imageWidth, 0, 0, -imageHeight, newX, newY);
                             }
                             else
                             {
                                 float newX = 0 - (float)originX;
                                 float newY = 0 - (imageHeight - (float)heightCut - (float)originY);
-                                temp.AddImage(im1, imageWidth, 0, 0, imageHeight, newX, newY);
+                                temp.AddImage(image, imageWidth, 0, 0, imageHeight, newX, newY);
                             }
                             // Scaling here is relative to the clip size, so width and height in
                             // the job file describe the visible window, not the whole image.
@@ -522,33 +522,33 @@ namespace PdfCompiler
                             float ab2 = scaleY * (float)(-Math.Sin(radians));
                             float cd2 = scaleY * (float)Math.Cos(radians);
 
-                            float ab3 = (float)offsetX;
-                            float cd3 = (float)offsetY;
+                            float translateX = (float)offsetX;
+                            float translateY = (float)offsetY;
                             switch(rotate)
                             {
                                 case 0:
-                                    ab3 = (float)offsetX;
-                                    cd3 = (float)pageHeight - (float)offsetY - (float)heightCut * scaleY;
+                                    translateX = (float)offsetX;
+                                    translateY = (float)pageHeight - (float)offsetY - (float)heightCut * scaleY;
                                     break;
                                 case 90:
-                                    ab3 = (float)offsetX + (float)heightCut * scaleY;
-                                    cd3 = (float)pageHeight - (float)offsetY - (float)widthCut * scaleX;
+                                    translateX = (float)offsetX + (float)heightCut * scaleY;
+                                    translateY = (float)pageHeight - (float)offsetY - (float)widthCut * scaleX;
                                     break;
                                 case 180:
-                                    ab3 = (float)offsetX + (float)widthCut * scaleX;
-                                    cd3 = (float)pageHeight - (float)offsetY;
+                                    translateX = (float)offsetX + (float)widthCut * scaleX;
+                                    translateY = (float)pageHeight - (float)offsetY;
                                     break;
                                 case 270:
-                                    ab3 = (float)offsetX;
-                                    cd3 = (float)pageHeight - (float)offsetY;
+                                    translateX = (float)offsetX;
+                                    translateY = (float)pageHeight - (float)offsetY;
                                     break;
                             }
-                            cb.AddTemplate(temp, ab1, cd1, ab2, cd2, ab3, cd3);
+                            cb.AddTemplate(temp, ab1, cd1, ab2, cd2, translateX, translateY);
                         }
                         else
                         {
-                            float imageWidth = im1.ScaledWidth;
-                            float imageHeight = im1.ScaledHeight;
+                            float imageWidth = image.ScaledWidth;
+                            float imageHeight = image.ScaledHeight;
                             PdfTemplate temp = writer.DirectContent.CreateTemplate(imageWidth, imageHeight);
                             int reverseImage = 0;
                             if (!objectRow.IsReverseImageNull())
@@ -557,11 +557,11 @@ namespace PdfCompiler
                             }
                             if (reverseImage == 1)
                             {
-                                temp.AddImage(im1, imageWidth, 0, 0, -imageHeight, 0, imageHeight);
+                                temp.AddImage(image, imageWidth, 0, 0, -imageHeight, 0, imageHeight);
                             }
                             else
                             {
-                                temp.AddImage(im1, imageWidth, 0, 0, imageHeight, 0, 0);
+                                temp.AddImage(image, imageWidth, 0, 0, imageHeight, 0, 0);
                             }
                             float scaleX = (float)width / temp.Width;
                             float scaleY = (float)height / temp.Height;
@@ -570,28 +570,28 @@ namespace PdfCompiler
                             float cd1 = scaleX * (float)Math.Sin(radians);
                             float ab2 = scaleY * (float)(-Math.Sin(radians));
                             float cd2 = scaleY * (float)Math.Cos(radians);
-                            float ab3 = (float)offsetX;
-                            float cd3 = (float)offsetY;
+                            float translateX = (float)offsetX;
+                            float translateY = (float)offsetY;
                             switch (rotate)
                             {
                                 case 0:
-                                    ab3 = (float)offsetX;
-                                    cd3 = (float)pageHeight - (float)offsetY - imageHeight * scaleY;
+                                    translateX = (float)offsetX;
+                                    translateY = (float)pageHeight - (float)offsetY - imageHeight * scaleY;
                                     break;
                                 case 90:
-                                    ab3 = (float)offsetX + imageHeight * scaleY;
-                                    cd3 = (float)pageHeight - (float)offsetY - imageWidth * scaleX;
+                                    translateX = (float)offsetX + imageHeight * scaleY;
+                                    translateY = (float)pageHeight - (float)offsetY - imageWidth * scaleX;
                                     break;
                                 case 180:
-                                    ab3 = (float)offsetX + imageWidth * scaleX;
-                                    cd3 = (float)pageHeight - (float)offsetY;
+                                    translateX = (float)offsetX + imageWidth * scaleX;
+                                    translateY = (float)pageHeight - (float)offsetY;
                                     break;
                                 case 270:
-                                    ab3 = (float)offsetX;
-                                    cd3 = (float)pageHeight - (float)offsetY;
+                                    translateX = (float)offsetX;
+                                    translateY = (float)pageHeight - (float)offsetY;
                                     break;
                             }
-                            cb.AddTemplate(temp, ab1, cd1, ab2, cd2, ab3, cd3);
+                            cb.AddTemplate(temp, ab1, cd1, ab2, cd2, translateX, translateY);
                         }
                         if (layerOn)
                         {
@@ -602,7 +602,7 @@ namespace PdfCompiler
                     // Progress counts every object, label, barcode and mark across all four loops,
                     // so j reaches objectCount on the last item. j is set per sheet, so the
                     // percentage starts again for each sheet.
-                    float tempPerc = ((float)j / (float)objectCount) * 100;
+                    float tempPerc = ((float)j / objectCount) * 100;
                     int tempInt = Convert.ToInt32(tempPerc);
                     tempOut += Convert.ToString(tempInt);
                     tempOut += "/%";
@@ -615,7 +615,7 @@ namespace PdfCompiler
                 //Add each label
                 for (int i = 0; i < labelTable.Count; i++)
                 {
-                    NewDataSet.labelRow labelRow = pngFormat.label[i];
+                    NewDataSet.labelRow labelRow = jobData.label[i];
                     BaseFont bf = null;
                     if (!labelRow.IsFontNull())
                     {
@@ -663,13 +663,13 @@ namespace PdfCompiler
                     double offsetXNum = Convert.ToDouble(labelRow.OffsetX, provider);
                     // Text is placed at its baseline, so the text height is also subtracted to
                     // make OffsetY the top of the text.
-                    double offsetYNum = (double)pageHeight - (double)size - Convert.ToDouble(labelRow.OffsetY, provider);
+                    double offsetYNum = pageHeight - size - Convert.ToDouble(labelRow.OffsetY, provider);
                     cb.SetTextMatrix((float)offsetXNum, (float)offsetYNum);
                     cb.ShowText(labelRow.Text);
                     cb.EndText();
                     cb.RestoreState();
                     String tempOut = "PROGRESS:";
-                    float tempPerc = ((float)j / (float)objectCount) * 100;
+                    float tempPerc = ((float)j / objectCount) * 100;
                     int tempInt = Convert.ToInt32(tempPerc);
                     tempOut += Convert.ToString(tempInt);
                     tempOut += "/%";
@@ -679,13 +679,13 @@ namespace PdfCompiler
                 //Add each barcode
                 for (int i = 0; i < barcodeTable.Count; i++)
                 {
-                    NewDataSet.BarcodeRow barcodeRow = pngFormat.Barcode[i];
+                    NewDataSet.BarcodeRow barcodeRow = jobData.Barcode[i];
                     PdfContentByte cb = writer.DirectContent;
                     double height = Convert.ToDouble(barcodeRow.Height, provider);
                     double width = Convert.ToDouble(barcodeRow.Width, provider);
                     double offsetX = Convert.ToDouble(barcodeRow.OffsetX, provider);
                     // OffsetY is turned into the bottom edge of the barcode in PDF coordinates.
-                    double offsetY = (double)pageHeight - height - Convert.ToDouble(barcodeRow.OffsetY, provider);
+                    double offsetY = pageHeight - height - Convert.ToDouble(barcodeRow.OffsetY, provider);
                     // Only "POSTNET" and "39" produce a barcode. Other types draw nothing but
                     // still count toward progress.
                     if (barcodeRow.Type == "POSTNET")
@@ -721,7 +721,7 @@ namespace PdfCompiler
                         }
                     }
                     String tempOut = "PROGRESS:";
-                    float tempPerc = ((float)j / (float)objectCount) * 100;
+                    float tempPerc = ((float)j / objectCount) * 100;
                     int tempInt = Convert.ToInt32(tempPerc);
                     tempOut += Convert.ToString(tempInt);
                     tempOut += "/%";
@@ -731,7 +731,7 @@ namespace PdfCompiler
                 //Add each mark
                 for (int i = 0; i < markTable.Count; i++)
                 {
-                    NewDataSet.MarkRow markRow = pngFormat.Mark[i];
+                    NewDataSet.MarkRow markRow = jobData.Mark[i];
                     double height = Convert.ToDouble(markRow.Height, provider);
                     double width = Convert.ToDouble(markRow.Width, provider);
                     double offsetX = Convert.ToDouble(markRow.OffsetX, provider);
@@ -766,13 +766,13 @@ namespace PdfCompiler
                     float pageWidth2 = page.Width;
                     // Marks are stretched to the requested size without keeping their proportions,
                     // and the y placement uses the top-based offset.
-                    float xValue = (float)width/(float)pageWidth2;
-                    float yValue = (float)height/(float)pageHeight2;
+                    float xValue = (float)width/pageWidth2;
+                    float yValue = (float)height/pageHeight2;
                     float xPlace = (float)offsetX;
                     float yPlace = (float)pageHeight - (float)offsetY - (pageHeight2 * yValue);
                     cb.AddTemplate(page, xValue, 0, 0, yValue, xPlace, yPlace);
                     String tempOut = "PROGRESS:";
-                    float tempPerc = ((float)j / (float)objectCount) * 100;
+                    float tempPerc = ((float)j / objectCount) * 100;
                     int tempInt = Convert.ToInt32(tempPerc);
                     tempOut += Convert.ToString(tempInt);
                     tempOut += "/%";
