@@ -39,17 +39,12 @@ namespace EvdeVik
         /// <returns></returns>
         private Color GetContrastColorBW(Color color)
         {
-            byte d = color.R;
-            byte d2 = color.G;
-            byte d3 = color.B;
             // Weighted brightness on a 0–255 scale. For the selected background (193, 210, 238) it
             // is (57707 + 123270 + 27132) / 1000 = 208.109.
-            double num = ((double)(int)d * 299 + (double)(int)d2 * 587 + (double)(int)d3 * 114) / 1000;
-            double num2 = 0;
-            double num3 = 255;
+            double brightness = ((double)color.R * 299 + (double)color.G * 587 + (double)color.B * 114) / 1000;
             // Black is returned when the brightness is nearer 255 than 0, so 208.109 gives black.
             // Exactly 127.5 gives white.
-            return Math.Abs(num - num2) > Math.Abs(num - num3) ? Colors.Black : Colors.White;
+            return Math.Abs(brightness) > Math.Abs(brightness - 255) ? Colors.Black : Colors.White;
         }
     }
 
