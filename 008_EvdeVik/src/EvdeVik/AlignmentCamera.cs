@@ -214,9 +214,9 @@ namespace EvdeVik
         public static string Run(string sArguments)
         {
             string[] sArgs = sArguments.Split(';');
-            if (sArgs[0] != sSilent && sArgs[0] != sQuick && sArgs[2] != sImportImage)
+            if (sArgs[_TYPE] != sSilent && sArgs[_TYPE] != sQuick && sArgs[_DEVICE_PATH] != sImportImage)
             {
-                string sReturn = CameraSelect.Run(string.Format("{0};{1};{2};{3};{4};{5};{6};{7};true", sArgs[2], sArgs[_NAME], sArgs[_BRIGHTNESS], sArgs[_CONTRAST], sArgs[_SATURATION], sArgs[_SHARPNESS], sArgs[_FOCUS], sArgs[_AUTO_FOCUS]));
+                string sReturn = CameraSelect.Run(string.Format("{0};{1};{2};{3};{4};{5};{6};{7};true", sArgs[_DEVICE_PATH], sArgs[_NAME], sArgs[_BRIGHTNESS], sArgs[_CONTRAST], sArgs[_SATURATION], sArgs[_SHARPNESS], sArgs[_FOCUS], sArgs[_AUTO_FOCUS]));
                 if (sReturn.StartsWith("ADD"))
                 {
                     string[] sReturns = sReturn.Split(';');
@@ -265,9 +265,9 @@ namespace EvdeVik
         public static string Stream(string sArguments, CopyBitmapDelegate cbd)
         {
             string[] sArgs = sArguments.Split(';');
-            if (sArgs[0] != sStream)
+            if (sArgs[_TYPE] != sStream)
             {
-                string sReturn = CameraSelect.Run(string.Format("{0};{1};{2};{3};{4};{5};{6};{7};true", sArgs[2], sArgs[_NAME], sArgs[_BRIGHTNESS], sArgs[_CONTRAST], sArgs[_SATURATION], sArgs[_SHARPNESS], sArgs[_FOCUS], sArgs[_AUTO_FOCUS]));
+                string sReturn = CameraSelect.Run(string.Format("{0};{1};{2};{3};{4};{5};{6};{7};true", sArgs[_DEVICE_PATH], sArgs[_NAME], sArgs[_BRIGHTNESS], sArgs[_CONTRAST], sArgs[_SATURATION], sArgs[_SHARPNESS], sArgs[_FOCUS], sArgs[_AUTO_FOCUS]));
                 if (sReturn.StartsWith("ADD"))
                 {
                     string[] sReturns = sReturn.Split(';');
