@@ -280,8 +280,8 @@ namespace EvdeVik.Cutting
         /// </summary>
         protected bool Equals(ActionBase That)
         {
-            bool isFirst15Same;
-            bool isLast4Same;
+            bool isSettingsSame;
+            bool isProcessSame;
 
             bool OutlineColorEquals_ = false;
             if (this.OutlineColor == null && That.OutlineColor == null)
@@ -297,7 +297,7 @@ namespace EvdeVik.Cutting
                 }
             }
 
-            isFirst15Same = this.AdjustStartPoint.Equals(That.AdjustStartPoint) &&
+            isSettingsSame = this.AdjustStartPoint.Equals(That.AdjustStartPoint) &&
                 this.AdjustStartPointType.Equals(That.AdjustStartPointType) &&
                 this.ApplyPeelTab.Equals(That.ApplyPeelTab) &&
                 this.BasicWeld.Equals(That.BasicWeld) &&
@@ -305,9 +305,9 @@ namespace EvdeVik.Cutting
                 ColorHelper.AreDoublesEqual(this.OutlineOffset, That.OutlineOffset) &&
                 this.OutlineType.Equals(That.OutlineType);
 
-            isLast4Same = this.Process.Equals(That.Process);
-            return  (isFirst15Same && OutlineColorEquals_) ?
-                (isLast4Same && this.SmoothCutPaths.Equals(That.SmoothCutPaths) && ColorHelper.AreDoublesEqual(this.SmoothAmount, That.SmoothAmount)) : false;
+            isProcessSame = this.Process.Equals(That.Process);
+            return  (isSettingsSame && OutlineColorEquals_) ?
+                (isProcessSame && this.SmoothCutPaths.Equals(That.SmoothCutPaths) && ColorHelper.AreDoublesEqual(this.SmoothAmount, That.SmoothAmount)) : false;
         }
 
         public override int GetHashCode()
