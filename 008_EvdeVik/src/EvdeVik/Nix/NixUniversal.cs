@@ -222,9 +222,8 @@ namespace EvdeVik.Nix
                 {
                     if (device == null)
                         continue;
-                    var d = device ;
                     // Keyed by Id; a repeated Id replaces the earlier entry.
-                    Devices[d.Id] = d;
+                    Devices[device.Id] = device;
                 }
                 return true;
             }
