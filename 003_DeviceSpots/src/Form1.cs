@@ -45,8 +45,8 @@ namespace DeviceSpots
 
             try
             {
-                var fn3 = MyRootPath + "PDF\\Resource\\SpotDevice\\" + mcurrentshort + ".xml";
-                DriverStuff.WriteXml(fn3);
+                var spotFile = MyRootPath + "PDF\\Resource\\SpotDevice\\" + mcurrentshort + ".xml";
+                DriverStuff.WriteXml(spotFile);
             }
             catch (Exception _tmpex)
             {
@@ -61,8 +61,8 @@ namespace DeviceSpots
         {
             if (FirstRun > 0)
             {
-                var erg2 = Microsoft.VisualBasic.Interaction.MsgBox("Do you want to save changes to the current printer", Microsoft.VisualBasic.MsgBoxStyle.YesNo);
-                if (erg2 == MsgBoxResult.Yes)
+                var answer = Microsoft.VisualBasic.Interaction.MsgBox("Do you want to save changes to the current printer", Microsoft.VisualBasic.MsgBoxStyle.YesNo);
+                if (answer == MsgBoxResult.Yes)
                 {
                     var nfile = MyRootPath + "PDF\\Resource\\SpotDevice\\" + mcurrentshort + ".xml";
                     DriverStuff.WriteXml(nfile);
@@ -92,36 +92,35 @@ namespace DeviceSpots
             tbl.Columns.Add("NumColors", typeof(int));
             int i;
             {
-                var withBlock = tbl;
 
                 // Str gives positive numbers a leading space and Trim removes it, so the names run
                 // "f1" to "f64". A printer mode can show at most 64 inks.
                 for (i = 1; i <= 64; i++)
-                    withBlock.Columns.Add("f" + Strings.Trim(Conversion.Str(i)), typeof(string));
-                withBlock.Columns.Add("DevColor", typeof(string));
-                withBlock.Columns.Add("ClinksComp", typeof(string));
+                    tbl.Columns.Add("f" + Strings.Trim(Conversion.Str(i)), typeof(string));
+                tbl.Columns.Add("DevColor", typeof(string));
+                tbl.Columns.Add("ClinksComp", typeof(string));
             }
 
             {
                 // SPOT rows are written as attributes. This is the layout that Button1, the save
                 // prompts and the export write, and that this method and Button3 read back.
-                var withBlock1 = DriverStuff.Tables.Add("SPOT");
-                withBlock1.Columns.Add("name", typeof(string));
-                withBlock1.Columns["name"].ColumnMapping = MappingType.Attribute;
-                withBlock1.Columns.Add("SHORTNAME", typeof(string));
-                withBlock1.Columns["SHORTNAME"].ColumnMapping = MappingType.Attribute;
-                withBlock1.Columns.Add("nColor", typeof(string));
-                withBlock1.Columns["nColor"].ColumnMapping = MappingType.Attribute;
+                var spotTable = DriverStuff.Tables.Add("SPOT");
+                spotTable.Columns.Add("name", typeof(string));
+                spotTable.Columns["name"].ColumnMapping = MappingType.Attribute;
+                spotTable.Columns.Add("SHORTNAME", typeof(string));
+                spotTable.Columns["SHORTNAME"].ColumnMapping = MappingType.Attribute;
+                spotTable.Columns.Add("nColor", typeof(string));
+                spotTable.Columns["nColor"].ColumnMapping = MappingType.Attribute;
                 for (i = 1; i <= 64; i++)
                 {
-                    withBlock1.Columns.Add("f" + Strings.Trim(Conversion.Str(i)), typeof(string));
-                    withBlock1.Columns["f" + Strings.Trim(Conversion.Str(i))].ColumnMapping = MappingType.Attribute;
+                    spotTable.Columns.Add("f" + Strings.Trim(Conversion.Str(i)), typeof(string));
+                    spotTable.Columns["f" + Strings.Trim(Conversion.Str(i))].ColumnMapping = MappingType.Attribute;
                 }
                 var Cols = new DataColumn[4];
-                Cols[0] = withBlock1.Columns[0];
-                Cols[1] = withBlock1.Columns[1];
-                Cols[2] = withBlock1.Columns[2];
-                withBlock1.PrimaryKey = Cols;
+                Cols[0] = spotTable.Columns[0];
+                Cols[1] = spotTable.Columns[1];
+                Cols[2] = spotTable.Columns[2];
+                spotTable.PrimaryKey = Cols;
                 // Copy matching color if existent
                 // ********************************
 
@@ -129,17 +128,17 @@ namespace DeviceSpots
                 {
                     if (Operators.CompareString(tbl2.TableName, "SPOT", false) == 0)
                     {
-                        var fil3 = FileStuff.Tables["SPOT"];
+                        var fileSpotTable = FileStuff.Tables["SPOT"];
                         // Passing false lets values from the file replace rows with the same key.
                         // MissingSchemaAction.Add keeps columns the file has but this schema
                         // lacks.
-                        withBlock1.Merge(fil3, false, MissingSchemaAction.Add);
+                        spotTable.Merge(fileSpotTable, false, MissingSchemaAction.Add);
                     }
                 }
             }
 
-            var fn2 = MyRootPath + "Printers\\" + myshorty[ComboBox1.SelectedIndex] + ".pdx";
-            var Reader = new XmlTextReader(fn2);
+            var pdxFile = MyRootPath + "Printers\\" + myshorty[ComboBox1.SelectedIndex] + ".pdx";
+            var Reader = new XmlTextReader(pdxFile);
             // With no resolver, external DTDs and entities referenced by the printer file are not
             // fetched.
             Reader.XmlResolver = null;
@@ -147,33 +146,33 @@ namespace DeviceSpots
             var doc = new XmlDocument();
             doc.Load(Reader);
             var docel = doc.DocumentElement;
-            var node3 = docel.SelectSingleNode("descendant::SHORTNAME");
-            var nod = docel.SelectNodes("//NCOLOR2");
+            var shortNameNode = docel.SelectSingleNode("descendant::SHORTNAME");
+            var modeNodes = docel.SelectNodes("//NCOLOR2");
             // Ink names go in from index 1 up, and slot 0 stays unused, so ink i goes with column
             // "fi".
-            var cnod = new string[128 + 1];
+            var inkNames = new string[128 + 1];
 
 
-            foreach (XmlNode Nod2 in nod)
+            foreach (XmlNode modeNode in modeNodes)
             {
                 // iS is the next free slot, so NumColors ends as iS - 1. Example: DeviceCMYK with
                 // planes Cyan, Magenta, Yellow, Black, Orange, Green gives 4 base inks plus 2
                 // others, so iS is 7 and NumColors is 6.
                 var iS = 1;
-                var tnode = Nod2.SelectSingleNode("PLANEORDER");
-                var tnode2 = Nod2.SelectSingleNode("CLINKSCOMPOSITE");
+                var planeOrderNode = modeNode.SelectSingleNode("PLANEORDER");
+                var clinksCompositeNode = modeNode.SelectSingleNode("CLINKSCOMPOSITE");
 
                 string strComp;
-                if (tnode2 != null)
+                if (clinksCompositeNode != null)
                 {
-                    strComp = tnode2.InnerText;
+                    strComp = clinksCompositeNode.InnerText;
                 }
                 else
                 {
                     strComp = "";
                 }
 
-                var strs = tnode.InnerText;
+                var strs = planeOrderNode.InnerText;
                 // "DeviceCMY " has a trailing space so it does not match inside "DeviceCMYK". A
                 // match at position 0 of the text is counted.
                 if ((strs.IndexOf("DeviceCMYK") >= 0) | (strs.IndexOf("SpotColor") >= 0) | (strs.IndexOf("DeviceX") >= 0) | (strs.IndexOf("DeviceRGB") >= 0) | (strs.IndexOf("DeviceCMY ") >= 0))
@@ -189,10 +188,10 @@ namespace DeviceSpots
                         else
                             strtype = "CMYK";
                         // Set the base colours
-                        cnod[iS] = "Cyan";
-                        cnod[iS + 1] = "Magenta";
-                        cnod[iS + 2] = "Yellow";
-                        cnod[iS + 3] = "Black";
+                        inkNames[iS] = "Cyan";
+                        inkNames[iS + 1] = "Magenta";
+                        inkNames[iS + 2] = "Yellow";
+                        inkNames[iS + 3] = "Black";
                         iS = iS + 4;
                     }
 
@@ -202,17 +201,17 @@ namespace DeviceSpots
                     if (strs.IndexOf("DeviceRGB") >= 0)
                     {
                         strtype = "RGB";
-                        cnod[iS] = "Red";
-                        cnod[iS + 1] = "Green";
-                        cnod[iS + 2] = "Blue";
+                        inkNames[iS] = "Red";
+                        inkNames[iS + 1] = "Green";
+                        inkNames[iS + 2] = "Blue";
                         iS = iS + 3;
                     }
                     if (strs.IndexOf("DeviceCMY ") >= 0)
                     {
                         strtype = "CMY";
-                        cnod[iS] = "Cyan";
-                        cnod[iS + 1] = "Magenta";
-                        cnod[iS + 2] = "Yellow";
+                        inkNames[iS] = "Cyan";
+                        inkNames[iS + 1] = "Magenta";
+                        inkNames[iS + 2] = "Yellow";
                         iS = iS + 3;
                     }
                     if (strs.IndexOf("SpotColor") >= 0)
@@ -226,36 +225,34 @@ namespace DeviceSpots
 
                     // This section deals with the Seperation Colours
 
-                    var nod2 = Nod2.SelectNodes("SEPARATION/PLANE");
-                    foreach (XmlNode nod3 in nod2)
+                    var planeNodes = modeNode.SelectNodes("SEPARATION/PLANE");
+                    foreach (XmlNode planeNode in planeNodes)
                     {
                         // The comparison is case sensitive. The four CMYK names and inks already
                         // in the list (such as the RGB base inks) are skipped.
-                        var cname = nod3.Attributes.GetNamedItem("name").Value;
+                        var cname = planeNode.Attributes.GetNamedItem("name").Value;
                         // Check if the given value is one of the default ones
-                        if ((Array.IndexOf(cnod, cname, 1, iS - 1) < 0) && (Operators.CompareString(cname, "Cyan", false) != 0) && (Operators.CompareString(cname, "Magenta", false) != 0) && (Operators.CompareString(cname, "Yellow", false) != 0) && (Operators.CompareString(cname, "Black", false) != 0))
+                        if ((Array.IndexOf(inkNames, cname, 1, iS - 1) < 0) && (Operators.CompareString(cname, "Cyan", false) != 0) && (Operators.CompareString(cname, "Magenta", false) != 0) && (Operators.CompareString(cname, "Yellow", false) != 0) && (Operators.CompareString(cname, "Black", false) != 0))
                         {
-                            cnod[iS] = cname;
+                            inkNames[iS] = cname;
                             iS = iS + 1;
                         }
                     }
                     // Set up a row for the table
                     // 
-                    var rw2 = tbl.NewRow();
+                    var modeRow = tbl.NewRow();
                     // The row keeps the printer's own SHORTNAME, which the Select below and
                     // ComboBox2_SelectedIndexChanged filter on.
-                    rw2["SHORTNAME"] = node3.InnerXml;
-                    rw2["DevColor"] = strtype;
-                    rw2["ClinksComp"] = strComp;
-                    rw2["nColor"] = Nod2.Attributes.GetNamedItem("name").Value;
-                    rw2["NumColors"] = (int)(iS - 1);
+                    modeRow["SHORTNAME"] = shortNameNode.InnerXml;
+                    modeRow["DevColor"] = strtype;
+                    modeRow["ClinksComp"] = strComp;
+                    modeRow["nColor"] = modeNode.Attributes.GetNamedItem("name").Value;
+                    modeRow["NumColors"] = iS - 1;
                     {
-                        var withBlock2 = rw2;
-                        var loopTo = (int)(iS - 1);
-                        for (i = 1; i <= loopTo; i++)
-                            withBlock2["f" + Strings.Trim(Conversion.Str(i))] = cnod[i];
+                        for (i = 1; i <= iS - 1; i++)
+                            modeRow["f" + Strings.Trim(Conversion.Str(i))] = inkNames[i];
                     }
-                    tbl.Rows.Add(rw2);
+                    tbl.Rows.Add(modeRow);
                 }
             }
 
@@ -266,8 +263,7 @@ namespace DeviceSpots
 
             var row = tbl.Select("SHORTNAME = '" + myshorty[ComboBox1.SelectedIndex].Replace("'", "''") + "'");
             int L;
-            var loopTo1 = (int)row.GetUpperBound(0);
-            for (L = 0; L <= loopTo1; L++)
+            for (L = 0; L <= row.GetUpperBound(0); L++)
                 ComboBox2.Items.Add(row[L][1]);
 
             // This needs at least one mode row. Setting the index raises
@@ -285,7 +281,7 @@ namespace DeviceSpots
             MyRootPath = "";
 
 
-            XmlNode node, node3;
+            XmlNode node, shortNameNode;
             string fname, tStr;
             var Dir = MyRootPath + "Printers/";
             // With FileAttribute.Directory, Dir returns files as well as folders. Each call to
@@ -310,13 +306,13 @@ namespace DeviceSpots
                             doc.Load(Reader);
                             var docel = doc.DocumentElement;
                             node = docel.SelectSingleNode("descendant::LONGNAME");
-                            node3 = docel.SelectSingleNode("descendant::SHORTNAME");
+                            shortNameNode = docel.SelectSingleNode("descendant::SHORTNAME");
                             // Printers with short name BMP or NULLPIE are never listed.
-                            if (!(Operators.CompareString(node3.InnerXml, "BMP", false) == 0) & !(Operators.CompareString(node3.InnerXml, "NULLPIE", false) == 0))
+                            if (!(Operators.CompareString(shortNameNode.InnerXml, "BMP", false) == 0) & !(Operators.CompareString(shortNameNode.InnerXml, "NULLPIE", false) == 0))
                             {
                                 ComboBox1.Items.Add(node.InnerXml);
                                 // Stored at the same index as the item just added to ComboBox1.
-                                myshorty[I] = node3.InnerXml;
+                                myshorty[I] = shortNameNode.InnerXml;
                                 I = I + 1;
                             }
                         }
@@ -390,20 +386,18 @@ namespace DeviceSpots
 
             var pK = DriverStuff.Tables["xColors"];
 
-            var pK3 = pK;
-            var ro = pK3.Select("SHORTNAME = '" + myshorty[ComboBox1.SelectedIndex].Replace("'", "''") + "'and nColor = '" + ComboBox2.Text.Replace("'", "''") + "'");
+            var ro = pK.Select("SHORTNAME = '" + myshorty[ComboBox1.SelectedIndex].Replace("'", "''") + "'and nColor = '" + ComboBox2.Text.Replace("'", "''") + "'");
             // xColors columns are SHORTNAME, nColor, NumColors, then f1 onwards, so index 2 is the
             // ink count and index i + 2 is ink i.
             var npg = Conversions.ToInteger(ro[0][2]);
             Numfs = npg;
 
             var w = new DataView();
-            var withBlock = w;
-            withBlock.Table = DriverStuff.Tables["SPOT"];
-            withBlock.AllowDelete = true;
-            withBlock.AllowEdit = true;
-            withBlock.AllowNew = true;
-            withBlock.RowFilter = "SHORTNAME = '" + myshorty[ComboBox1.SelectedIndex].Replace("'", "''") + "'and nColor = '" + ComboBox2.Text.Replace("'", "''") + "'";
+            w.Table = DriverStuff.Tables["SPOT"];
+            w.AllowDelete = true;
+            w.AllowEdit = true;
+            w.AllowNew = true;
+            w.RowFilter = "SHORTNAME = '" + myshorty[ComboBox1.SelectedIndex].Replace("'", "''") + "'and nColor = '" + ComboBox2.Text.Replace("'", "''") + "'";
             // The view edits the SPOT table directly, so grid changes reach DriverStuff without a
             // copy step.
             DataGridView3.DataSource = w;
@@ -411,28 +405,26 @@ namespace DeviceSpots
             DataGridView3.Columns["nColor"].Visible = false;
 
             int i;
-            var loopTo = npg;
             // Example: i = 1 reads column 3 (f1), so the header of f1 becomes "Cyan" for a CMYK
             // mode.
-            for (i = 1; i <= loopTo; i++)
+            for (i = 1; i <= npg; i++)
                 DataGridView3.Columns["f" + Strings.Trim(Conversion.Str(i))].HeaderText = Conversions.ToString(ro[0][i + 2]);
-            var loopTo1 = npg;
-            for (i = 1; i <= loopTo1; i++)
+            for (i = 1; i <= npg; i++)
                 DataGridView3.Columns["f" + Strings.Trim(Conversion.Str(i))].Visible = true;
             // Hides the columns the mode does not use, up to f64.
             for (i = npg + 1; i <= 64; i++)
                 DataGridView3.Columns["f" + Strings.Trim(Conversion.Str(i))].Visible = false;
-            var w2 = DataGridView3.Columns["name"];
-            w2.HeaderText = "Spot Color Name";
-            w2.HeaderCell.Style.Alignment = DataGridViewContentAlignment.MiddleCenter;
-            w2.DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleCenter;
-            w2.MinimumWidth = 200;
+            var nameColumn = DataGridView3.Columns["name"];
+            nameColumn.HeaderText = "Spot Color Name";
+            nameColumn.HeaderCell.Style.Alignment = DataGridViewContentAlignment.MiddleCenter;
+            nameColumn.DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleCenter;
+            nameColumn.MinimumWidth = 200;
         }
 
         private void Button2_Click(object sender, EventArgs e)
         {
-            var erg2 = Microsoft.VisualBasic.Interaction.MsgBox("Do you want to save changes to the current printer", Microsoft.VisualBasic.MsgBoxStyle.YesNo);
-            if (erg2 == MsgBoxResult.Yes)
+            var answer = Microsoft.VisualBasic.Interaction.MsgBox("Do you want to save changes to the current printer", Microsoft.VisualBasic.MsgBoxStyle.YesNo);
+            if (answer == MsgBoxResult.Yes)
             {
                 var nfile = MyRootPath + "PDF\\Resource\\SpotDevice\\" + mcurrentshort + ".xml";
                 DriverStuff.WriteXml(nfile);
@@ -456,8 +448,7 @@ namespace DeviceSpots
                 int I;
                 // Grid cells run name, SHORTNAME, nColor, f1 and so on, so inks sit at cells 3 to
                 // Numfs + 2. With Numfs = 6 that is cells 3 to 8.
-                var loopTo = Numfs + 2;
-                for (I = 3; I <= loopTo; I++)
+                for (I = 3; I <= Numfs + 2; I++)
                 {
                     if (DBNull.Value.Equals(DataGridView3.Rows[cR].Cells[I].Value))
                     {
@@ -467,9 +458,7 @@ namespace DeviceSpots
                 if (!dflg)
                 {
                     Microsoft.VisualBasic.Interaction.MsgBox("Current row is incomplete and will be deleted", Microsoft.VisualBasic.MsgBoxStyle.OkOnly);
-                    int jj;
-                    jj = cR;
-                    DataGridView3.Rows.RemoveAt(jj);
+                    DataGridView3.Rows.RemoveAt(cR);
                 }
             }
         }
@@ -478,14 +467,13 @@ namespace DeviceSpots
         {
             var SaveFileDialog1 = new SaveFileDialog();
             var tabl = DriverStuff.Tables["SPOT"];
-            var xS = SaveFileDialog1;
-            xS.Filter = "xml files (*.xml)|*.xml|All files (*.*)|*.*";
-            xS.FilterIndex = 1;
-            xS.RestoreDirectory = true;
-            xS.DefaultExt = ".xlt";
-            if (xS.ShowDialog() == DialogResult.OK)
+            SaveFileDialog1.Filter = "xml files (*.xml)|*.xml|All files (*.*)|*.*";
+            SaveFileDialog1.FilterIndex = 1;
+            SaveFileDialog1.RestoreDirectory = true;
+            SaveFileDialog1.DefaultExt = ".xlt";
+            if (SaveFileDialog1.ShowDialog() == DialogResult.OK)
             {
-                var f = xS.FileName;
+                var f = SaveFileDialog1.FileName;
                 // Only the SPOT table is exported. xColors is rebuilt from the printer file each
                 // time.
                 tabl.WriteXml(f);
@@ -499,14 +487,13 @@ namespace DeviceSpots
             {
                 var OpenFileDialog1 = new OpenFileDialog();
                 var tabl = DriverStuff.Tables["SPOT"];
-                var xS = OpenFileDialog1;
-                xS.Filter = "xml files (*.xml)|*.xml|All files (*.*)|*.*";
-                xS.FilterIndex = 1;
-                xS.RestoreDirectory = true;
-                xS.DefaultExt = ".xlt";
-                if (xS.ShowDialog() == DialogResult.OK)
+                OpenFileDialog1.Filter = "xml files (*.xml)|*.xml|All files (*.*)|*.*";
+                OpenFileDialog1.FilterIndex = 1;
+                OpenFileDialog1.RestoreDirectory = true;
+                OpenFileDialog1.DefaultExt = ".xlt";
+                if (OpenFileDialog1.ShowDialog() == DialogResult.OK)
                 {
-                    var f = xS.FileName;
+                    var f = OpenFileDialog1.FileName;
                     // FileStuff is cleared here, so only the imported file's tables are merged.
                     FileStuff.Tables.Clear();
                     FileStuff.ReadXml(f);
@@ -514,8 +501,8 @@ namespace DeviceSpots
                     {
                         if (Operators.CompareString(TestTable.TableName, "SPOT", false) == 0)
                         {
-                            var fil3 = FileStuff.Tables["SPOT"];
-                            tabl.Merge(fil3, false, MissingSchemaAction.Add);
+                            var fileSpotTable = FileStuff.Tables["SPOT"];
+                            tabl.Merge(fileSpotTable, false, MissingSchemaAction.Add);
                         }
                     }
                 }
@@ -570,15 +557,13 @@ namespace DeviceSpots
             // Defines the color swatach for this page
             var pK = DriverStuff.Tables["xColors"];
 
-            var pK3 = pK;
-            var row = pK3.Select("SHORTNAME = '" + myshorty[ComboBox1.SelectedIndex].Replace("'", "''") + "'and nColor = '" + ComboBox2.Text.Replace("'", "''") + "'");
+            var row = pK.Select("SHORTNAME = '" + myshorty[ComboBox1.SelectedIndex].Replace("'", "''") + "'and nColor = '" + ComboBox2.Text.Replace("'", "''") + "'");
             // Same lookup as in ComboBox2_SelectedIndexChanged. Row index 2 is NumColors and L + 2
             // is ink L.
             var npg = Conversions.ToInteger(row[0][2]);
 
             int L;
-            var loopTo = npg;
-            for (L = 1; L <= loopTo; L++)
+            for (L = 1; L <= npg; L++)
             {
                 DeviceSpots.My.MyProject.Forms.Dialog1.ComboBox1.Items.Add(row[0][L + 2]);
                 DeviceSpots.My.MyProject.Forms.Dialog1.ComboBox2.Items.Add(row[0][L + 2]);
