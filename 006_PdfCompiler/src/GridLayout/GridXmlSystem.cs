@@ -125,7 +125,7 @@ namespace GridLayout
 						}
 						float nPageHeight = page.Height;
 						float nPageWidth = page.Width;
-						float ration = 1;
+						float ratio = 1;
 						// Scale uses the smaller of the two ratios so the page fits the cell on
 						// both axes with its aspect kept. Example: 600x800 page in a 300x300 cell
 						// gives 0.375.
@@ -133,17 +133,17 @@ namespace GridLayout
 						float scaleHeight = (float)cellHeight / nPageHeight;
 						if (scaleWidth < scaleHeight)
 						{
-							ration = scaleWidth;
+							ratio = scaleWidth;
 						}
 						else
 						{
-							ration = scaleHeight;
+							ratio = scaleHeight;
 						}
 
 						//write page to artwork layer
 						PdfContentByte cArtworkCb = writer.DirectContent;
 						cArtworkCb.BeginLayer(cLayerArtwork);
-						cArtworkCb.AddTemplate(page, ration, 0, 0, ration, (float)xLoc, (float)yLoc);
+						cArtworkCb.AddTemplate(page, ratio, 0, 0, ratio, (float)xLoc, (float)yLoc);
 						cArtworkCb.EndLayer();
 					}
 					else
@@ -206,22 +206,22 @@ namespace GridLayout
 						}
 						float nPageHeight = page.Height;
 						float nPageWidth = page.Width;
-						float ration = 1;
+						float ratio = 1;
 						float scaleWidth = (float)cellWidth / nPageWidth;
 						float scaleHeight = (float)cellHeight / nPageHeight;
 						if (scaleWidth < scaleHeight)
 						{
-							ration = scaleWidth;
+							ratio = scaleWidth;
 						}
 						else
 						{
-							ration = scaleHeight;
+							ratio = scaleHeight;
 						}
 						
 						//write page to kiss-cut layer
 						PdfContentByte cKissCutCb = writer.DirectContent;
 						cKissCutCb.BeginLayer(cLayerKissCut);
-						cKissCutCb.AddTemplate(page, ration, 0, 0, ration, (float)xLoc, (float)yLoc);
+						cKissCutCb.AddTemplate(page, ratio, 0, 0, ratio, (float)xLoc, (float)yLoc);
 						cKissCutCb.EndLayer();
 					}
 					else
@@ -255,7 +255,7 @@ namespace GridLayout
 
                 //Text
 				//Font
-				iTextSharp.text.pdf.BaseFont bfTimes = BaseFont.CreateFont();
+				iTextSharp.text.pdf.BaseFont bfHelvetica = BaseFont.CreateFont();
 				PdfContentByte cTextcb = writer.DirectContent;
 				cTextcb.SetTextRenderingMode(PdfContentByte.TEXT_RENDER_MODE_FILL);
 				//text1
@@ -266,7 +266,7 @@ namespace GridLayout
 					cTextcb.SaveState();
 					cTextcb.BeginText();
 					cTextcb.SetRgbColorFill(0, 0, 0);
-					cTextcb.SetFontAndSize(bfTimes, 15);
+					cTextcb.SetFontAndSize(bfHelvetica, 15);
 					// Text, swatch, register mark and QR offsets are fixed in points from the
 					// cell's lower-left corner, not scaled to the cell size.
 					cTextcb.SetTextMatrix((float)xLoc + 12, (float)yLoc + 467);
@@ -281,7 +281,7 @@ namespace GridLayout
 					cTextcb.SaveState();
 					cTextcb.BeginText();
 					cTextcb.SetRgbColorFill(0, 0, 0);
-					cTextcb.SetFontAndSize(bfTimes, 15);
+					cTextcb.SetFontAndSize(bfHelvetica, 15);
 					cTextcb.SetTextMatrix((float)xLoc + 12, (float)yLoc + 440);
 					cTextcb.ShowText(strText1);
 					cTextcb.EndText();
@@ -295,7 +295,7 @@ namespace GridLayout
 					cTextcb.SaveState();
 					cTextcb.BeginText();
 					cTextcb.SetRgbColorFill(0, 0, 0);
-					cTextcb.SetFontAndSize(bfTimes, 15);
+					cTextcb.SetFontAndSize(bfHelvetica, 15);
 					cTextcb.SetTextMatrix((float)xLoc + 144, (float)yLoc + 36);
 					cTextcb.ShowText(strText1);
 					cTextcb.EndText();
