@@ -131,11 +131,10 @@ namespace System_Spots {
 				// Grid edits go straight into spotTable, which is the table saved on close.
 				DataView spotDataView = new DataView();
 				{
-					var withBlock = spotDataView;
-					withBlock.Table = spotTable;
-					withBlock.AllowDelete = true;
-					withBlock.AllowEdit = true;
-					withBlock.AllowNew = true;
+					spotDataView.Table = spotTable;
+					spotDataView.AllowDelete = true;
+					spotDataView.AllowEdit = true;
+					spotDataView.AllowNew = true;
 				}
 				// and we assign the dataview to the datagridview - now it takes care of everything for us
 				DataGridView1.DataSource = spotDataView;

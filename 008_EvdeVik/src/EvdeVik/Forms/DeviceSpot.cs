@@ -987,8 +987,7 @@ namespace EvdeVik.Forms
 					string message = Utilities.Translator.Translate(Properties.Resources.row_Incomplete);
 					string caption = Utilities.Translator.Translate(Properties.Resources.current_row_is_incomplete_and_will_be_deleted);
 					MessageBox.Show(caption, message);
-					int rowIndex = nRow;
-					DataGridView3.Rows.RemoveAt(rowIndex);
+					DataGridView3.Rows.RemoveAt(nRow);
 				}
 			}
 		}
@@ -1137,7 +1136,7 @@ namespace EvdeVik.Forms
 						// RGB channels are stored as the inverse percentage 100 - v/255*100 and
 						// named cyan, magenta and yellow to fit CMY planes. For example 255 gives
 						// 0, 51 gives 80 and 0 gives 100.
-						color.ColorValuesRGB.ForEach(clr => listClrVals.Add(Tuple.Create(listClrNames.ElementAt(i++), ((decimal)100 - ((decimal)clr.Item2 / (decimal)255) * (decimal)100))));
+						color.ColorValuesRGB.ForEach(clr => listClrVals.Add(Tuple.Create(listClrNames.ElementAt(i++), (100 - (clr.Item2 / 255) * 100))));
 						HelpMeNow(ref listClrVals, ref b);
 					}
 					break;
