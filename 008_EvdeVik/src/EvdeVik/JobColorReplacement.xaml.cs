@@ -394,7 +394,7 @@ namespace EvdeVik
                 {
                     fileStream.Position = 0;
                     // UTF-16, matching what Save writes.
-                    using (StreamReader sr = new StreamReader(fileStream, (Encoding)new UnicodeEncoding()))
+                    using (StreamReader sr = new StreamReader(fileStream, new UnicodeEncoding()))
                     {
                         // The current list is cleared before the file is checked, so a rejected
                         // file leaves it empty, and the file's tolerance may still have been
@@ -429,7 +429,7 @@ namespace EvdeVik
                 {
                     var XMLString = ReplacementsToString(Replacements);
                     // UTF-16, so Load must read with the same encoding.
-                    using (var sw = new StreamWriter(fileStream, (Encoding)new UnicodeEncoding()))
+                    using (var sw = new StreamWriter(fileStream, new UnicodeEncoding()))
                     {
                         sw.Write(XMLString);
                         sw.Flush();

@@ -1540,7 +1540,7 @@ namespace Cutting.ProcessDatabase
 		{
 			get
 			{
-				return (String)m_sValue;
+				return m_sValue;
 			}
 			set
 			{

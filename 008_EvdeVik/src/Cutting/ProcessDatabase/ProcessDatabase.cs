@@ -1338,7 +1338,7 @@ namespace Cutting.ProcessDatabase
                     // The value is still added, holding its constructor default.
                     try
                     {
-                        new_pv.Value = (child as Control).DefaultValue;
+                        new_pv.Value = child.DefaultValue;
                     }
                     catch (Exception e)
                     {
@@ -1348,7 +1348,7 @@ namespace Cutting.ProcessDatabase
                     }
                     // The flag is copied from the control, so newly added values follow the
                     // control's setting.
-                    new_pv.SetByCuttingSystem = (child as Control).SetByCuttingSystem;
+                    new_pv.SetByCuttingSystem = child.SetByCuttingSystem;
 
                     Children.Add(new_pv);
                 }

@@ -325,7 +325,7 @@ namespace EvdeVik.Cutting
                 if (IsCMYK)
                 {
                     double c, m, y, k;
-                    ToCMYK((Byte)value, G, B, out c, out m, out y, out k);
+                    ToCMYK(value, G, B, out c, out m, out y, out k);
                     C = c;  M = m;  Y = y;  K = k;
                 }
                 else {
@@ -510,7 +510,7 @@ namespace EvdeVik.Cutting
 #region CONVERSION FUNCTIONS
         public byte LOBYTE(uint value)
         {
-            return (byte)(value & (uint)0xFF);
+            return (byte)(value & 0xFF);
         }
         /// <summary>
         /// Percent inputs are scaled to 0..255, and each ink plus K is subtracted from white,

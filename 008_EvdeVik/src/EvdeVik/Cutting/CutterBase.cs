@@ -166,7 +166,7 @@ namespace EvdeVik.Cutting
             if (loading) {              
                 // Read XML from str and convert to our class
                 StringReader reader = new StringReader(xmlstring);
-                CutterBase cutterIn = (CutterBase)serializer.Deserialize(reader.ReadToEnd());
+                CutterBase cutterIn = serializer.Deserialize(reader.ReadToEnd());
                 // Write to our class
                 ColorActions = cutterIn.ColorActions;
                 Globals = cutterIn.Globals;

@@ -337,7 +337,7 @@ namespace EvdeVik.CxFColors
 
                     CreateColorValuesNodes(ref ColorCIELab, ref ColorValuesLAB);
 
-                    ColorValues.AppendChild((XmlNode)ColorCIELab);
+                    ColorValues.AppendChild(ColorCIELab);
                 }
 
                 if (ColorValuesFogra.Count == 3)
@@ -348,7 +348,7 @@ namespace EvdeVik.CxFColors
 
                     CreateColorValuesNodes(ref ColorCIELab, ref ColorValuesFogra);
 
-                    ColorValues.AppendChild((XmlNode)ColorCIELab);
+                    ColorValues.AppendChild(ColorCIELab);
                 }
 
                 ColorObject.AppendChild(ColorValues);
@@ -363,7 +363,7 @@ namespace EvdeVik.CxFColors
 
                     CreateColorValuesNodes(ref ColorRGB, ref ColorValuesRGB);
 
-                    DeviceColorValues.AppendChild((XmlNode)ColorRGB);
+                    DeviceColorValues.AppendChild(ColorRGB);
                 }
 
                 if (ColorValuesCMYK.Count == 4)
@@ -372,7 +372,7 @@ namespace EvdeVik.CxFColors
 
                     CreateColorValuesNodes(ref ColorCMYK, ref ColorValuesCMYK);
 
-                    DeviceColorValues.AppendChild((XmlNode)ColorCMYK);
+                    DeviceColorValues.AppendChild(ColorCMYK);
                 }
 
                 ColorObject.AppendChild(DeviceColorValues);

@@ -20,7 +20,7 @@ namespace EvdeVik.Utilities
             {
                 // Any failure here leaves LogStream null, and LogMsg then drops every message
                 // without writing.
-                LogStream = new AnonymousPipeClientStream(PipeDirection.Out, (SafePipeHandle)s_LogPipeHandle);
+                LogStream = new AnonymousPipeClientStream(PipeDirection.Out, s_LogPipeHandle);
             }
             catch (Exception)
             {

@@ -355,7 +355,7 @@ namespace EvdeVik.XAML
                                     // value throws FormatException, which the filter below
                                     // catches.
                                     if (attr != null)
-                                        iInputType = (int)Convert.ToInt32(attr, provider);
+                                        iInputType = Convert.ToInt32(attr, provider);
 
                                     xmlReader.ReadStartElement(JOBCOLORREPLACEMENT);
                                     ColorReplacement replacement = new ColorReplacement();
