@@ -232,12 +232,12 @@ internal unsafe partial class Module1
         return dms((COrigin*)a) && dmw(a);
     }
 
-    internal static void FreeHyHandle(WI.Simple.SimpleEntryA* a)
+    internal static void FreeSimpleEntryAHandle(WI.Simple.SimpleEntryA* a)
     {
         dug(*(long*)a);
     }
 
-    internal static void FreeHzHandle(WI.Simple.SimpleEntryB* a)
+    internal static void FreeSimpleEntryBHandle(WI.Simple.SimpleEntryB* a)
     {
         duh(*(long*)a);
     }

@@ -583,16 +583,16 @@ internal partial class Module1 {
     internal static void ClearExitPending() {
         IsInitialised = false;
     }
-    internal static void ResetProgressCqy() {
+    internal static void ResetLockProgress() {
         LockProgress = ModuleRuntime.Progress.NotStarted;
     }
-    internal static void ResetProgressCqo() {
+    internal static void ResetStartProgress() {
         StartProgress = ModuleRuntime.Progress.NotStarted;
     }
-    internal static void ResetProgressCra() {
+    internal static void ResetShutdownProgress() {
         ShutdownProgress = ModuleRuntime.Progress.NotStarted;
     }
-    internal static void ResetProgressCqq() {
+    internal static void ResetEndProgress() {
         EndProgress = ModuleRuntime.Progress.NotStarted;
     }
     [SecuritySafeCritical]
