@@ -58,6 +58,9 @@ namespace Tests.EvdeVik
         [Fact]
         public void CommaDecimalsAreFoundAfterAWholeFirstValue()
         {
+            // The decimal style found is kept for the process: start as a new process does.
+            CxFColorObject.cultureFlag = false;
+            CxFColorObject.importCultureType = new System.Globalization.CultureInfo("en-US");
             using (var folder = new WorkFolder())
             {
                 File.WriteAllText(folder.File("in.cxf"), "<cc:CxF xmlns:cc='http://colorexchangeformat.com/CxF3-core'><cc:Resources><cc:ObjectCollection>" +
