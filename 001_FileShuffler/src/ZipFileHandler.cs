@@ -8,11 +8,12 @@ namespace FileShuffler
 {
     /// <summary>
     /// Extracts the whole archive on construction. Finish rebuilds the archive if any file was
-    /// removed, then deletes the extraction folder.
+    /// removed and every entry was extracted, then deletes the extraction folder.
     /// </summary>
     public class ZipFileHandler
     {
         private bool isModified = false;
+        private bool hasSkippedEntry = false;
         private string source = "";
         private string unzipFolder = "";
 
@@ -81,12 +82,17 @@ namespace FileShuffler
 
                     //extract the file into the location of the unzip folder
                     string file = Path.GetFileName(zip.FullName);
-                    // An existing file is neither overwritten nor recorded, so a rebuilt archive
-                    // leaves it out. Directory entries have an empty name and are skipped.
+                    // An existing file is neither overwritten nor recorded, and the archive is then
+                    // not rebuilt, so the entry stays in it. Directory entries have an empty name
+                    // and are skipped.
                     if(!File.Exists(Path.Combine(filePath, file)) && file != "")
                     { 
                         zip.ExtractToFile(Path.Combine(filePath, file), true);
                         files.Add(Path.Combine(filePath, file));
+                    }
+                    else if (file != "")
+                    {
+                        hasSkippedEntry = true;
                     }
                 }
             }
@@ -147,7 +153,7 @@ namespace FileShuffler
         /// </summary>
         public bool Finish()
         {
-            if (isModified)
+            if (isModified && !hasSkippedEntry)
             {
                 //overwrite the zip file
                 string tempZip = Path.GetTempFileName();

@@ -86,6 +86,14 @@ namespace Tests.FileShuffler
                 Assert.ThrowsAny<Exception>(() => handler.Finish());
                 using (var zip = ZipFile.OpenRead(zipFile))
                     Assert.Equal(2, zip.Entries.Count);
+
+                // Two entries of one path: the second is not extracted, so the archive stays whole.
+                MakeZip(w.File("twice.zip"), "job_1.pdf", "job_2.pdf", "job_1.pdf");
+                handler = new ZipFileHandler(w.File("twice.zip"), unzipDir);
+                handler.RemoveFile(handler.files.Single(f => f.EndsWith("job_2.pdf")));
+                handler.Finish();
+                using (var zip = ZipFile.OpenRead(w.File("twice.zip")))
+                    Assert.Equal(3, zip.Entries.Count);
             }
         }
 
