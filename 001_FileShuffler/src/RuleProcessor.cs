@@ -223,7 +223,6 @@ namespace FileShuffler
                                     {
                                         Rule.Deactivate(folder.Rule_id);
                                         Log.Add(new Log() { From = folder.Path, Note = Brarenix.Localize.LocalizationManager.Localize("(*v*)Error accessing sftp") + ". " + e.Message });
-                                        Folder.UpdateFingerprint(folder.Id, "");
                                         Application.Current.Dispatcher.Invoke(new Action(() =>
                                         {
                                             mainWin.ReloadRules();
@@ -274,9 +273,6 @@ namespace FileShuffler
                     Log l = new Log();
                     l.From = folder.Path;
                     l.Note = Brarenix.Localize.LocalizationManager.Localize("(*v*)Error reading from folder") + ". " + e.Message;
-                    // Any listing error clears the folder's stored fingerprint, so the next SFTP
-                    // attempt fetches a new one.
-                    Folder.UpdateFingerprint(folder.Id, "");
                     Log.Add(l);
                 }
                 if (files.Length > 0)
@@ -587,7 +583,6 @@ namespace FileShuffler
                                         {
                                             Rule.Deactivate(folder.Rule_id);
                                             Log.Add(new Log() { From = folder.Path, Note = Brarenix.Localize.LocalizationManager.Localize("(*v*)Error creating connection") + ". " + e.Message });
-                                            Folder.UpdateFingerprint(folder.Id, "");
                                             Application.Current.Dispatcher.Invoke(new Action(() =>
                                             {
                                                 mainWin.ReloadRules();
@@ -751,11 +746,21 @@ namespace FileShuffler
                                             foreach (string filename in filenames)
                                             {
                                                 // Each FTP file gets a separate timestamp request
-                                                // for the date comparison.
-                                                FtpWebRequest request = (FtpWebRequest)WebRequest.Create(remotePath + filename);
-                                                request.Method = WebRequestMethods.Ftp.GetDateTimestamp;
-                                                FtpWebResponse response = (FtpWebResponse)request.GetResponse();
-                                                DateTime lastModified = response.LastModified;
+                                                // for the date comparison. The SFTP listing already
+                                                // holds the dates.
+                                                DateTime lastModified = filenames_modified_time[filenames.IndexOf(filename)];
+                                                FtpWebResponse response = null;
+                                                if (folder.Path.ToLower().StartsWith("ftp"))
+                                                {
+                                                    FtpWebRequest request = (FtpWebRequest)WebRequest.Create(remotePath + filename);
+                                                    if (folder.Username != "")
+                                                    {
+                                                        request.Credentials = new NetworkCredential(username, password);
+                                                    }
+                                                    request.Method = WebRequestMethods.Ftp.GetDateTimestamp;
+                                                    response = (FtpWebResponse)request.GetResponse();
+                                                    lastModified = response.LastModified;
+                                                }
 
                                                 if (ruleCondition.OlderThan)
                                                 {
@@ -776,8 +781,8 @@ namespace FileShuffler
                                                         i++;
                                                     }
                                                 }
-                                                response.Close();
-                                                response.Dispose();
+                                                response?.Close();
+                                                response?.Dispose();
                                             }
                                             break;
                                         case 5:
@@ -1237,7 +1242,7 @@ namespace FileShuffler
                                                 {
                                                     if (Path.GetExtension(file.FullName).ToLower() == ".zip")
                                                     {
-                                                        ShufflerFileForProcessing zipResult = searchZipFileContents(file.FullName, ruleCondition, false);
+                                                        ShufflerFileForProcessing zipResult = searchZipFileContents(file.FullName, ruleCondition, false, 0, barcode);
                                                         if (zipResult.fileList.Count > 0)
                                                         {
                                                             if (_files_.Count == 0)
@@ -1494,9 +1499,8 @@ namespace FileShuffler
                                         tmp_new_filename = new_filename.ToString() + number + f.Extension;
                                         number++;
                                     }
-                                    // The full renamed path is stored on the file and later used
-                                    // as the copy destination. The same name is then used for
-                                    // every action of the rule.
+                                    // The renamed path is stored on the file. Its name is later
+                                    // used in the folder of every action of the rule.
                                     file.RenameToFilename = tmp_new_filename;
                                     break;
                             }
@@ -1604,7 +1608,7 @@ namespace FileShuffler
 
                             foreach (ShufflerFile file in files)
                             {
-                                if (!CopyDuplicates)
+                                if (!CopyDuplicates || file.IsRemote)
                                 {
                                     // HasFileBeenProcessed also gives back a hash and, for remote
                                     // files, a local copy at checksumData.Filename. That copy is
@@ -1748,7 +1752,7 @@ namespace FileShuffler
                                                     }
                                                     // The header copy is named after the file being
                                                     // sent, not after the matched action file.
-                                                    string filename_only = Path.GetFileNameWithoutExtension(original_filename) + ".jhdr";
+                                                    string filename_only = original_filename + ".jhdr";
                                                     _header_ = NormalizeDirectory(action1.Folder);
                                                     header_file = _header_ + original_filename + ".jhdr";
                                                     transaction_Id = CopyActionFile(rule.Id, transaction_Id, actionFile, _header_ + filename_only);
@@ -1875,7 +1879,7 @@ namespace FileShuffler
                                         {
                                             if (file.RenameToFilename != "")
                                             {
-                                                l.To = file.RenameToFilename;
+                                                l.To = destination_folder + Path.GetFileName(file.RenameToFilename);
                                             }
                                             else
                                             {
@@ -2249,7 +2253,7 @@ namespace FileShuffler
                             }
                             break;
                         case 4: // end with
-                            if (file.EndsWith(condition.ToLower()) || file.ToLower().IndexOf(condition.ToLower()) == 0)
+                            if (file.EndsWith(condition.ToLower()))
                             {
                                 _file_ = new ShufflerFile(filename, "", "", "", isZip);
                             }
@@ -2269,11 +2273,17 @@ namespace FileShuffler
                         extension = extension.Substring(1, extension.Length - 1);
                     }
 
-                    // The extension is lowercased and stripped of its dot before the comparison
-                    // with condition.
-                    if (condition == extension)
+                    // The extension and the condition are lowercased and stripped of their dots
+                    // before the comparison.
+                    if (condition.ToLower().Trim('.') == extension)
                     {
                         _file_ = new ShufflerFile(filename, "", "", "", false);
+                    }
+                    break;
+                case 6: // pdf
+                    if (Path.GetExtension(filename).ToLower() == ".pdf")
+                    {
+                        _file_ = new ShufflerFile(filename, "", "", "", isZip);
                     }
                     break;
                 case 3:
@@ -2291,7 +2301,7 @@ namespace FileShuffler
         /// already in zipFileHandlers. When setActionFile is set, the last matching entry becomes
         /// the action file.
         /// </summary>
-        private ShufflerFileForProcessing searchZipFileContents(string filename, RuleCondition ruleCondition, bool setActionFile, int pdfPageCount = 0)
+        private ShufflerFileForProcessing searchZipFileContents(string filename, RuleCondition ruleCondition, bool setActionFile, int pdfPageCount = 0, string condition = null)
         {
             bool existsInMemory = false;
             ShufflerFileForProcessing result = new ShufflerFileForProcessing();
@@ -2302,7 +2312,7 @@ namespace FileShuffler
                     existsInMemory = true;
                     foreach (string zipped_file in zipFileHandler.files)
                     {
-                        ShufflerFile _file_ = FilenameSearch(ruleCondition, zipped_file, ruleCondition.Text, true);
+                        ShufflerFile _file_ = FilenameSearch(ruleCondition, zipped_file, condition ?? ruleCondition.Text, true);
                         if (_file_.Filename != null)
                         {
                             result.fileList.Add(_file_);
@@ -2329,7 +2339,7 @@ namespace FileShuffler
 
                 foreach (string zipped_file in zipFileHandler.files)
                 {
-                    ShufflerFile _file_ = FilenameSearch(ruleCondition, zipped_file, ruleCondition.Text, true);
+                    ShufflerFile _file_ = FilenameSearch(ruleCondition, zipped_file, condition ?? ruleCondition.Text, true);
                     if (_file_.Filename != null)
                     {
                         if (pdfPageCount > 0)

@@ -117,17 +117,14 @@ namespace FileShuffler
                 error_msg = folder.Validate();
                 if(error_msg != "")
                 {
-                    // On failure the rule is deactivated, the error is logged, the fingerprint is
-                    // cleared and the rule list is reloaded before the window returns and stays
-                    // open.
+                    // On failure the rule is deactivated, the error is logged and the rule list is
+                    // reloaded before the window returns and stays open.
                     Rule.Deactivate(folder.Rule_id);
                     // write to the log
                     Log log = new Log();
                     log.From = folder.Path;
                     log.Note = LocalizationManager.Localize("(*v*)Error") + ": " + error_msg;
                     Log.Add(log);
-                    // reset the recorded fingerprint
-                    Folder.UpdateFingerprint(folder.Id, "");
                     // refresh the rules
                     Application.Current.Dispatcher.Invoke(new Action(() => { mainWin.ReloadRules(); }));
                     // inform the user
