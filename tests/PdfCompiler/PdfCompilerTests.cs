@@ -94,6 +94,22 @@ namespace Tests.PdfCompiler
         }
 
         [Fact]
+        public void SourceOrMarkPdfThatCannotBeReadIsReportedAndSkipped()
+        {
+            using (var folder = new WorkFolder("006"))
+            {
+                File.WriteAllText(folder.File("gone.xml"), "<Page><Height>400</Height><Width>400</Width><OutputFile>gone.pdf</OutputFile><Layout>" +
+                    "<Object><File>missing.pdf</File><Width>100</Width><Height>75</Height><OffsetX>10</OffsetX><OffsetY>10</OffsetY></Object>" +
+                    "<Object><File>art.pdf</File><Width>100</Width><Height>75</Height><OffsetX>10</OffsetX><OffsetY>200</OffsetY></Object>" +
+                    "<Mark><File>missing.pdf</File><Height>20</Height><Width>20</Width><OffsetX>300</OffsetX><OffsetY>300</OffsetY></Mark></Layout></Page>");
+                var errors = Run("gone.xml");
+                Assert.Equal(2, errors.Split('\n').Count(l => l.Trim() == "ERROR:Bad data file."));
+                Assert.Contains("PROGRESS:67/%", errors);
+                Assert.Contains("/Xf", System.Text.Encoding.ASCII.GetString(new PdfReader(folder.File("gone.pdf")).GetPageContent(1)));
+            }
+        }
+
+        [Fact]
         public void BadArgumentsAndMissingJobFileAreReportedOnStderr()
         {
             using (new WorkFolder())

@@ -207,9 +207,9 @@ namespace PdfCompiler
                             catch (System.IO.IOException)
                             {
                                 Console.Error.WriteLine("ERROR:Bad data file.");
+                                j++;
+                                continue;
                             }
-                            // If the reader could not be created because of an IOException, reader
-                            // is still null here and this line throws.
                             if (reader.NumberOfPages >= pageNumber)
                             {
                                 try
@@ -753,6 +753,8 @@ namespace PdfCompiler
                         catch (System.IO.IOException)
                         {
                             Console.Error.WriteLine("ERROR:Bad data file.");
+                            j++;
+                            continue;
                         }
                         page = writer.GetImportedPage(reader, 1);
                         pieceList.Add(new PieceObject(file, 0, page, pageNumber));
