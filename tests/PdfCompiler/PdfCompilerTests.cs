@@ -110,6 +110,20 @@ namespace Tests.PdfCompiler
         }
 
         [Fact]
+        public void MultiPageSheetBeyondAShorterSourceSkipsThatSource()
+        {
+            using (var folder = new WorkFolder("006"))
+            {
+                // art.pdf has 2 pages, cut.pdf 1: sheet 2 takes art.pdf's page 2 and leaves cut.pdf out.
+                File.WriteAllText(folder.File("pages.xml"), "<Page><Height>400</Height><Width>400</Width><OutputFile>pages.pdf</OutputFile><Layout><MultiPage>1</MultiPage><TotalPages>2</TotalPages>" +
+                    "<Object><File>art.pdf</File><Width>100</Width><Height>75</Height><OffsetX>10</OffsetX><OffsetY>10</OffsetY></Object>" +
+                    "<Object><File>cut.pdf</File><Width>100</Width><Height>75</Height><OffsetX>10</OffsetX><OffsetY>200</OffsetY></Object></Layout></Page>");
+                Assert.Contains("ERROR:Page asked for out of scope.", Run("pages.xml"));
+                Assert.Equal(2, new PdfReader(folder.File("pages.pdf")).NumberOfPages);
+            }
+        }
+
+        [Fact]
         public void BadArgumentsAndMissingJobFileAreReportedOnStderr()
         {
             using (new WorkFolder())

@@ -226,6 +226,8 @@ namespace PdfCompiler
                             else
                             {
                                 Console.Error.WriteLine("ERROR:Page asked for out of scope.");
+                                j++;
+                                continue;
                             }
                         }
                         else
