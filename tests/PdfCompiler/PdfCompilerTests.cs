@@ -124,6 +124,27 @@ namespace Tests.PdfCompiler
         }
 
         [Fact]
+        public void TurnedSourcePageKeepsItsOffCentreCropBox()
+        {
+            using (var folder = new WorkFolder("006"))
+            {
+                // art.pdf's page 1 (200 x 150) cropped to 0,0-150,100: the turn that undoes /Rotate must bring the crop box's corner to the template's origin.
+                foreach (var (rotate, matrix) in new[] { (90, "0 -1 1 0 0 150 cm"), (180, "-1 0 0 -1 150 100 cm"), (270, "0 1 -1 0 100 0 cm") })
+                {
+                    File.WriteAllText(folder.File("cropped.xml"), "<Page><Height>400</Height><Width>400</Width><OutputFile>cropped_out.pdf</OutputFile><Layout>" +
+                        $"<Object><File>cropped{rotate}.pdf</File><Width>100</Width><Height>100</Height><OffsetX>10</OffsetX><OffsetY>10</OffsetY></Object></Layout></Page>");
+                    var stamper = new PdfStamper(new PdfReader(folder.File("art.pdf")), new FileStream(folder.File($"cropped{rotate}.pdf"), FileMode.Create));
+                    stamper.Reader.GetPageN(1).Put(PdfName.Rotate, new PdfNumber(rotate));
+                    stamper.Reader.GetPageN(1).Put(PdfName.Cropbox, new PdfRectangle(0, 0, 150, 100, 0));
+                    stamper.Close();
+                    Run("cropped.xml");
+                    var xobjects = new PdfReader(folder.File("cropped_out.pdf")).GetPageN(1).GetAsDict(PdfName.Resources).GetAsDict(PdfName.Xobject);
+                    Assert.Contains(matrix, string.Concat(xobjects.Keys.Select(k => System.Text.Encoding.ASCII.GetString(PdfReader.GetStreamBytes((PrStream)PdfReader.GetPdfObject(xobjects.Get(k)))))));
+                }
+            }
+        }
+
+        [Fact]
         public void BadArgumentsAndMissingJobFileAreReportedOnStderr()
         {
             using (new WorkFolder())

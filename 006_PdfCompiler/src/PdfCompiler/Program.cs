@@ -290,21 +290,23 @@ namespace PdfCompiler
                         float xmove = 0 - cropSize.Left;
                         float ymove = 0 - cropSize.Bottom;
 
-                        // After a 90 degree turn the content lies below the x axis, so it is
-                        // lifted back up by the page width; after a 270 degree turn it lies left
-                        // of the y axis, so it is moved right by the page height; after a 180
-                        // degree turn it needs both; this uses the media box, not the crop box.
+                        // A turn brings other crop box edges onto the template's left and bottom
+                        // edges: its bottom and right at 90 degrees, its right and top at 180, its
+                        // top and left at 270; the content is moved by those edges so the crop
+                        // box again starts at the template's origin.
                         switch (pageRotation)
                         {
                             case 90:
-                                ymove += pageWidth2;
+                                xmove = 0 - cropSize.Bottom;
+                                ymove = cropSize.Right;
                                 break;
                             case 180:
-                                xmove += pageWidth2;
-                                ymove += pageHeight2;
+                                xmove = cropSize.Right;
+                                ymove = cropSize.Top;
                                 break;
                             case 270:
-                                xmove += pageHeight2;
+                                xmove = cropSize.Top;
+                                ymove = 0 - cropSize.Left;
                                 break;
                         }
                         newTemp.AddTemplate(pageSource, ab1, cd1, ab2, cd2, xmove, ymove);
