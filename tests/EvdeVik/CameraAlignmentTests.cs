@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
+using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Threading;
@@ -88,6 +89,28 @@ namespace Tests.EvdeVik
                 for (int i = 0; i < 100 && frames < 3; i++)
                     Thread.Sleep(100);
                 Assert.True(frames >= 3, frames + " frames");
+            }
+            finally { AlignmentCamera.StopThread(); }
+        }
+
+        [OpenCvFact]
+        public void Stream_goes_on_after_the_camera_delivers_one_empty_frame()
+        {
+            int frames = 0;
+            AlignmentCamera.CopyBitmapDelegate copy = (length, bitmap, buffer) => { Interlocked.Increment(ref frames); return 0; };
+            string buffer = AlignmentCamera.Stream(Args("stream", "97,192,497,192,97,492,497,492,297,342"), copy);
+            try
+            {
+                Assert.True(long.TryParse(buffer, out long address) && address != 0, buffer);
+                for (int i = 0; i < 100 && frames < 1; i++)
+                    Thread.Sleep(100);
+                File.Move(w.File("photo.png"), w.File("away.png"));   // the stand-in camera gives no frame while its image is away
+                Thread.Sleep(1500);
+                int before = frames;
+                File.Move(w.File("away.png"), w.File("photo.png"));
+                for (int i = 0; i < 100 && frames <= before; i++)
+                    Thread.Sleep(100);
+                Assert.True(frames > before, frames + " frames, none after the empty one");
             }
             finally { AlignmentCamera.StopThread(); }
         }

@@ -2277,6 +2277,7 @@ namespace EvdeVik
                         if (m_image == null)
                         {
                             m_bStreamWait = false;
+                            m_bStreamSkipCameraCapture = false;
                             return;
                         }
                         else
