@@ -92,5 +92,13 @@ namespace Tests.EvdeVik
             Assert.False(read.LoadFromXML(""));
             Assert.False(read.Enabled);
         }
+
+        [Fact]
+        public void WideContentFitsInsideAContainerThatIsWiderStill()
+        {
+            // Content 2:1 in a 4:1 container is bounded by the container's height.
+            var fit = global::EvdeVik.Utilities.ControlSupport.FitContentToContainerWidth(new System.Windows.Rect(0, 0, 200, 100), new System.Windows.Rect(10, 20, 400, 100));
+            Assert.Equal(new System.Windows.Rect(10, 20, 200, 100), fit);
+        }
     }
 }

@@ -256,16 +256,16 @@ namespace EvdeVik.Utilities {
         #region Zoomer
 
         /// <summary>
-        /// True when the content should span the container width. Content wider than tall fits to
-        /// width; square content does so only when the container is taller than wide. Ratios are
-        /// rounded to 8 places so that near-square sizes count as square.
+        /// True when the content should span the container width. Content relatively wider than the
+        /// container fits to width; square content does so only when the container is taller than
+        /// wide. Ratios are rounded to 8 places so that near-square sizes count as square.
         /// </summary>
         public static bool CanFitContentToContainerWidth(Size content, Size container) {
             double contentRatio = Math.Round(content.Width / content.Height, 8);
             double containerRatio = Math.Round(container.Width / container.Height, 8);
             if (contentRatio == 1)
                 return containerRatio < 1;
-            return contentRatio > 1;
+            return contentRatio > containerRatio;
         }
 
         /// <summary>
