@@ -46,6 +46,9 @@ namespace EvdeVik.XAML
 		[DllImport("user32.dll", CharSet = CharSet.Auto)]
 		private static extern IntPtr SendMessage(IntPtr hWnd, uint Msg, IntPtr wParam, IntPtr lParam);
 
+		[DllImport("user32.dll", CharSet = CharSet.Auto)]
+		private static extern bool PostMessage(IntPtr hWnd, uint Msg, IntPtr wParam, IntPtr lParam);
+
 		/// <summary>
 		/// Opens the dialog for a ticket on a dedicated STA thread. A second call for a ticket that
 		/// is already registered does nothing.
@@ -205,6 +208,8 @@ namespace EvdeVik.XAML
 					// Lets Window_Closing pass instead of cancelling.
 					dlg.AllowClose = true;
 					dlg.Close();
+					// Ends Dispatcher.Run so the dialog's thread can finish.
+					dlg.Dispatcher.BeginInvokeShutdown(DispatcherPriority.Background);
 				}));
 			}
 		}
@@ -484,7 +489,7 @@ namespace EvdeVik.XAML
 		/// are reordered to this job's plane order; planes unknown to the job get index -1 and sort
 		/// first.
 		/// </summary>
-		private Collection<ColorReplacement> ReplacementsFromString(string data)
+		private Collection<ColorReplacement> ReplacementsFromString(string data, bool IsForRemoval)
 		{
 			Collection<ColorReplacement> temp = new Collection<ColorReplacement>();
 
@@ -509,7 +514,7 @@ namespace EvdeVik.XAML
 
 									if (int.TryParse(reader.ReadInnerXml(), out tolerance))
 									{
-										ToleranceSlider.Value = tolerance;
+										(IsForRemoval ? ColorRemovalToleranceSlider : ToleranceSlider).Value = tolerance;
 									}
 								}
 								else if (reader.Name == JOBCOLORREPLACEMENT)
@@ -574,7 +579,7 @@ namespace EvdeVik.XAML
 			Replacements.Clear();
 			ColorReplacementOutputList.Children.Clear();
 
-			foreach (ColorReplacement replacment in ReplacementsFromString(data.ToString()))
+			foreach (ColorReplacement replacment in ReplacementsFromString(data.ToString(), false))
 			{
 				Replacements.Add(replacment);
 
@@ -604,7 +609,7 @@ namespace EvdeVik.XAML
 			Removals.Clear();
 			ColorRemovalOutputList.Children.Clear();
 
-			foreach (ColorReplacement addRemoval in ReplacementsFromString(data.ToString()))
+			foreach (ColorReplacement addRemoval in ReplacementsFromString(data.ToString(), true))
 			{
 				Removals.Add(addRemoval);
 
@@ -668,7 +673,8 @@ namespace EvdeVik.XAML
 		{
 			if (ParentHandle != IntPtr.Zero)
 			{
-				SendMessage(ParentHandle, WM_CLOSE, IntPtr.Zero, IntPtr.Zero);
+				// Posted, not sent: the parent answers with CloseWindow, which waits for this thread.
+				PostMessage(ParentHandle, WM_CLOSE, IntPtr.Zero, IntPtr.Zero);
 			}
 		}
 
@@ -707,7 +713,7 @@ namespace EvdeVik.XAML
 						ColorReplacementOutputList.Children.Clear();
 
 						// read list from file
-						Collection<ColorReplacement> newList = ReplacementsFromString(reader.ReadToEnd());
+						Collection<ColorReplacement> newList = ReplacementsFromString(reader.ReadToEnd(), false);
 
 						foreach (ColorReplacement replacement in newList)
 						{
