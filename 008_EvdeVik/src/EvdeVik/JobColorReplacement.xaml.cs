@@ -37,6 +37,8 @@ namespace EvdeVik
         public ObservableCollection<ColorReplacement> Replacements { get; set; } = new ObservableCollection<ColorReplacement>();
         [DllImport("user32.dll", CharSet = CharSet.Auto)]
         static extern IntPtr SendMessage(IntPtr hWnd, uint Msg, IntPtr wParam, IntPtr lParam);
+        [DllImport("user32.dll", CharSet = CharSet.Auto)]
+        static extern bool PostMessage(IntPtr hWnd, uint Msg, IntPtr wParam, IntPtr lParam);
         [UnmanagedFunctionPointer(CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
         public delegate void JobticketDelegate([In] string query, [Out, Optional] StringBuilder result, int capcity, IntPtr nativeQueue);
         public JobticketDelegate QueryJobticket;
@@ -349,8 +351,9 @@ namespace EvdeVik
             //send close event
             if (ParentHandle != IntPtr.Zero)
             {
-                //send message to close JobPreview for TopLayer
-                SendMessage(ParentHandle, 0x0010, IntPtr.Zero, IntPtr.Zero);
+                //send message to close JobPreview for TopLayer; posted, not sent: the parent answers
+                //with CloseWindow, which waits for this thread
+                PostMessage(ParentHandle, 0x0010, IntPtr.Zero, IntPtr.Zero);
             }
         }
 
