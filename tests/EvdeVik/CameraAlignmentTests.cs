@@ -89,22 +89,9 @@ namespace Tests.EvdeVik
                 for (int i = 0; i < 100 && frames < 3; i++)
                     Thread.Sleep(100);
                 Assert.True(frames >= 3, frames + " frames");
-            }
-            finally { AlignmentCamera.StopThread(); }
-        }
 
-        [OpenCvFact]
-        public void Stream_goes_on_after_the_camera_delivers_one_empty_frame()
-        {
-            int frames = 0;
-            AlignmentCamera.CopyBitmapDelegate copy = (length, bitmap, buffer) => { Interlocked.Increment(ref frames); return 0; };
-            string buffer = AlignmentCamera.Stream(Args("stream", "97,192,497,192,97,492,497,492,297,342"), copy);
-            try
-            {
-                Assert.True(long.TryParse(buffer, out long address) && address != 0, buffer);
-                for (int i = 0; i < 100 && frames < 1; i++)
-                    Thread.Sleep(100);
-                File.Move(w.File("photo.png"), w.File("away.png"));   // the stand-in camera gives no frame while its image is away
+                // One empty frame (the stand-in camera gives none while its image is away) does not end the stream.
+                File.Move(w.File("photo.png"), w.File("away.png"));
                 Thread.Sleep(1500);
                 int before = frames;
                 File.Move(w.File("away.png"), w.File("photo.png"));
